@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ArRespinButton : MonoBehaviour {
+	/// <summary>
+	/// Only raises the event; ArStoreManager checks and charges the cost.
+	/// </summary>
+	void OnClick () {
+		ArEventManager.Store.RespinPurchased();
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+public class ArShiftCheckbox : MonoBehaviour
+{
+    public ArTooltip tooltip;
+
+    void Awake()
+    {
+    }
+
+    private void OnClick()
+    {
+    }
+}
