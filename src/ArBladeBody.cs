@@ -18,7 +18,7 @@ public class ArBladeBody : ArEnemyBody {
 			_deliveryAnchor.position,
 			target,
 			weapon,
-			ArModifier.Type.CLOSE,
+			13,
 			1,
 			true,
 			1,

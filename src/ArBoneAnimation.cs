@@ -9,6 +9,15 @@ using SmoothMoves;
 /// </summary>
 public class ArBoneAnimation : MonoBehaviour {
 
+    // Player clip indices (ArTypes.SmoothMoves.Animations.Player).
+    public const int IDLE = ArTypes.SmoothMoves.Animations.Player.IDLE, DEATH = ArTypes.SmoothMoves.Animations.Player.DEAD, RUN = ArTypes.SmoothMoves.Animations.Player.RUN;
+    public const int DAMAGE_DOWN = ArTypes.SmoothMoves.Animations.Player.HURT, DAMAGE_UP = ArTypes.SmoothMoves.Animations.Player.AIR, MELEE = ArTypes.SmoothMoves.Animations.Player.SLASH;
+    public const int DASH_INTRO = ArTypes.SmoothMoves.Animations.Player.DASH_INTRO, DASH_LOOP = ArTypes.SmoothMoves.Animations.Player.DASH, DASH_END = ArTypes.SmoothMoves.Animations.Player.DASH_OUTRO;
+    public const int SHOOT_NORTH = ArTypes.SmoothMoves.Animations.Player.BULLET, SHOOT_SOUTH = ArTypes.SmoothMoves.Animations.Player.BULLET_BACK;
+    public const int MELEE_UPPERCUT = ArTypes.SmoothMoves.Animations.Player.UPPERCUT, MELEE_DOWNSLAM = ArTypes.SmoothMoves.Animations.Player.DOWNSLAM;
+    public const int MELEE_EXPLODE = ArTypes.SmoothMoves.Animations.Player.CLOSEBURST, MELEE_METEOR = ArTypes.SmoothMoves.Animations.Player.MORTAR;
+    public const int TELEPORT_DOWN = ArTypes.SmoothMoves.Animations.Player.TELEIN, TELEPORT_UP = ArTypes.SmoothMoves.Animations.Player.TELEOUT, WOUNDED = ArTypes.SmoothMoves.Animations.Player.IDLELOW;
+
     protected BoneAnimation _boneAnimation;
     [HideInInspector] public bool animationLocked;
     public bool invertTimescale = false;

@@ -124,7 +124,7 @@ public class ArBonusChest : ArInteractible
 		}
 		
 		_attacker.Attack(_position.position, _position.position, _holderModule, 
-			ArDamage.Layer.EXPLOSION, 1, true);
+			ArTypes.Layers.ATTACK_TARGET_ALL, 1, true);
 		
 		// The chest is removed after exploding; a reward leaves it in place.
 		Destroy(this.gameObject);		

@@ -112,7 +112,7 @@ public class ArCharacter : MonoBehaviour {
 		float modifier = baseSpeedModifier;
   		int frostRank = _statusRanks[(int) Status.FROST];
   		if (frostRank > 0) {
-			if (this.gameObject.layer != (int) ArTypes.Layer.PLAYER) {
+			if (this.gameObject.layer != (int) ArTypes.Layers.PLAYER) {
 				ArPassive extraFrost = ArManagerReferences.loadout.GetAvailablePassive(ArPassive.Type.FROST_POTENCY);
 				if (extraFrost != null) {
 					frostRank += extraFrost.rank;
@@ -140,13 +140,13 @@ public class ArCharacter : MonoBehaviour {
 	    OnHitEdge += BaseOnHitEdge;
         // Handlers are removed in OnDisable so reactivating a pooled character does not subscribe
         // them twice.
-        if ((int) gameObject.layer != (int) ArTypes.Layer.PLAYER) OnTakeDamage += ScrapOnHit;
+        if ((int) gameObject.layer != (int) ArTypes.Layers.PLAYER) OnTakeDamage += ScrapOnHit;
 	    OnDeath += ScrapOnDeath;
 	}
 
     private void OnDisable() {
 	    OnHitEdge -= BaseOnHitEdge;
-        if ((int) gameObject.layer != (int) ArTypes.Layer.PLAYER) OnTakeDamage -= ScrapOnHit;
+        if ((int) gameObject.layer != (int) ArTypes.Layers.PLAYER) OnTakeDamage -= ScrapOnHit;
 	    OnDeath -= ScrapOnDeath;
     }
 
@@ -202,7 +202,7 @@ public class ArCharacter : MonoBehaviour {
 				damagePoints += damagePoints * BASE_FLAK_DAMAGE * _statusRanks[(int) Status.EXPLODEONDEATH];
 			}
 
-			if (gameObject.layer != (int) ArTypes.Layer.PLAYER) {
+			if (gameObject.layer != (int) ArTypes.Layers.PLAYER) {
 				ArPassive comboDamage = ArManagerReferences.loadout.GetAvailablePassive(ArPassive.Type.COMBO_DAMAGE);
 				if (comboDamage != null) {
 					damagePoints += damagePoints * ArComboTracker.comboLevel * ArModuleData.PassiveData.getPassiveImpact(ArPassive.Type.COMBO_DAMAGE);
@@ -291,7 +291,7 @@ public class ArCharacter : MonoBehaviour {
         ArPoolManager.instance.Activate(ArManagerReferences.miscPrefabs.deathParticlePrefab.gameObject, partPos, Quaternion.identity);
         // The player is healed only when an ENEMY-layer character dies with drain time left. The
         // heal is 12 + 4 per rank, so rank 2 heals 20.
-        if (_statusTime[(int)Status.DRAIN] > 0f && this.gameObject.layer == (int)ArTypes.Layer.ENEMY) {
+        if (_statusTime[(int)Status.DRAIN] > 0f && this.gameObject.layer == (int)ArTypes.Layers.ENEMY) {
             HealOnDrain();
         }
         if (_statusTime[(int)Status.EXPLODEONDEATH] > 0f) {
@@ -325,7 +325,7 @@ public class ArCharacter : MonoBehaviour {
 		ArModifier flak = new ArModifier(ArModifier.Type.KNOCKBACK, _statusRanks[(int)Status.EXPLODEONDEATH]);
 		ArModifier lastModifier = flak;
 		delivery.modifierList.Add(flak);
-		delivery.gameObject.layer = (int)ArTypes.Layer.PLAYER_ATTACK;
+		delivery.gameObject.layer = (int)ArTypes.Layers.ATTACK_TARGET_ENEMY;
         delivery.deliveryColor = ArTypes.Colors.MODIFIER_TINTS[4];
         delivery.attackDamage = maxHealth * BASE_FLAK_DAMAGE;
 		delivery.collisionList.Add(this);
@@ -352,7 +352,7 @@ public class ArCharacter : MonoBehaviour {
 		}
 		
 		Transform explosion = ArPoolManager.instance.Activate(ArModuleData.ModifierData.getExplosionEffect(lastModifier.type).gameObject, delivery.position.position, ArManagerReferences.attackPrefabs.explosionParticlePrefab.transform.rotation).transform;
-		explosion.GetComponent<ArDeliveryParticles>().AssignAnchorExplosion(delivery);
+		explosion.GetComponent<ArDeliveryParticles>().AssignAnchorExplosion(delivery, true);
 		Transform lighting = ArPoolManager.instance.Activate(ArModuleData.ModifierData.getExplosionEffect(lastModifier.type).gameObject, delivery.position.position, ArManagerReferences.attackPrefabs.explosionParticlePrefab.transform.rotation).transform;
 		lighting.GetComponent<ArDeliveryParticles>().AssignAnchorExplosion(delivery, false);
 
@@ -473,7 +473,7 @@ public class ArCharacter : MonoBehaviour {
 			switch(status) {
 				case Status.ACID:
                     float dmg = _acidDamage * Time.deltaTime;
-                    if (this.gameObject.layer != (int)ArTypes.Layer.PLAYER) {
+                    if (this.gameObject.layer != (int)ArTypes.Layers.PLAYER) {
                         health -= dmg;
                     } else if(health>1f){
                         health -= Time.deltaTime * ACID_PLAYER_DAMAGE;

@@ -55,7 +55,7 @@ public class ArDangerRoomHazard : MonoBehaviour {
         
         // The meteor drops at this hazard's own position. Movement resumes after that, and firing
         // is allowed again 2.5 s later.
-        _attackGenerator.Attack(_position.position, _position.position, _weapon, (int)ArBullet.ArBulletType.METEOR, 1, true, 1, false);
+        _attackGenerator.Attack(_position.position, _position.position, _weapon, ArTypes.Layers.ATTACK_TARGET_ALL, 1, true, 1, false);
 
         _isFiring = !_isFiring;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Holoville.HOTween;
 using Random = UnityEngine.Random;
 
 public class ArDoorData

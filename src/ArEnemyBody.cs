@@ -165,10 +165,10 @@ public abstract class ArEnemyBody: MonoBehaviour {
 		// Faces the last stored target, which only updates when the attack conditions are met.
 		var direction = target - parentChar.position.position;
 		boneAnimation.FaceDirection(direction);
-		// Falls back to idle when nothing plays, and stops any blade swing sound left from a BALL
+		// Falls back to idle when nothing plays, and stops any blade swing sound left from a CLOSEBURST
 		// attack.
 		if(boneAnimation.IsPlaying == false) {
-			if(weapon.moduleType == ArModule.Type.BALL) {
+			if(weapon.moduleType == ArModule.Type.CLOSEBURST) {
 				ArManagerReferences.soundManager.StopSingletonSound(ArManagerReferences.soundManager.enemyClips.bladeEnemySwings, this);
 			}
 			boneAnimation.PlayAnimation((int)ArAnimations.IDLE, false);
@@ -178,7 +178,7 @@ public abstract class ArEnemyBody: MonoBehaviour {
 	protected virtual void StartAttack() {
 		// The hit itself comes later, from the "AttackTag" keyframe in the attack animation.
 		_canAttack = false;
-		if(weapon.moduleType == ArModule.Type.BALL) {
+		if(weapon.moduleType == ArModule.Type.CLOSEBURST) {
 			ArManagerReferences.soundManager.PlaySingletonSound(ArManagerReferences.soundManager.enemyClips.bladeEnemySwings, this);
 		}
 		StartPlayAttackAnim();
@@ -242,7 +242,7 @@ public abstract class ArEnemyBody: MonoBehaviour {
 	}
 	
 	protected virtual void OnDeath() {
-		if(weapon.moduleType == ArModule.Type.BALL) {
+		if(weapon.moduleType == ArModule.Type.CLOSEBURST) {
 			ArManagerReferences.soundManager.StopSingletonSound(ArManagerReferences.soundManager.enemyClips.bladeEnemySwings, this);
 		}
 		ArManagerReferences.soundManager.PlayOneShot(ArManagerReferences.soundManager.enemyClips.enemyDeath);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Holoville.HOTween;
 using Random = UnityEngine.Random;
 
 public class ArFloor

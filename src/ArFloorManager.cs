@@ -47,7 +47,7 @@ public class ArFloorManager : MonoBehaviour
 		// One room mesh and four doors are created once and reused for every room. Door i serves
 		// direction (ArDirection)i.
 		roomMesh = Instantiate(meshPrefab) as ArRoomMesh;
-		roomMesh.MakeMesh();
+		roomMesh.MakeMesh(null);
 		doors = new ArGameDoor[4];
 		for(int i = 0; i < 4; i++)
 		{

@@ -133,7 +133,7 @@ public class ArGameplayControls : MonoBehaviour {
             if (hitObject != null) {
                 loc = hitObject.position;
                 if (ArLoadout.usableModulesOnCooldown.Count > 0)
-                    modulesOnCooldown.Add(ArLoadout.usableModulesOnCooldown);
+                    modulesOnCooldown.AddRange(ArLoadout.usableModulesOnCooldown);
             } else {
                 // Clearing the module lets the ranged lookup below run when the player was not
                 // tapped.
@@ -159,7 +159,7 @@ public class ArGameplayControls : MonoBehaviour {
                         loc = t.TransformPoint(((SphereCollider)hitColl).center);
 
                     if (ArLoadout.usableModulesOnCooldown.Count > 0)
-                        modulesOnCooldown.Add(ArLoadout.usableModulesOnCooldown);
+                        modulesOnCooldown.AddRange(ArLoadout.usableModulesOnCooldown);
                 } else {
                     module = null;
                 }
@@ -191,7 +191,7 @@ public class ArGameplayControls : MonoBehaviour {
 
         List<ArModule> modulesOnCooldown = new List<ArModule>(4);
         // If start and end coincide, the normalized vector is zero, which falls through to the
-        // sideways PIERCE branch.
+        // sideways SLASH branch.
         Vector2 flickVec = (touch.position - touch.startPosition).normalized;
         ArModule module = null;
         Vector3 loc = Vector3.zero;
@@ -207,7 +207,7 @@ public class ArGameplayControls : MonoBehaviour {
                 // example, a floor displacement of (0.5, 0, 0.2) gives an offset of (500, 0, 200).
                 loc = hitObject.position + (ScreenPointToFloor(touch.position) - ScreenPointToFloor(touch.startPosition)) * FLICK_DISTANCE_OFFSET;
                 if (ArLoadout.usableModulesOnCooldown.Count > 0)
-                    modulesOnCooldown.Add(ArLoadout.usableModulesOnCooldown);
+                    modulesOnCooldown.AddRange(ArLoadout.usableModulesOnCooldown);
             } else {
                 module = null;
             }
@@ -226,7 +226,7 @@ public class ArGameplayControls : MonoBehaviour {
                         module = null;
                     } else {
                         if (ArLoadout.usableModulesOnCooldown.Count > 0)
-                            modulesOnCooldown.Add(ArLoadout.usableModulesOnCooldown);
+                            modulesOnCooldown.AddRange(ArLoadout.usableModulesOnCooldown);
                     }
                 }
             } else if (flickVec.y <= -FLICK_MIN_VERTICAL_COMPONENT) //player is flicking down
@@ -239,11 +239,11 @@ public class ArGameplayControls : MonoBehaviour {
                         module = null;
                     } else {
                         if (ArLoadout.usableModulesOnCooldown.Count > 0)
-                            modulesOnCooldown.Add(ArLoadout.usableModulesOnCooldown);
+                            modulesOnCooldown.AddRange(ArLoadout.usableModulesOnCooldown);
                     }
                 }
             } else {
-                module = _loadout.GetUsableModule(ArModule.Type.PIERCE);
+                module = _loadout.GetUsableModule(ArModule.Type.SLASH);
                 if (module != null || ArLoadout.usableModulesOnCooldown.Count > 0) {
                     Transform hitObject;
                     loc = LineOverLayer(touch.startPosition, touch.position, ArTypes.Layers.GetBitmask(ArLayer.ENEMIES) | ArTypes.Layers.GetBitmask(ArLayer.ZODIAC), out hitObject);
@@ -251,7 +251,7 @@ public class ArGameplayControls : MonoBehaviour {
                         module = null;
                     } else {
                         if (ArLoadout.usableModulesOnCooldown.Count > 0)
-                            modulesOnCooldown.Add(ArLoadout.usableModulesOnCooldown);
+                            modulesOnCooldown.AddRange(ArLoadout.usableModulesOnCooldown);
                     }
                 }
             }
@@ -285,7 +285,7 @@ public class ArGameplayControls : MonoBehaviour {
         if (module != null || ArLoadout.usableModulesOnCooldown.Count > 0) {
             loc = ScreenPointToFloor(touch.position);
             if (ArLoadout.usableModulesOnCooldown.Count > 0)
-                modulesOnCooldown.Add(ArLoadout.usableModulesOnCooldown);
+                modulesOnCooldown.AddRange(ArLoadout.usableModulesOnCooldown);
         }
 
         if (module == null) {

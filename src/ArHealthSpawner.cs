@@ -16,6 +16,6 @@ public class ArHealthSpawner: ArCharacter {
 			DropHealth();
 		}
 		//destroy this object after spawning
-		Die();		
+		StartCoroutine(Die());		
 	}
 }

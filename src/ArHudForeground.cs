@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 [RequireComponent(typeof(UITexture))]
 public class ArHudForeground : MonoBehaviour {

@@ -544,12 +544,12 @@ public static class ArModuleData
 		  hybridNames[(int)ArModifier.Type.MULTISTRIKE,(int)ArModifier.Type.AREADAMAGE] = new string[]{ "Hyper", "Ultra", "Limitbreak" };
 		  hybridNames[(int)ArModifier.Type.KNOCKBACK,(int)ArModifier.Type.LAUNCH]  = new string[]{ "Roughouse", "Unruly", "Herculean" };
 		  hybridNames[(int)ArModifier.Type.GRAVITY,(int)ArModifier.Type.FROST]     = new string[]{ "Frostgrasp", "Inescapable", "Plutonian" };
-		  hybridNames[(int)ArModifier.Type.MULTISTRIKE,(int)ArModifier.Type.CROSSSHOT] = new string[]{ "Dualshot", "Equalizer", "Overloaded" };
+		  hybridNames[(int)ArModifier.Type.MULTISTRIKE,(int)ArModifier.Type.CROSS] = new string[]{ "Dualshot", "Equalizer", "Overloaded" };
 		  hybridNames[(int)ArModifier.Type.GRAVITY,(int)ArModifier.Type.LIGHTNING] = new string[]{ "Magnetic", "Ionstorm", "Jovian" };
 		  hybridNames[(int)ArModifier.Type.GRAVITY,(int)ArModifier.Type.EXPLODEONDEATH] = new string[]{ "Chainblast", "Botgrinder", "Oblivion" };
 		  // A string.Empty at a rank means this pair has no hybrid name at that rank.
 		  // getHybridName then tries the reverse order and returns empty if that is also unnamed.
-		  hybridNames[(int)ArModifier.Type.CROSSSHOT,(int)ArModifier.Type.AREADAMAGE] = new string[]{ string.Empty, "Warlord's", "Wasteland" };
+		  hybridNames[(int)ArModifier.Type.CROSS,(int)ArModifier.Type.AREADAMAGE] = new string[]{ string.Empty, "Warlord's", "Wasteland" };
 		  hybridNames[(int)ArModifier.Type.ACID,(int)ArModifier.Type.AREADAMAGE]   = new string[]{ "Noxious", "Vaporizing", "Nanoplague" };
 		  hybridNames[(int)ArModifier.Type.FROST,(int)ArModifier.Type.AREADAMAGE]  = new string[]{ "Hailstorm", "Iceburst", "Blizzard" };
 		  hybridNames[(int)ArModifier.Type.FROST,(int)ArModifier.Type.KNOCKBACK]   = new string[]{ "Snowstorm", "Chillwind", "Avalanche" };

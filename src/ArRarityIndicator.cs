@@ -64,13 +64,13 @@ public class ArRarityIndicator : MonoBehaviour {
 			_moduleHolder 						= GetComponent<ArEquipmentHolder>();
 		}
 		
-		if (_moduleHolder.type 					== ArEquipmentHolder.Type.Module && _moduleHolder.module != null) {
+		if (_moduleHolder.type 					== ArEquipment.EquipmentType.MODULE && _moduleHolder.module != null) {
 			// Without a module, _rarity keeps its previous value.
 			_rarity								= _moduleHolder.module.rarity;
 		}
 		
 		if (_leftBorderColor != null && _rightBorderColor != null) {
-			if (_moduleHolder.type 				== ArEquipmentHolder.Type.Module && _moduleHolder.module != null) {
+			if (_moduleHolder.type 				== ArEquipment.EquipmentType.MODULE && _moduleHolder.module != null) {
 				// The rarity enum is used as an index. The color table needs one entry per value.
 				_leftBorderColor.color			= ArTypes.Colors.MODULE_ICON_RARITY_COLORS[(int)_rarity];
 				_rightBorderColor.color			= ArTypes.Colors.MODULE_ICON_RARITY_COLORS[(int)_rarity];

@@ -11,6 +11,6 @@ public class ArScrapSpawner: ArCharacter {
 		// Spawns num scrap of the given denomination, then removes this spawner.
 		MakeScrap(num, false, denomination);
 		//destroy this object after spawning
-		Die();
+		StartCoroutine(Die());
 	}
 }

@@ -85,7 +85,7 @@ public class ArShare : UnityEngine.MonoBehaviour {
         ArEquipment equipment = tooltipManager.equipment;
         // For a plugin, the module in its DroneSlot is shown. Any equipment that is not a Module
         // is cast to ArPlugin, and the cast throws for any other type.
-        if(equipment.equipmentType == ArTypes.Equipment.Type.Module) {
+        if(equipment.equipmentType == ArEquipment.EquipmentType.MODULE) {
             module = (ArModule)equipment;
         }
         else {

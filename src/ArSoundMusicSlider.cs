@@ -21,7 +21,7 @@ public class ArSoundMusicSlider : MonoBehaviour
         _slider = GetComponent<UISlider>();
 
         // Any other soundType leaves the slider at its own value and ignores changes.
-        if ( soundType == ArTypes.MainMenu.SoundType.SOUNDFX )
+        if ( soundType == ArTypes.MainMenu.SoundType.SOUND )
         {
             // NGUI sliderValue is 0 to 1, so stored volumes share that range.
             _slider.sliderValue = ArOptions.soundVolume;
@@ -42,7 +42,7 @@ public class ArSoundMusicSlider : MonoBehaviour
     /// </param>
     private void OnValueChange( float value )
     {
-        if ( soundType == ArTypes.MainMenu.SoundType.SOUNDFX )
+        if ( soundType == ArTypes.MainMenu.SoundType.SOUND )
         {
             ArOptions.soundVolume = value;
         }

@@ -128,7 +128,7 @@ public class ArStoreManager : MonoBehaviour {
 	/// module rate. Example: a module with rank 2, tier 3 and power 4 costs 55*24 = 1320.
 	/// </summary>
 	static int CalculateValue(ArEquipment module) {
-		bool isModule = (module.equipmentType == ArEquipment.EquipType.MODULE);
+		bool isModule = (module.equipmentType == ArEquipment.EquipmentType.MODULE);
 		if(isModule)
 			return (int)(PRICE_PER_MODULE_POWER * module.rank * module.tier * module.powerValue);
 		else if((module as ArPlugin).DroneSlot != null)

@@ -55,7 +55,7 @@ public class ArSuicideBody : ArEnemyBody {
 				parentChar.position.position,
 				target,
 				weapon,
-				ArModifier.Type.BURST,
+				13,
 				1,
 				true,
 				1,
@@ -64,7 +64,7 @@ public class ArSuicideBody : ArEnemyBody {
 
 		Color tint;
 		if (weapon.modifiers.Length == 0 || weapon.modifiers [0] == null) {
-			tint = ArTypes.Colors.MODIFIER_TINTS [(int)ArModifier.Type.BURST];
+			tint = ArTypes.Colors.MODIFIER_TINTS [(int)ArModifier.Type.AREADAMAGE];
 		} else {
 			tint = ArTypes.Colors.MODIFIER_TINTS [(int)weapon.modifiers [0].type];
 		}

@@ -13,6 +13,10 @@ public class ArTransition
         this.updateActions = updateActions;
     }
 
+    public ArTransition(ArCondition condition, ArState targetState) : this(condition, targetState, null)
+    {
+    }
+
     /// <summary>
     /// condition must be non-null. Subclasses may override this to use other triggers.
     /// </summary>

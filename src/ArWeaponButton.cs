@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using P31.ActionRogue;
 using UnityEngine;
 
 /// <summary>

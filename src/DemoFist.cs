@@ -62,7 +62,7 @@ public class DemoFist : MonoBehaviour
 		if ( triggerEvent.tag == "AttackTag" ) 
 		{
 			// The strike is timed by the AttackTag keyframe in the animation, not by a timer.
-			_attacker.Attack( _position.position, _position.position, _weapon, (int) AttackTypes.WreckursionFist, 1, true, 1, false );
+			_attacker.Attack( _position.position, _position.position, _weapon, ArTypes.Layers.ATTACK_TARGET_PLAYER, 1, true, 1, false );
 		}
 	}
 	

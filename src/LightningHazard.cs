@@ -83,14 +83,14 @@ public class LightningHazard : MonoBehaviour {
                     if (otherChar.gameObject.layer == 9 && !otherChar.isStunned) {
                         damageValue *= ENEMY_DAMAGE_NERF;
                     }
-                    otherChar.Damage(damageValue, Vector3.zero, ArTypes.Colors.MODIFIER_TINTS[(int)ArTypes.ModifierTint.PURPLE]);
+                    otherChar.Damage(damageValue, Vector3.zero, ArTypes.Colors.MODIFIER_TINTS[(int)ArModifier.Type.GRAVITY]);
                 }
                 else {
                     if (!collisionList.Contains(otherChar)) {
                         if (otherChar.gameObject.layer == 9 && !otherChar.isStunned) {
                             damageValue *= ENEMY_DAMAGE_NERF;
                         }
-                        otherChar.Damage(damageValue, ArTypes.Colors.MODIFIER_TINTS[(int)ArTypes.ModifierTint.PURPLE]);
+                        otherChar.Damage(damageValue, ArTypes.Colors.MODIFIER_TINTS[(int)ArModifier.Type.GRAVITY]);
                         collisionList.Add(otherChar);
                         StartCoroutine(DamageListTimer(DAMAGE_REPEAT_TIME, otherChar));
                     }

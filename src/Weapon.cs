@@ -1,4 +1,3 @@
-using P31.ActionRogue;
 using UnityEngine;
 
 /// <summary>
