@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using ArModuleData;
+using static ArModuleData;
 
 [RequireComponent(typeof(ArPosition))]
 [RequireComponent(typeof(ArCharacter))]

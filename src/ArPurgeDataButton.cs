@@ -1,5 +1,5 @@
 using UnityEngine;
-using ArTypes;
+using static BelviVex.ArTypes;
 
 /// <summary>
 /// when clicked will display a warning to confirm the purging of data

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ArTypes;
+using static BelviVex.ArTypes;
 
 /// <summary>
 /// Asks for confirmation and deletes equipment dropped onto the trash

@@ -1,0 +1,57 @@
+// The renderer stand-in, as text: the loaded scene, the active hierarchy with screen positions,
+// each visible UILabel's text, and what OnGUI drew.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace GameHost {
+	public static class Dump {
+		public static void Print() { Engine.Log(Text()); }
+
+		public static string Text() {
+			List<string> lines = new List<string> { "== dump: scene " + Application.loadedLevelName + " at " + Time.realtimeSinceStartup.ToString("0.00") + " s" };
+			IEnumerable<Transform> roots = UnityEngine.Object.FindObjectsOfType<Transform>()
+				.Where(t => t.parent == null).OrderBy(t => t.GetInstanceID());
+			foreach (Transform root in roots) Write(root, 0, lines);
+			foreach (string drawn in GUI.DrawnThisFrame) lines.Add("GUI " + drawn);
+			return string.Join("\n", lines);
+		}
+
+		private static void Write(Transform t, int depth, List<string> lines) {
+			if (!t.gameObject.activeInHierarchy) return;
+			string line = new string(' ', depth * 2) + t.name;
+			Camera cam = CameraFor(t.gameObject);
+			if (cam != null) {
+				Vector3 p = cam.WorldToScreenPoint(t.position);
+				line += " @(" + p.x.ToString("0") + "," + p.y.ToString("0") + ")";
+			}
+			UILabel label = t.GetComponent<UILabel>();
+			if (label != null && label.enabled) line += " \"" + label.text + "\"";
+			lines.Add(line);
+			for (int i = 0; i < t.childCount; i++) Write(t.GetChild(i), depth + 1, lines);
+		}
+
+		/// The camera that draws this object's layer (the deepest one, as it is drawn on top).
+		public static Camera CameraFor(GameObject go) {
+			Camera best = null;
+			foreach (Camera cam in UnityEngine.Object.FindObjectsOfType<Camera>()) {
+				if (!cam.enabled || (cam.cullingMask & (1 << go.layer)) == 0) continue;
+				if (best == null || cam.depth > best.depth) best = cam;
+			}
+			return best;
+		}
+
+		/// The screen point of the collider (or else the position) of the object at a hierarchy path.
+		public static Vector2 ScreenPointOf(string path) {
+			GameObject go = GameObject.Find(path);
+			if (go == null) throw new ArgumentException("no active object at " + path);
+			Camera cam = CameraFor(go);
+			if (cam == null) throw new ArgumentException("no camera draws " + path);
+			Collider col = go.GetComponent<Collider>();
+			Vector3 world = col != null ? col.bounds.center : go.transform.position;
+			Vector3 p = cam.WorldToScreenPoint(world);
+			return new Vector2(p.x, p.y);
+		}
+	}
+}

@@ -1,0 +1,33 @@
+// The host: the console program that plays Unity's part for the game (Unity does not run here).
+// It registers the scenes, feeds the input script and runs frames at the fixed step.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+namespace GameHost {
+	public static class Program {
+		public static int Main(string[] args) {
+			string scene = "ResumeChecker", inputFile = null;
+			float seconds = float.PositiveInfinity;
+			int seed = 1;
+			bool obb = true;
+			for (int i = 0; i < args.Length; i++) {
+				switch (args[i]) {
+					case "--scene": scene = args[++i]; break;
+					case "--input": inputFile = args[++i]; break;
+					case "--seconds": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
+					case "--seed": seed = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
+					case "--no-obb": obb = false; break;
+					default:
+						Console.Error.WriteLine("usage: Host [--scene NAME] [--input FILE] [--seconds T] [--seed N] [--no-obb]");
+						return 2;
+				}
+			}
+			InputScript script = inputFile != null ? InputScript.Load(inputFile) : new InputScript();
+			if (float.IsPositiveInfinity(seconds) && inputFile != null) seconds = script.EndTime + 1f;
+			Runner runner = Runner.Start(scene, seed, obb);
+			runner.Play(script, seconds);
+			return 0;
+		}
+	}
+}

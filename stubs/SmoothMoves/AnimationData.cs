@@ -1,0 +1,44 @@
+// Stand-in for SmoothMoves' animation data (clips with length, loop and user triggers; bone names): plain C#, filled by the host.
+using System.Collections.Generic;
+
+namespace SmoothMoves {
+
+	/// <summary>A user trigger keyframe: fires its tag when the clip's time passes `time`.</summary>
+	public class UserTrigger {
+		public float time;
+		public string tag;
+		public string boneName;
+	}
+
+	/// <summary>One clip: its index in BoneAnimationData.clips is the clip index the game plays.</summary>
+	public class AnimationClipSM {
+		public string name;
+		public float length = 1f;
+		public bool loop;
+		public List<UserTrigger> triggers = new List<UserTrigger>();
+
+		public AnimationClipSM AddTrigger(float time, string tag, string boneName = null) {
+			int i = 0;
+			while (i < triggers.Count && triggers[i].time <= time) i++;
+			triggers.Insert(i, new UserTrigger { time = time, tag = tag, boneName = boneName });
+			return this;
+		}
+	}
+
+	/// <summary>Shared rig data (like the plug-in's asset): clips by index and bone names.</summary>
+	public class BoneAnimationData {
+		public List<AnimationClipSM> clips = new List<AnimationClipSM>();
+		public List<string> boneNames = new List<string>();
+
+		public AnimationClipSM AddClip(string name, float length, bool loop, params (float time, string tag)[] triggers) {
+			var c = new AnimationClipSM { name = name, length = length, loop = loop };
+			foreach (var t in triggers) c.AddTrigger(t.time, t.tag);
+			clips.Add(c);
+			return c;
+		}
+
+		public bool BoneNameExists(string boneName) {
+			return boneNames.Contains(boneName);
+		}
+	}
+}
