@@ -5,14 +5,12 @@ using UnityEngine;
 
 namespace GameHost {
 	public class Runner {
-		public const int ScreenWidth = 960, ScreenHeight = 640;
-
 		/// Resets the engine, registers the scenes, installs the expansion file unless told not to,
 		/// and loads the start scene.
 		public static Runner Start(string scene, int seed = 1, bool obb = true) {
 			Engine.Reset();
 			Engine.Seed(seed);
-			HostInput.SetScreen(ScreenWidth, ScreenHeight);
+			Settings.Apply();
 			Scenes.RegisterAll();
 			if (obb) GooglePlayDownloader.InstallOBBForHost();
 			Engine.LoadScene(scene);

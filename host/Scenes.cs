@@ -1,12 +1,22 @@
 // The scenes Unity would load, built by the host from the game's own components with blank
 // placeholder art: only the objects, paths, tags, layers and inspector values the code looks up.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace GameHost {
+	/// Marks a builder of Scenes as the scene of its name.
+	[AttributeUsage(AttributeTargets.Method)]
+	public class SceneAttribute : Attribute { }
+
 	public static partial class Scenes {
+		/// Registers every builder marked [Scene] under its method's name.
 		public static void RegisterAll() {
-			Engine.RegisterScene("ResumeChecker", ResumeChecker);
+			foreach (MethodInfo method in typeof(Scenes).GetMethods(BindingFlags.Public | BindingFlags.Static)) {
+				if (method.GetCustomAttribute<SceneAttribute>() != null) {
+					Engine.RegisterScene(method.Name, (Action)Delegate.CreateDelegate(typeof(Action), method));
+				}
+			}
 		}
 
 		/// A blank placeholder texture.
@@ -28,6 +38,7 @@ namespace GameHost {
 		}
 
 		/// J1 boot: the download screen and the expansion-file check.
+		[Scene]
 		public static void ResumeChecker() {
 			MakeCamera("Main Camera", true);
 			GameObject checker = new GameObject("ResumeChecker");

@@ -4,19 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public class AudioClip : Object {
-		int _samples, _channels = 1, _frequency = 44100;
+		int _samples, _frequency = 44100;
 
 		// Unity 4's factory: the host makes placeholder clips of a given length with it.
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream) {
 			AudioClip c = new AudioClip();
-			c.name = name; c._samples = Math.Max(0, lengthSamples); c._channels = Math.Max(1, channels); c._frequency = Math.Max(1, frequency);
+			c.name = name; c._samples = Math.Max(0, lengthSamples); c._frequency = Math.Max(1, frequency);
 			return c;
 		}
 
 		public float length { get { return (float)_samples / _frequency; } }
-		public int samples { get { return _samples; } }
-		public int channels { get { return _channels; } }
-		public int frequency { get { return _frequency; } }
 	}
 
 	public class AudioListener : Behaviour {
@@ -58,8 +55,8 @@ namespace UnityEngine {
 		// not looping stops at its end.
 		void Catch() {
 			if (_self != GetInstanceID()) {
-				if (_self == null) all.Add(new WeakReference<AudioSource>(this));
-				else { all.Add(new WeakReference<AudioSource>(this)); _playing = false; _paused = false; _time = 0; _oneShotEnd = 0; }
+				if (_self != null) { _playing = false; _paused = false; _time = 0; _oneShotEnd = 0; }
+				all.Add(new WeakReference<AudioSource>(this));
 				_self = GetInstanceID(); _last = float.NaN;
 			}
 			if (_awakePending && _clip != null) { _awakePending = false; if (playOnAwake) { _playing = true; _paused = false; _time = 0; } }
@@ -101,7 +98,6 @@ namespace UnityEngine {
 			if (_playing && !_paused) _time = 0;
 			_playing = true; _paused = false;
 		}
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { Catch(); _awakePending = false; _playing = false; _paused = false; _time = 0; _oneShotEnd = 0; }
 		public void Pause() { Catch(); _awakePending = false; if (_playing) _paused = true; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }

@@ -7,7 +7,7 @@ namespace UnityEngine {
 		static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
 		public static int globalMaximumLOD = int.MaxValue;
 
-		public Shader() { }
+		Shader() { }
 
 		// Every shader name is "in the build" here: the same name gives the same Shader.
 		public static Shader Find(string name) {
@@ -17,7 +17,6 @@ namespace UnityEngine {
 			return s;
 		}
 
-		public bool isSupported { get { return true; } }
 		public int renderQueue {
 			get {
 				string n = name ?? "";
@@ -102,18 +101,10 @@ namespace UnityEngine {
 			get { return _shared.Length > 0 ? _shared[0] : null; }
 			set { Own(); if (_shared.Length == 0) _shared = new Material[1]; _shared[0] = value; }
 		}
-		public Material[] sharedMaterials {
-			get { return (Material[])_shared.Clone(); }
-			set { Own(); _shared = value != null ? (Material[])value.Clone() : new Material[0]; }
-		}
 		// First access makes this renderer its own copy of the shared material, as Unity does.
 		public Material material {
 			get { return Instance(0); }
 			set { sharedMaterial = value; }
-		}
-		public Material[] materials {
-			get { for (int i = 0; i < _shared.Length; i++) Instance(i); return (Material[])_shared.Clone(); }
-			set { sharedMaterials = value; }
 		}
 		Material Instance(int i) {
 			if (i >= _shared.Length) return null;
@@ -125,22 +116,6 @@ namespace UnityEngine {
 			copy.owner = this;
 			_shared[i] = copy;
 			return copy;
-		}
-
-		public Bounds bounds {
-			get {
-				MeshFilter f = GetComponent<MeshFilter>();
-				Mesh m = f != null ? f.sharedMesh : null;
-				if (m == null) return new Bounds(transform.position, Vector3.zero);
-				Bounds b = m.bounds;
-				Vector3 c = b.center, e = b.extents;
-				bool first = true; Bounds w = new Bounds();
-				for (int i = 0; i < 8; i++) {
-					Vector3 p = transform.TransformPoint(new Vector3(c.x + ((i & 1) != 0 ? e.x : -e.x), c.y + ((i & 2) != 0 ? e.y : -e.y), c.z + ((i & 4) != 0 ? e.z : -e.z)));
-					if (first) { w = new Bounds(p, Vector3.zero); first = false; } else w.Encapsulate(p);
-				}
-				return w;
-			}
 		}
 	}
 
@@ -170,17 +145,6 @@ namespace UnityEngine {
 	public class MeshFilter : Component {
 		Mesh _mesh;
 		public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; } }
-		// Like Renderer.material: the first read makes this filter its own copy.
-		public Mesh mesh {
-			get {
-				if (_mesh == null) { _mesh = new Mesh(); _mesh.owner = this; return _mesh; }
-				if (!ReferenceEquals(_mesh.owner, this)) {
-					Mesh copy = _mesh.Copy(); copy.name = _mesh.name + " Instance"; copy.owner = this; _mesh = copy;
-				}
-				return _mesh;
-			}
-			set { _mesh = value; }
-		}
 	}
 
 	public class Mesh : Object {
@@ -189,17 +153,8 @@ namespace UnityEngine {
 		Color[] _colors = new Color[0];
 		int[] _triangles = new int[0];
 		Bounds _bounds;
-		internal Object owner;
 
 		public Mesh() { name = ""; }
-
-		internal Mesh Copy() {
-			Mesh m = new Mesh();
-			m._vertices = (Vector3[])_vertices.Clone(); m._normals = (Vector3[])_normals.Clone();
-			m._uv = (Vector2[])_uv.Clone(); m._colors = (Color[])_colors.Clone();
-			m._triangles = (int[])_triangles.Clone(); m._bounds = _bounds;
-			return m;
-		}
 
 		public int vertexCount { get { return _vertices.Length; } }
 
@@ -269,7 +224,6 @@ namespace UnityEngine {
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { Copy(source, dest); }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { Copy(source, dest); }
 		static void Copy(Texture source, RenderTexture dest) {
-			if (dest == null) dest = RenderTexture.active;
 			if (source == null || dest == null || ReferenceEquals(source, dest)) return;
 			dest.CopyFrom(source);
 		}

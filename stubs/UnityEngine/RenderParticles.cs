@@ -10,26 +10,20 @@ namespace UnityEngine {
 			public float lifetime;
 			public float startLifetime;
 			public float size;
-			public float rotation;
-			public float angularVelocity;
 			public Color32 color;
 		}
 
 		public float startLifetime = 5f;
 		public float startSpeed = 5f;
 		public float startSize = 1f;
-		public float startRotation;
 		public Color startColor = Color.white;
-		public float startDelay;
 		public float emissionRate = 10f;
 		public bool enableEmission = true;
 		public float gravityModifier;
 		public float duration = 5f;
 		public bool loop = true;
 		public bool playOnAwake = true;
-		public float playbackSpeed = 1f;
 		public int maxParticles = 1000;
-		public ParticleSystemSimulationSpace simulationSpace = ParticleSystemSimulationSpace.Local;
 
 		bool _playing, _paused, _awakePending;
 		float _playTime, _emitCarry, _last = float.NaN;
@@ -58,7 +52,7 @@ namespace UnityEngine {
 			if (float.IsNaN(_last) || now < _last) { _last = now; return; }
 			float dt = now - _last;
 			_last = now;
-			if (dt > 0 && !_paused && gameObject != null && gameObject.activeInHierarchy) Advance(dt * playbackSpeed);
+			if (dt > 0 && !_paused && gameObject != null && gameObject.activeInHierarchy) Advance(dt);
 		}
 
 		void Advance(float dt) {
@@ -74,45 +68,32 @@ namespace UnityEngine {
 				if (p.lifetime <= 0) { _particles.RemoveAt(i); continue; }
 				p.velocity += gravity;
 				p.position += p.velocity * dt;
-				p.rotation += p.angularVelocity * dt;
 				_particles[i] = p;
 			}
 			if (!Playing) return;
 			_playTime += dt;
-			if (_playTime < startDelay) return;
-			if (!loop && _playTime - startDelay > duration) { Playing = false; return; }
+			if (!loop && _playTime > duration) { Playing = false; return; }
 			if (!enableEmission || emissionRate <= 0) return;
 			_emitCarry += emissionRate * dt;
 			int n = (int)_emitCarry;
 			_emitCarry -= n;
-			Emit(n);
+			EmitN(n);
 		}
 
 		void EmitOne(Vector3 pos, Vector3 vel, float size, float life, Color32 color) {
 			if (_particles.Count >= maxParticles) return;
 			Particle p = new Particle();
-			p.position = pos; p.velocity = vel; p.size = size; p.lifetime = life; p.startLifetime = life; p.color = color; p.rotation = startRotation;
+			p.position = pos; p.velocity = vel; p.size = size; p.lifetime = life; p.startLifetime = life; p.color = color;
 			_particles.Add(p);
 		}
 
-		Vector3 Origin { get { return simulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero; } }
-		Vector3 Forward { get { return simulationSpace == ParticleSystemSimulationSpace.World ? transform.forward : Vector3.forward; } }
-
 		public bool isPlaying { get { Catch(); return Playing && !_paused; } }
-		public bool isPaused { get { Catch(); return _paused; } }
-		public bool isStopped { get { Catch(); return !Playing && !_paused && _particles.Count == 0; } }
 		public int particleCount { get { Catch(); return _particles.Count; } }
-		public float time { get { Catch(); return loop ? _playTime % Math.Max(duration, 1e-6f) : Math.Min(_playTime, duration); } set { Catch(); _playTime = value; } }
-
-		public bool IsAlive() { return IsAlive(true); }
-		public bool IsAlive(bool withChildren) {
-			foreach (ParticleSystem s in Systems(withChildren)) { s.Catch(); if (s.Playing || s._particles.Count > 0) return true; }
-			return false;
-		}
 
 		IEnumerable<ParticleSystem> Systems(bool withChildren) {
-			if (!withChildren) { yield return this; yield break; }
-			foreach (ParticleSystem s in GetComponentsInChildren<ParticleSystem>()) yield return s;
+			yield return this;
+			if (!withChildren) yield break;
+			foreach (ParticleSystem s in GetComponentsInChildren<ParticleSystem>(true)) if (!ReferenceEquals(s, this)) yield return s;
 		}
 
 		public void Play() { Play(true); }
@@ -126,17 +107,12 @@ namespace UnityEngine {
 		public void Stop(bool withChildren) {
 			foreach (ParticleSystem s in Systems(withChildren)) { s.Catch(); s.Playing = false; s._paused = false; s._playTime = 0; }
 		}
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) {
-			foreach (ParticleSystem s in Systems(withChildren)) { s.Catch(); s._paused = true; }
-		}
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) {
 			foreach (ParticleSystem s in Systems(withChildren)) { s.Catch(); s._particles.Clear(); }
 		}
 		// Fast-forwards by t seconds from a fresh start, then leaves the system paused (Play resumes).
 		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
 		public void Simulate(float t, bool withChildren, bool restart) {
 			foreach (ParticleSystem s in Systems(withChildren)) {
 				s.Catch();
@@ -147,13 +123,10 @@ namespace UnityEngine {
 			}
 		}
 
-		public void Emit(int count) {
-			Catch();
-			for (int i = 0; i < count; i++) EmitOne(Origin, Forward * startSpeed, startSize, startLifetime, startColor);
-		}
-		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) {
-			Catch();
-			EmitOne(position, velocity, size, lifetime, color);
+		public void Emit(int count) { Catch(); EmitN(count); }
+		// Particles live in the system's local space, moving along its forward axis.
+		void EmitN(int count) {
+			for (int i = 0; i < count; i++) EmitOne(Vector3.zero, Vector3.forward * startSpeed, startSize, startLifetime, startColor);
 		}
 
 		public int GetParticles(Particle[] particles) {
@@ -168,6 +141,4 @@ namespace UnityEngine {
 			for (int i = 0; i < Math.Min(size, particles.Length); i++) if (particles[i].lifetime > 0) _particles.Add(particles[i]);
 		}
 	}
-
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
 }
