@@ -13,6 +13,7 @@ namespace GameHost {
 		private readonly List<Command> _commands = new List<Command>();
 		private readonly List<Gesture> _gestures = new List<Gesture>();
 		private int _next;
+		private float _start = -1f;
 
 		public float EndTime { get; private set; }
 
@@ -34,8 +35,10 @@ namespace GameHost {
 		}
 
 		/// Called before each frame: starts the commands whose time has come and moves the fingers.
+		/// Times count from the first call.
 		public void Feed(Runner runner) {
-			float now = runner.Time;
+			if (_start < 0f) _start = runner.Time;
+			float now = runner.Time - _start;
 			foreach (Gesture g in _gestures.ToArray()) {
 				if (now >= g.end) {
 					HostInput.Move(g.finger, g.to.x, g.to.y);

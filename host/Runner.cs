@@ -20,9 +20,10 @@ namespace GameHost {
 		public float Time { get { return frame * Engine.FrameStep; } }
 		private int frame;
 
-		/// Runs frames until the script's end and then until seconds have passed (or the game quits).
+		/// Plays the script for the given seconds from now (or until the game quits).
 		public void Play(InputScript script, float seconds) {
-			while (!Engine.QuitRequested && Time < seconds) {
+			float end = Time + seconds;
+			while (!Engine.QuitRequested && Time < end - 1e-4f) {
 				script.Feed(this);
 				Step();
 			}

@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable {
 		runner = Runner.Start(scene, 7, obb);
 	}
 
-	public void Dispose() {
+	public virtual void Dispose() {
 		Engine.Reset();
 		Engine.Log = Console.WriteLine;
 		try { Directory.Delete(Engine.DataFolder, true); } catch (IOException) { }

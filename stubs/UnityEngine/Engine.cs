@@ -136,6 +136,7 @@ namespace UnityEngine {
 			Exceptions.Clear();
 			Input.ResetInternal();
 			Physics.ResetInternal();
+			RenderAudioState.ResetInternal();
 		}
 
 		// one frame of 1/30 s real time
