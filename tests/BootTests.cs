@@ -1,8 +1,14 @@
 using System.Linq;
+using GameHost;
 using UnityEngine;
 using Xunit;
 
 public class BootTests : GameTest {
+	// A fresh data folder: the progress the game would read on its first start.
+	public BootTests() { ArProgress.Load(); }
+
+	bool AskedFor(string scene) { return log.Any(l => l.Contains("'" + scene + "'") && l.Contains("couldn't be loaded")); }
+
 	[Fact]
 	public void WithoutExpansionFileTheRefusedDownloadLeavesTheScreenWaiting() {
 		Start("ResumeChecker", obb: false);
@@ -16,5 +22,125 @@ public class BootTests : GameTest {
 		Assert.Contains(log, l => l.Contains("licence"));
 		Assert.Equal("ResumeChecker", Application.loadedLevelName);
 		Assert.Contains(GUI.DrawnThisFrame, d => d.Contains("Start Download"));
+	}
+
+	// J1
+	[Fact]
+	public void FirstRunSavesTheStarterModulesAndPlaysTheIntro() {
+		Start("ResumeChecker");
+		runner.Run(0.5f);
+
+		Assert.Equal("IntroCutscene", Application.loadedLevelName);
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArLoadout.Load();
+		Assert.Equal(new[] { "EZ Kill Blaster", "My First Slasher", null, null }, ArWhiteBoard.loadout.Select(m => m == null ? null : m.name));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ASavedCheckpointResumesTheRunThroughTheLoadingScreen() {
+		ArProgress.playedTutorial = true;
+		ArWhiteBoard.session = new Session();
+		ArWhiteBoard.session.depth = 6;
+		ArCheckpoint.Save();
+		ArWhiteBoard.session = new Session();
+
+		Start("ResumeChecker");
+		runner.Run(0.5f);
+
+		Assert.Equal("LoadingScene", Application.loadedLevelName);
+		Assert.True(AskedFor("GameplayScene"));
+		Assert.Equal(6, ArWhiteBoard.session.depth);
+		Assert.False(PlayerPrefs.HasKey(ArCheckpoint.CHECKPOINT_KEY));
+	}
+
+	[Fact]
+	public void AfterTheTutorialWithNoCheckpointTheMenuLoads() {
+		ArProgress.playedTutorial = true;
+		Start("ResumeChecker");
+		runner.Run(0.5f);
+
+		Assert.True(AskedFor("MainMenuScene"));
+		Assert.False(AskedFor("GameplayScene"));
+	}
+
+	// J2: the bar follows the load; once it has faded a tap activates the level
+	[Fact]
+	public void TierLoadingScreenFillsTheBarAndATapActivatesTheLevel() {
+		Start("EndingCutscene");
+		ArApplication.LoadLevel("IntroCutscene", "CpuLoadingScene");
+		runner.Step();
+		Assert.Equal("CpuLoadingScene", Application.loadedLevelName);
+		UISlider bar = Object.FindObjectOfType<UISlider>();
+
+		float last = 0f;
+		for (int i = 0; i < 4; i++) {
+			runner.Step();
+			Assert.True(bar.sliderValue >= last);
+			last = bar.sliderValue;
+		}
+		Assert.Equal(1f, bar.sliderValue);
+		runner.Run(2f);
+		Assert.Equal("CpuLoadingScene", Application.loadedLevelName);
+		Assert.Equal(1f, GameObject.Find("Loading Bar/Tap Label").GetComponent<UILabel>().alpha);
+
+		runner.Tap(480, 320);
+		runner.Step();
+		Assert.Equal("IntroCutscene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ATapBeforeTheBarHasFadedDoesNotActivate() {
+		Start("EndingCutscene");
+		ArApplication.LoadLevel("IntroCutscene", "SunsetLoadingScene");
+		runner.Step();
+		runner.Run(0.2f);
+		runner.Tap(480, 320);
+		runner.Run(2f);
+
+		Assert.Equal("SunsetLoadingScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ThePlainLoadingScreenActivatesTheLevelByItself() {
+		Start("EndingCutscene");
+		ArApplication.LoadLevel("IntroCutscene");
+		runner.Run(0.5f);
+
+		Assert.Equal("IntroCutscene", Application.loadedLevelName);
+	}
+
+	// J3: each scene ends on its trigger, the transition changes scene, then the loading screen
+	[Fact]
+	public void IntroPlaysItsScenesThenLoadsTheTutorial() {
+		Start("IntroCutscene");
+		runner.Run(1f);
+		Assert.NotNull(GameObject.Find("Scene 1"));
+		runner.Run(4.5f);
+		Assert.NotNull(GameObject.Find("Scene 2"));
+		Assert.Null(GameObject.Find("Scene 1"));
+		runner.Run(9f);
+
+		Assert.Equal("LoadingScene", Application.loadedLevelName);
+		Assert.True(AskedFor("TutorialScene"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheFirstTapOnlyWarnsAndTheSecondSkips() {
+		Start("EndingCutscene");
+		runner.Run(0.5f);
+		runner.Tap(480, 320);
+		runner.Run(1f);
+		Assert.NotNull(GameObject.Find("Scene 1"));
+
+		runner.Tap(480, 320);
+		runner.Run(1f);
+		Assert.NotNull(GameObject.Find("Scene 2"));
+		runner.Tap(480, 320);
+		runner.Run(1f);
+
+		Assert.Equal("LoadingScene", Application.loadedLevelName);
+		Assert.True(AskedFor("ResultsScene"));
 	}
 }

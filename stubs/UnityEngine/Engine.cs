@@ -119,6 +119,10 @@ namespace UnityEngine {
 		}
 
 		public static void Reset() {
+			// the world ends as when the player quits (OnDisable, OnDestroy), so the game's static
+			// events let go of its objects
+			foreach (GameObject go in objects.ToArray())
+				if (!go.destroyed && go.transform.parent == null) Guard(go.DestroyNow);
 			foreach (GameObject go in objects.ToArray()) {
 				foreach (Component c in go.components) c.destroyed = true;
 				go.destroyed = true;
