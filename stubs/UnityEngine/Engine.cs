@@ -133,7 +133,7 @@ namespace UnityEngine {
 			loadRequested = false; loadName = null; loadOp = null;
 			Application.levelName = ""; Application.levelIndex = -1;
 			Time.scale = 1f; Time.dt = Time.unscaledDt = 0f; Time.gameTime = Time.fixedGameTime = Time.realTime = Time.levelLoadTime = 0;
-			Time.fixedStep = 0.02f; Time.frames = 0; Time.inFixed = false;
+			Time.fixedStep = 0.02f; Time.inFixed = false;
 			QuitRequested = false;
 			Random.seed = Random.lastSeed;
 			PlayerPrefs.Forget();
