@@ -683,7 +683,8 @@ public class ArResultsStateManager : MonoBehaviour {
 	}
 	
 	ArPromise RaidLoot5Exit () {
-		_rLoot.ForceComplete(_rLoot.tweenALPHA[5]);
+		if (_rLoot.tweenALPHA[5] != null)
+			_rLoot.ForceComplete(_rLoot.tweenALPHA[5]);
 		return null;
 	}
 	
