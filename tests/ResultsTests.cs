@@ -91,15 +91,49 @@ public class ResultsTests : GameTest {
 		Assert.True((bool)body["victory"]);
 	}
 
+	/// An enemy prefab as the gameplay scene holds one: controller, gun body and hover legs with
+	/// their bones, clips and the legs' thruster particles.
+	static ArEnemyController EnemyPrefab(string resultsName) {
+		GameObject body = new GameObject(resultsName + " Body");
+		body.AddComponent<CapsuleCollider>();
+		SmoothMoves.BoneAnimation bodyBones = body.AddComponent<SmoothMoves.BoneAnimation>();
+		bodyBones.AddClip("Idle", 1f, true);
+		bodyBones.AddBone("DeliveryAnchor");
+		body.AddComponent<ArBoneAnimation>();
+		body.AddComponent<ArGunBody>();
+		GameObject legs = new GameObject(resultsName + " Legs");
+		legs.AddComponent<CapsuleCollider>();
+		SmoothMoves.BoneAnimation legBones = legs.AddComponent<SmoothMoves.BoneAnimation>();
+		legBones.AddClip("Idle", 1f, true);
+		legBones.AddBone("BodyAnchor");
+		legs.AddComponent<ArBoneAnimation>();
+		new GameObject("Thruster").AddComponent<ParticleSystem>().transform.parent = legs.transform;
+		legs.AddComponent<ArHoverLegs>();
+		GameObject enemy = new GameObject(resultsName);
+		enemy.AddComponent<CapsuleCollider>();
+		ArEnemyController controller = enemy.AddComponent<ArEnemyController>();
+		controller.resultsName = resultsName;
+		controller.bodyPrefab = Engine.MakePrefab(body).GetComponent<ArEnemyBody>();
+		controller.legsPrefab = Engine.MakePrefab(legs).GetComponent<ArEnemyLegs>();
+		Engine.MakePrefab(enemy);
+		return controller;
+	}
+
 	[Fact]
 	public void LostCampaignRunTakesTheDeathPenaltyAsTapsSkipTheReveal() {
 		FinishedRun(false, false, 250, 1000);
-
 		Start("ResultsScene");
+		// the prefabs of the run's enemies outlive its scene, as prefabs do
+		Engine.Build(() => {
+			SessionStatics.enemyFavorDict.Add(1, new SessionStatics.EnemyDefinition(EnemyPrefab("Hoverer"), null, 20f));
+			SessionStatics.enemyFavorDict.Add(2, new SessionStatics.EnemyDefinition(EnemyPrefab("Gunner"), null, 35f));
+		});
 		TapThrough(12);
 
 		Assert.Equal("LOOT LOST", Text("CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Label"));
-		Assert.Equal("NONE", Text("CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Name"));
+		// the enemy that dealt the most damage, shown in the holder
+		Assert.Equal("GUNNER", Text("CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Name"));
+		Assert.NotNull(GameObject.Find(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Holder/Gunner(Clone)"));
 		Assert.Null(GameObject.Find(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/1 Combo Bonus"));
 		// a quarter of the 250 found, truncated, is lost: 1000 + 250 - 62
 		Assert.Equal("62", Text("CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/3 Death Penalty/Bonus Value 3"));
