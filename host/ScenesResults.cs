@@ -64,7 +64,7 @@ namespace GameHost {
 			lootObj.fireworks = new ArParticles[6];
 			for (int i = 0; i < 6; i++) {
 				bool plugin = i >= 4;
-				GameObject slot = UI(plugin ? "Loot Plugin " + (i - 3) : "Loot " + (i + 1), lootGrid, Vector3.zero, ui);
+				GameObject slot = UI(plugin ? "Loot Plugin " + (i - 3) : "Loot " + (i + 1), lootGrid, new Vector3(100f * i, 0f, 0f), ui);
 				Holder(slot, ArEquipmentHolder.Source.LOADOUT, plugin ? ArEquipment.EquipmentType.PLUGIN : ArEquipment.EquipmentType.MODULE, plugin ? i - 4 : i);
 				GameObject firework = UI("Firework", slot, Vector3.zero, ui);
 				firework.AddComponent<ParticleSystem>().startLifetime = 0.4f;
@@ -88,7 +88,7 @@ namespace GameHost {
 			bonusObj.tweenALPHA = new TweenAlpha[6];
 			bonusObj.lerpValue = new UILabel[3];
 			for (int i = 0; i < 3; i++) {
-				GameObject bonus = UI(bonusNames[i], bonuses, Vector3.zero, ui);
+				GameObject bonus = UI(bonusNames[i], bonuses, new Vector3(0f, -30f * i, 0f), ui);
 				bonusObj.tweenPOS[i] = Slide(bonus.transform);
 				bonusObj.tweenALPHA[2 * i] = Fade(Label("Bonus Label " + (i + 1), bonus, Vector3.zero, ui, bonusTitles[i]));
 				UILabel value = Label("Bonus Value " + (i + 1), bonus, new Vector3(200f, 0f, 0f), ui, "");

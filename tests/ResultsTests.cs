@@ -44,6 +44,8 @@ public class ResultsTests : GameTest {
 		ArWhiteBoard.loadout[1] = brought;
 		session.favoriteModule = found.ToConfig();
 
+		Assert.NotNull(ArData.Load<Session>(ArCheckpoint.CHECKPOINT_KEY));
+
 		Start("ResultsScene");
 		runner.Run(20f);
 
@@ -62,6 +64,7 @@ public class ResultsTests : GameTest {
 		Assert.Equal("1660", Text("CAMPAIGN OBJECTS/SCRAP (Left Anchor)/TOTAL/Scrap Total Value"));
 		Assert.Equal(1660, ArProgress.globalScrap);
 		Assert.Null(ArData.Load<Session>(ArCheckpoint.CHECKPOINT_KEY));
+		Assert.True(GameObject.Find("Results Music/VictorySong").GetComponent<AudioSource>().isPlaying);
 
 		runner.Click(Root + "ToShip (Button)");
 		runner.Run(0.2f);
@@ -74,6 +77,10 @@ public class ResultsTests : GameTest {
 	public void MetricsPostTheSessionAsJsonToTheServer() {
 		Session session = FinishedRun(true, false, 55, 0);
 		session.enemiesBeaten = 9;
+		ArModule favourite = ArModuleGen.GenerateModule(2, ArEquipment.Rarity.UNCOMMON);
+		session.weaponFavor[favourite.id] = 2.5f;
+		session.favoriteCount = 2.5f;
+		session.favoriteModule = favourite.ToConfig();
 
 		Start("ResultsScene");
 		runner.Run(0.2f);
@@ -89,6 +96,8 @@ public class ResultsTests : GameTest {
 		Assert.Equal(55, (int)body["currentScrap"]);
 		Assert.Equal(9, (int)body["enemiesBeaten"]);
 		Assert.True((bool)body["victory"]);
+		Assert.Equal(favourite.name, (string)body["favoriteModule"]["name"]);
+		Assert.Equal(2.5, (double)body["weaponFavor"][favourite.id.ToString()]);
 	}
 
 	/// An enemy prefab as the gameplay scene holds one: controller, gun body and hover legs with
@@ -161,5 +170,17 @@ public class ResultsTests : GameTest {
 		Assert.Same(treasure, GameObject.Find(Root + "RAID OBJECTS/TREASURE (Left Anchor)/SUCCESS/Treasure").GetComponent<ArEquipmentHolder>().equipment);
 		Assert.Empty(Engine.Exceptions);
 		Assert.False(GameObject.Find(Root + "global_collider").GetComponent<Collider>().enabled);
+	}
+
+	[Fact]
+	public void LostRaidBanksNothing() {
+		FinishedRun(false, true, 300, 1000);
+
+		Start("ResultsScene");
+		runner.Run(10f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(GameObject.Find(Root + "global_collider").GetComponent<Collider>().enabled);
+		Assert.Equal(1000, ArProgress.globalScrap);
 	}
 }
