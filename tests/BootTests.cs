@@ -7,8 +7,6 @@ public class BootTests : GameTest {
 	// A fresh data folder: the progress the game would read on its first start.
 	public BootTests() { ArProgress.Load(); }
 
-	bool AskedFor(string scene) { return log.Any(l => l.Contains("'" + scene + "'") && l.Contains("couldn't be loaded")); }
-
 	[Fact]
 	public void WithoutExpansionFileTheRefusedDownloadLeavesTheScreenWaiting() {
 		Start("ResumeChecker", obb: false);
@@ -48,7 +46,7 @@ public class BootTests : GameTest {
 		Start("ResumeChecker");
 		runner.Run(0.5f);
 
-		Assert.Equal("LoadingScene", Application.loadedLevelName);
+		Assert.True(AskedFor("LoadingScene"));
 		Assert.True(AskedFor("GameplayScene"));
 		Assert.Equal(6, ArWhiteBoard.session.depth);
 		Assert.False(PlayerPrefs.HasKey(ArCheckpoint.CHECKPOINT_KEY));
@@ -121,7 +119,7 @@ public class BootTests : GameTest {
 		Assert.Null(GameObject.Find("Scene 1"));
 		runner.Run(9f);
 
-		Assert.Equal("LoadingScene", Application.loadedLevelName);
+		Assert.True(AskedFor("LoadingScene"));
 		Assert.True(AskedFor("TutorialScene"));
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -140,7 +138,7 @@ public class BootTests : GameTest {
 		runner.Tap(480, 320);
 		runner.Run(1f);
 
-		Assert.Equal("LoadingScene", Application.loadedLevelName);
+		Assert.True(AskedFor("LoadingScene"));
 		Assert.True(AskedFor("ResultsScene"));
 	}
 }

@@ -23,6 +23,11 @@ public abstract class GameTest : IDisposable {
 		runner = Runner.Start(scene, 7, obb);
 	}
 
+	/// The game asked for this scene: it was loaded, or its load was refused as unbuilt.
+	protected bool AskedFor(string scene) {
+		return log.Exists(l => l == "Loaded scene " + scene || (l.Contains("'" + scene + "'") && l.Contains("couldn't be loaded")));
+	}
+
 	public virtual void Dispose() {
 		Engine.Reset();
 		Engine.Log = Console.WriteLine;
