@@ -106,7 +106,7 @@ namespace UnityEngine {
 				foreach (object o in l) nl.Add(CloneValue(o, map, false));
 				return nl;
 			}
-			if (t.IsSerializable && !t.Namespace.StartsWith("System") && !(v is IEnumerable)) {
+			if (t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System")) && !(v is IEnumerable)) {
 				object copy = CloneMethod.Invoke(v, null);
 				map[v] = copy;
 				for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)

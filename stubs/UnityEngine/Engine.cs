@@ -119,6 +119,10 @@ namespace UnityEngine {
 		}
 
 		public static void Reset() {
+			// the old world ends as play mode does: OnDisable/OnDestroy run, so handlers the game
+			// added to static events are taken off again
+			foreach (GameObject go in objects.ToArray())
+				if (!go.destroyed && go.transform.parent == null) { try { go.DestroyNow(); } catch (Exception e) { Log("Reset: " + e.Message); } }
 			foreach (GameObject go in objects.ToArray()) {
 				foreach (Component c in go.components) c.destroyed = true;
 				go.destroyed = true;
