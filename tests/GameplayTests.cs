@@ -1,26 +1,168 @@
-using System;
 using System.Linq;
 using GameHost;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-public class GameplayScratch : GameTest {
-	readonly ITestOutputHelper output;
-	public GameplayScratch(ITestOutputHelper output) { this.output = output; }
-
-	[Fact]
-	public void Explore() {
-		for (int seed = 1; seed < 12; seed++) {
-			Engine.Reset();
-			ArWhiteBoard.session = new Session();
-			runner = Runner.Start("GameplayScene", seed);
-			runner.Run(1f);
-			ArFloorManager fm = ArManagerReferences.floorManager;
-			string doors = string.Join(",", fm.doors.Where(d => d.gameObject.activeSelf).Select(d => d.dir + "@" + Dump.ScreenPointOf(PathOf(d.transform))));
-			output.WriteLine("seed " + seed + " start (" + fm.currRoom.floorX + "," + fm.currRoom.floorY + ") doors " + doors + " exc " + string.Join("|", Engine.Exceptions.Select(e => e.ToString().Substring(0, Math.Min(600, e.ToString().Length)))));
-		}
+public class GameplayTests : GameTest {
+	/// A run as the menu starts it: a fresh session at depth, the saved (here: starter) loadout.
+	void StartRun(int depth, int seed) {
+		ArWhiteBoard.session = new Session();
+		ArWhiteBoard.session.depth = depth;
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArWhiteBoard.plugins = new ArPlugin[2];
+		runner = Runner.Start("GameplayScene", seed);
+		runner.Run(1f);
 	}
 
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
+
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	// J13
+	[Theory]
+	[InlineData(1, "Sunset Falls, Floor 1")]
+	[InlineData(5, "Sunset Falls, Floor 5")]
+	[InlineData(6, "Glitch-light District, Floor 1")]
+	public void AFloorIsGeneratedAndItsStartingRoomEntered(int depth, string floorName) {
+		StartRun(depth, 4);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(depth, Floor.floor.depth);
+		Assert.Same(Floor.floor.startingRoom, Floor.currRoom);
+		Assert.NotNull(Floor.currRoom.gameRoom);
+		Assert.Equal(floorName, Label("HUD/Gameplay HUD/Floor Indicator/Floor Indicator (Label)"));
+	}
+
+	[Theory]
+	[InlineData(5, true)]
+	[InlineData(6, false)]
+	public void TheFarthestLeafIsTheBossRoomOnEveryFifthFloorElseASuperMiniboss(int depth, bool boss) {
+		StartRun(depth, 4);
+
+		ArRoomData[] rooms = AllRooms();
+		ArRoomData last = rooms.Single(r => r.teleporter);
+		Assert.Equal(boss, last.boss);
+		Assert.Equal(!boss, last.superMiniboss);
+		Assert.Equal(rooms.Where(r => r.getNumConnections() == 1 && r != Floor.floor.startingRoom).Max(r => r.weight), last.weight);
+		Assert.Contains(rooms, r => r.special);
+		Assert.All(rooms, r => Assert.True(r.floorX >= 0 && r.floorX < 10 && r.floorY >= 0 && r.floorY < 8));
+	}
+
+	static ArRoomData[] AllRooms() {
+		System.Collections.Generic.List<ArRoomData> rooms = new System.Collections.Generic.List<ArRoomData>();
+		Floor.floor.ApplyToRooms(rooms.Add);
+		return rooms.ToArray();
+	}
+
+	// J14
+	[Fact]
+	public void TappingAnOpenDoorWalksThroughToTheNextRoom() {
+		StartRun(1, 1);
+		ArRoomData start = Floor.currRoom;
+		ArGameDoor door = Floor.doors.Single(d => d.gameObject.activeSelf);
+		Assert.True(door.open);
+
+		runner.Click("Door(Clone)");
+		runner.Run(0.3f);
+		Assert.True(ArManagerReferences.hudManager.transitionAnimation.IsPlaying);
+		runner.Run(2f);
+
+		ArRoomData next = start.doors[(int)door.dir].rooms[(int)door.dir];
+		Assert.Empty(Engine.Exceptions);
+		Assert.Same(next, Floor.currRoom);
+		Assert.NotNull(next.gameRoom);
+		Assert.True(start.visited);
+		Assert.Equal(2, Floor.exploredRooms.Count);
+		Assert.Equal(2, Floor.exploredWidth * Floor.exploredHeight);
+		Assert.Equal(2, GameObject.Find("HUD/Gameplay HUD/Minimap Anchor").GetComponentsInChildren<ArMinimapScript>().Length);
+	}
+
+	[Fact]
+	public void TheMapButtonOpensTheMapAndPausesAndResumeClosesIt() {
+		StartRun(1, 1);
+
+		runner.Click("HUD/Gameplay HUD/Map Button");
+		Assert.NotNull(GameObject.Find("HUD/Map HUD"));
+		Assert.Null(GameObject.Find("HUD/Gameplay HUD"));
+		Assert.Equal(0f, Time.timeScale);
+
+		runner.Click("HUD/Map HUD/Resume Button");
+		Assert.NotNull(GameObject.Find("HUD/Gameplay HUD"));
+		Assert.Null(GameObject.Find("HUD/Map HUD"));
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	// J24
+	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
+
+	[Fact]
+	public void ReturnToShipAsksAndThenLoadsTheMainMenuThroughTheLoadingScene() {
+		StartRun(1, 1);
+
+		HostInput.PressKey(KeyCode.Escape);	// opens the map
+		runner.Run(0.2f);
+		HostInput.PressKey(KeyCode.Escape);	// asks
+		runner.Run(0.2f);
+		Assert.Equal("Would you like to return to the Ship?", Label("HUD/Popups/Generic Pieces/Popup Text"));
+		Assert.True(ArManagerReferences.pauseManager.paused);
+
+		runner.Click(Buttons + "/Popup Button(Clone)");	// Yes
+		runner.Run(0.2f);
+
+		Assert.Equal("MainMenuScene", ArWhiteBoard.levelToLoad);
+		Assert.Contains(log, l => l.Contains("'LoadingScene'"));
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void DecliningClosesThePopupAndTheMapKeepsTheGamePaused() {
+		StartRun(1, 1);
+
+		runner.Click("HUD/Gameplay HUD/Map Button");
+		runner.Click("HUD/Map HUD/Return To Ship Button");
+		Transform no = GameObject.Find(Buttons).transform.GetChild(1);
+		Assert.Equal("No", no.Find("Label").GetComponent<UILabel>().text);
+		Vector3 at = Dump.CameraFor(no.gameObject).WorldToScreenPoint(no.GetComponent<Collider>().bounds.center);
+		runner.Tap(at.x, at.y);
+		runner.Run(0.2f);
+
+		Assert.Null(GameObject.Find("HUD/Popups/Generic Pieces"));
+		Assert.Equal(0f, Time.timeScale);
+		runner.Click("HUD/Map HUD/Resume Button");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("GameplayScene", Application.loadedLevelName);
+	}
+
+	// J25
+	[Fact]
+	public void PausingTheAppSavesTheRunAndTheNextBootResumesIt() {
+		ArProgress.playedTutorial = true;
+		StartRun(6, 1);
+		ArWhiteBoard.session.currentScrap = 42;
+
+		Engine.Pause(true);
+		Engine.Reset();
+		ArWhiteBoard.session = new Session();
+		ArWhiteBoard.loadout = new ArModule[4];
+		runner = Runner.Start("ResumeChecker", 1);
+		runner.Run(0.2f);
+
+		Assert.Equal(6, ArWhiteBoard.session.depth);
+		Assert.Equal(42, ArWhiteBoard.session.currentScrap);
+		Assert.Equal("EZ Kill Blaster", ArWhiteBoard.loadout[0].name);
+		Assert.Equal("GameplayScene", ArWhiteBoard.levelToLoad);
+		Assert.Contains(log, l => l.Contains("'LoadingScene'"));
+		Assert.False(ArCheckpoint.Load());
+	}
+
+	[Fact]
+	public void QuittingTheAppSavesTheCheckpointToo() {
+		StartRun(1, 1);
+		ArWhiteBoard.session.depth = 3;
+
+		Engine.Quit();
+
+		Assert.True(ArCheckpoint.Load());
+		Assert.Equal(3, ArWhiteBoard.session.depth);
+	}
 }
