@@ -9,7 +9,7 @@ namespace GameHost {
 		public static int Main(string[] args) {
 			string scene = "ResumeChecker", inputFile = null;
 			float seconds = float.PositiveInfinity;
-			int seed = 1;
+			int seed = 1, depth = 0;
 			bool obb = true;
 			for (int i = 0; i < args.Length; i++) {
 				switch (args[i]) {
@@ -18,13 +18,16 @@ namespace GameHost {
 					case "--seconds": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
 					case "--seed": seed = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
 					case "--no-obb": obb = false; break;
+					case "--depth": depth = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
 					default:
-						Console.Error.WriteLine("usage: Host [--scene NAME] [--input FILE] [--seconds T] [--seed N] [--no-obb]");
+						Console.Error.WriteLine("usage: Host [--scene NAME] [--input FILE] [--seconds T] [--seed N] [--no-obb] [--depth N]");
 						return 2;
 				}
 			}
 			InputScript script = inputFile != null ? InputScript.Load(inputFile) : new InputScript();
 			if (float.IsPositiveInfinity(seconds) && inputFile != null) seconds = script.EndTime + 1f;
+			// the floor a run starts on, as the menu's tier choice sets it
+			if (depth > 0) ArWhiteBoard.session.depth = depth;
 			Runner runner = Runner.Start(scene, seed, obb);
 			runner.Play(script, seconds);
 			return 0;

@@ -26,12 +26,13 @@ namespace GameHost {
 		// ---------------------------------------------------------------- run set-up
 
 		/// The menu starts a run with the saved loadout; the first boot saves the two starter
-		/// modules (ArResumeChecker.GiveStartingWeapons). Started here without either, the player
-		/// gets those two, as that boot would have given them.
+		/// modules (ArResumeChecker.GiveStartingWeapons). Started here without either, they are
+		/// saved as that boot would have, and ArLoadout.Start loads them (uses and cooldown reset).
 		public static void StartingLoadout() {
 			if (ArLoadout.GetModuleCount() > 0 || PlayerPrefs.HasKey(ArLoadout.LOADOUT_KEY)) return;
 			MethodInfo give = typeof(ArResumeChecker).GetMethod("GiveStartingWeapons", BindingFlags.NonPublic | BindingFlags.Instance);
 			give.Invoke(System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ArResumeChecker)), null);
+			Array.Clear(ArWhiteBoard.loadout, 0, ArWhiteBoard.loadout.Length);
 		}
 
 		// ---------------------------------------------------------------- managers
@@ -55,16 +56,60 @@ namespace GameHost {
 			return go;
 		}
 
+		/// Every delivery the attacker spawns (bullets fly and vanish on a hit, the rest are short
+		/// areas), and one particle placeholder for every particle slot.
 		public static ArAttackPrefabs AttackPrefabs(GameObject holder) {
 			ArAttackPrefabs p = holder.AddComponent<ArAttackPrefabs>();
 			Filled(p);
+			Transform particles = Particles("Delivery Particles").transform;
+			foreach (FieldInfo f in typeof(ArAttackPrefabs).GetFields()) {
+				if (f.FieldType == typeof(ArAttackDelivery)) {
+					bool bullet = f.Name == "bulletDeliveryPrefab" || f.Name == "enemyBulletPrefab";
+					f.SetValue(p, bullet ? DeliveryPrefab(f.Name, 60f, 0.8f, 1f, true) : DeliveryPrefab(f.Name, 0f, 0.4f, 3f, false));
+				} else if (f.FieldType == typeof(Transform)) {
+					f.SetValue(p, particles);
+				} else if (f.FieldType == typeof(ArAttackPrefabs.ModifierParticlePrefabs)) {
+					ArAttackPrefabs.ModifierParticlePrefabs levels = (ArAttackPrefabs.ModifierParticlePrefabs)f.GetValue(p);
+					levels.level1 = levels.level2 = levels.level3 = levels.level4 = particles;
+				}
+			}
+			GameObject arc = new GameObject("Lightning Arc");
+			arc.AddComponent<LineRenderer>();
+			arc.AddComponent<ArLightningRenderer>();
+			p.lightningArcPrefab = Engine.MakePrefab(arc);
 			return p;
+		}
+
+		/// A delivery: trigger sphere with a kinematic body, its rig (clip 0 and the delivery
+		/// bones), moving at speed for lifeTime.
+		public static ArAttackDelivery DeliveryPrefab(string name, float speed, float lifeTime, float radius, bool destroyOnCollision) {
+			GameObject go = new GameObject(name);
+			go.AddComponent<ArPosition>();
+			SphereCollider sphere = go.AddComponent<SphereCollider>();
+			sphere.isTrigger = true;
+			sphere.radius = radius;
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			body.useGravity = false;
+			BoneAnimation rig = go.AddComponent<BoneAnimation>();
+			rig.AddClip("Delivery", lifeTime, false);
+			rig.AddBone(ArTypes.SmoothMoves.Bones.Attacks.DELIVERY_ANIMATION);
+			rig.AddBone(ArTypes.SmoothMoves.Bones.Attacks.DELIVERY_ANIMATION_B);
+			rig.AddBone(ArTypes.SmoothMoves.Bones.Attacks.PARTICLE_ANCHOR);
+			go.AddComponent<ArBoneAnimation>();
+			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			ArAttackDelivery d = go.AddComponent<ArAttackDelivery>();
+			d.speed = speed;
+			d.lifeTime = lifeTime;
+			d.destroyOnCollision = destroyOnCollision;
+			Engine.MakePrefab(go);
+			return d;
 		}
 
 		/// Enemy pools per floor and the difficulty budgets, 15 floors each.
 		public static ArCombatPrefabs CombatPrefabs(GameObject holder) {
 			ArCombatPrefabs p = holder.AddComponent<ArCombatPrefabs>();
-			GameObject[] enemies = new GameObject[0];
+			GameObject[] enemies = EnemyPrefabs();
 			foreach (FieldInfo f in typeof(ArCombatPrefabs).GetFields())
 				if (f.FieldType == typeof(GameObject[])) f.SetValue(p, enemies);
 			p.easyDifficultyPoints = Fill(15, 3);
@@ -76,6 +121,8 @@ namespace GameHost {
 
 		public static ArItemDropPrefabs ItemDropPrefabs(GameObject holder) {
 			ArItemDropPrefabs p = holder.AddComponent<ArItemDropPrefabs>();
+			p.scrapDrop = ScrapPrefab();
+			p.healthDrop = HealthPrefab();
 			return p;
 		}
 
@@ -83,13 +130,14 @@ namespace GameHost {
 			ArMiscPrefabs p = holder.AddComponent<ArMiscPrefabs>();
 			p.errorCrossPrefab = Pooled(Sprite("ErrorCross"));
 			p.errorClockPrefab = Pooled(Sprite("ErrorClock"));
-			p.shadowPrefab = Pooled(new GameObject("Shadow"));
+			p.shadowPrefab = Pooled(Sprite("Shadow"));
 			p.deathParticlePrefab = Particles("DeathParticles");
 			p.deathstructibleParticlePrefab = Particles("DeathstructibleParticles");
 			p.bossDeathParticlePrefab = Particles("BossDeathParticles");
 			p.playerDeathParticlePrefab = Particles("PlayerDeathParticles");
 			p.healingParticlePrefab = Particles("HealingParticles");
 			p.laserNode = Pooled(new GameObject("LaserNode"));
+			p.healthRingPrefab = HealthRingPrefab();
 			return p;
 		}
 
@@ -157,6 +205,8 @@ namespace GameHost {
 			Button("Return To Ship Button", mapHud, new Vector3(300f, -250f, 0f)).AddComponent<ArMainMenuButton>();
 			mapHud.SetActive(false);
 			maximapPieces.SetActive(false);
+
+			Ui("Ring Health Panel", root).tag = "RingHealthPanel";
 
 			GameObject raidUi = Ui("Raid UI", root);
 			Ui("Rounds MinMax", raidUi).AddComponent<UILabel>();
@@ -357,8 +407,8 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- player
 
-		/// The player object: tag "Player", ArPlayerController with its gameplay controls,
-		/// ArCharacter, ArAttacker, the bone rig with the player's clips and bones.
+		/// The player object: tag "Player", ArPlayerController with its gameplay controls and combo
+		/// tracker, ArCharacter, ArAttacker, the bone rig with the player's clips and bones.
 		public static GameObject Player() {
 			GameObject go = new GameObject("Player");
 			go.tag = "Player";
@@ -383,6 +433,7 @@ namespace GameHost {
 			go.AddComponent<MeshRenderer>();
 			go.AddComponent<ArPlayerController>();
 			go.AddComponent<ArGameplayControls>();
+			go.AddComponent<ArComboTracker>();
 			return go;
 		}
 
@@ -536,6 +587,106 @@ namespace GameHost {
 			ArTintableBones t = go.AddComponent<ArTintableBones>();
 			t.tintBoneNames = new string[0];
 			return t;
+		}
+
+		// ---------------------------------------------------------------- enemies and pickups
+
+		/// The enemy pool every floor draws from: a gun turret (gun body on turret legs).
+		public static GameObject[] EnemyPrefabs() {
+			return new[] { EnemyPrefab("Gun Turret", EnemyPart<ArGunBody>("Gun Body", true), EnemyPart<ArTurretLegs>("Turret Legs", false)) };
+		}
+
+		/// An enemy: ArEnemyController with its body and legs prefabs, ArCharacter, ArShadow and
+		/// ArPopulatable, on the enemy layer.
+		public static GameObject EnemyPrefab(string name, ArEnemyBody body, ArEnemyLegs legs) {
+			GameObject go = new GameObject(name);
+			go.layer = ArTypes.Layers.ENEMY;
+			go.AddComponent<ArPosition>();
+			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.center = new Vector3(0f, 2f, 0f);
+			go.AddComponent<ArCharacter>().health = 100f;
+			go.AddComponent<ArShadow>();
+			ArPopulatable pop = go.AddComponent<ArPopulatable>();
+			pop.difficultyValue = 2;
+			pop.minSpawnNumber = 1;
+			pop.maxSpawnNumber = 3;
+			pop.rangeValue = ArPopulatable.RangeValue.MID;
+			ArEnemyController enemy = go.AddComponent<ArEnemyController>();
+			enemy.resultsName = name;
+			enemy.health = ArEnemyHealth.VERY_WEAK;
+			enemy.bodyPrefab = body;
+			enemy.legsPrefab = legs;
+			enemy.coolDown = 3f;
+			enemy.damage = 10f;
+			return Engine.MakePrefab(go);
+		}
+
+		/// An enemy body or legs rig: clips in ArTypes...Enemy order (the attack clip raises
+		/// "AttackTag"), the bones the code asks for.
+		public static T EnemyPart<T>(string name, bool body) where T : Component {
+			GameObject go = new GameObject(name);
+			go.layer = ArTypes.Layers.ENEMY;
+			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.radius = 1.5f;
+			capsule.height = 4f;
+			capsule.center = new Vector3(0f, 2f, 0f);
+			BoneAnimation rig = go.AddComponent<BoneAnimation>();
+			rig.AddClip("Idle", 1f, true);
+			rig.AddClip("Hurt", 0.3f, false);
+			rig.AddClip("Attack", 0.5f, false, (0.25f, ArTypes.SmoothMoves.TriggerTags.Enemy.ATTACK_TAG));
+			rig.AddClip("InAir", 0.5f, true);
+			rig.AddClip("Dead", 0.5f, false);
+			rig.AddClip("Reverse", 0.5f, false);
+			rig.AddClip("MoveUp", 0.5f, false);
+			if (body) {
+				rig.AddBone(ArTypes.SmoothMoves.Bones.Enemy.DELIVERY_ANCHOR).localPosition = new Vector3(0f, 2f, 0f);
+				rig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
+				go.AddComponent<ArAttacker>();
+			} else {
+				rig.AddBone(ArTypes.SmoothMoves.Bones.Enemy.BODY_ANCHOR).localPosition = new Vector3(0f, 1f, 0f);
+			}
+			go.AddComponent<ArBoneAnimation>();
+			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			T part = go.AddComponent<T>();
+			if (part is ArEnemyBody) ((ArEnemyBody)(object)part).supportedModules = new[] { ArModule.Type.BULLET };
+			Engine.MakePrefab(go);
+			return part;
+		}
+
+		public static ArHealthRing HealthRingPrefab() {
+			GameObject go = Ui("Health Ring", null);
+			go.AddComponent<UIFilledSprite>();
+			ArHealthRing ring = go.AddComponent<ArHealthRing>();
+			ring.colors = new[] { Color.red, Color.yellow, Color.green };
+			Engine.MakePrefab(go);
+			return ring;
+		}
+
+		public static ArScrap ScrapPrefab() {
+			GameObject go = Sprite("Scrap");
+			go.AddComponent<ArPosition>();
+			go.AddComponent<ArBouncy>();
+			ArScrap scrap = go.AddComponent<ArScrap>();
+			scrap.scrapPickupParticles = Child<ParticleSystem>(go, "Pickup Particles");
+			Engine.MakePrefab(go);
+			return scrap;
+		}
+
+		public static ArHealthCollectible HealthPrefab() {
+			GameObject go = Sprite("Health");
+			go.AddComponent<ArPosition>();
+			go.AddComponent<ArBouncy>();
+			ArHealthCollectible health = go.AddComponent<ArHealthCollectible>();
+			health.healthPickupParticles = Child<ParticleSystem>(go, "Pickup Particles");
+			Engine.MakePrefab(go);
+			return health;
+		}
+
+		static T Child<T>(GameObject parent, string name) where T : Component {
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			go.layer = parent.layer;
+			return go.AddComponent<T>();
 		}
 
 		// ---------------------------------------------------------------- shared prefabs

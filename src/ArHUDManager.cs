@@ -244,7 +244,7 @@ public class ArHUDManager : MonoBehaviour {
 		// This only shrinks the map, by the tighter axis. For example, a 6x3 floor gives width 4/6
 		// = 0.67 and height 4/3 = 1.33, so the scale becomes 0.67. The static field keeps the
 		// scale for later relativeOffset maths.
-		if (heightScalar < 1.0f && heightScalar < widthScalar) {
+		if (heightScalar < 1.0f && heightScalar <= widthScalar) {
 			MINIMAP_ANCHOR_SCALE = new Vector3(heightScalar,heightScalar,1f);
 			_minimapAnchor.transform.localScale = MINIMAP_ANCHOR_SCALE;
 		} else if (widthScalar < 1.0f && widthScalar < heightScalar) {
@@ -262,7 +262,7 @@ public class ArHUDManager : MonoBehaviour {
 		float heightScalar = (MAX_MAXIMAP_ICON_SIZE_BEFORE_SCALE.y / height);
 		float widthScalar = (MAX_MAXIMAP_ICON_SIZE_BEFORE_SCALE.x / width);
 		
-		if (heightScalar < 1.0f && heightScalar < widthScalar) {
+		if (heightScalar < 1.0f && heightScalar <= widthScalar) {
 			MAXIMAP_ANCHOR_SCALE = new Vector3(heightScalar,heightScalar,1f);
 			_maximapAnchor.transform.localScale = MAXIMAP_ANCHOR_SCALE;
 		} else if (widthScalar < 1.0f && widthScalar < heightScalar) {

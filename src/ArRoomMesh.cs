@@ -112,7 +112,7 @@ public class ArRoomMesh : MonoBehaviour
 	  private void SetBend ()
 	  {
         Vector2 lhs = new Vector2(-this.width + this.transf.position.x, -this.length + this.transf.position.z);
-        float num = Mathf.Atan2(ArRoomMesh.VANISHING_POINT.y - lhs.x, ArRoomMesh.VANISHING_POINT.x - lhs.x);
+        float num = Mathf.Atan2(ArRoomMesh.VANISHING_POINT.y - lhs.y, ArRoomMesh.VANISHING_POINT.x - lhs.x);
         this.bendAmount = this.length * 2f / Mathf.Tan(num);
 	  }
 

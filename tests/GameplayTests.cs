@@ -48,6 +48,27 @@ public class GameplayTests : GameTest {
 		Assert.All(rooms, r => Assert.True(r.floorX >= 0 && r.floorX < 10 && r.floorY >= 0 && r.floorY < 8));
 	}
 
+	[Fact]
+	public void ASquareFloorWiderThanTheMinimapShrinksIt() {
+		StartRun(5, 21);	// a 5 by 5 floor
+
+		Assert.Equal(5, Floor.floor.width);
+		Assert.Equal(5, Floor.floor.height);
+		Assert.Equal(0.8f, GameObject.Find("HUD/Gameplay HUD/Minimap Anchor").transform.localScale.x, 3);
+	}
+
+	[Fact]
+	public void TheFloorsSideEdgesRunToTheVanishingPoint() {
+		StartRun(1, 1);
+		ArRoomMesh mesh = Floor.roomMesh;
+		Vector3 p = mesh.transf.position;
+
+		Vector2 near = new Vector2(-mesh.width + p.x, -mesh.length + p.z);
+		Vector2 far = new Vector2(-mesh.width + mesh.bendAmount + p.x, mesh.length + p.z);
+		Vector2 edge = far - near, toVanishing = ArRoomMesh.VANISHING_POINT - near;
+		Assert.Equal(0f, edge.x * toVanishing.y - edge.y * toVanishing.x, 3);
+	}
+
 	static ArRoomData[] AllRooms() {
 		System.Collections.Generic.List<ArRoomData> rooms = new System.Collections.Generic.List<ArRoomData>();
 		Floor.floor.ApplyToRooms(rooms.Add);
@@ -75,6 +96,31 @@ public class GameplayTests : GameTest {
 		Assert.Equal(2, Floor.exploredRooms.Count);
 		Assert.Equal(2, Floor.exploredWidth * Floor.exploredHeight);
 		Assert.Equal(2, GameObject.Find("HUD/Gameplay HUD/Minimap Anchor").GetComponentsInChildren<ArMinimapScript>().Length);
+	}
+
+	[Fact]
+	public void DoorsStayClosedWhileEnemiesLiveAndOpenWhenTheRoomIsCleared() {
+		StartRun(1, 1);
+		runner.Click("Door(Clone)");
+		runner.Run(3f);
+		ArGameDoor[] doors = Floor.doors.Where(d => d.gameObject.activeSelf).ToArray();
+		Assert.NotEmpty(Object.FindObjectsOfType<ArEnemyController>());
+		Assert.All(doors, d => Assert.False(d.open));
+		Assert.False(Floor.currRoom.complete);
+
+		// shoot the enemies down (EZ Kill Blaster: a tap on an enemy), closing any popup
+		for (int shots = 0; shots < 40 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			Collider enemy = Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>();
+			Vector3 at = Dump.CameraFor(enemy.gameObject).WorldToScreenPoint(enemy.bounds.center);
+			runner.Tap(at.x, at.y);
+			runner.Run(0.7f);
+		}
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Empty(Object.FindObjectsOfType<ArEnemyController>());
+		Assert.True(Floor.currRoom.complete);
+		Assert.All(doors, d => Assert.True(d.open));
 	}
 
 	[Fact]
