@@ -38,10 +38,14 @@ public class ArMetrics : MonoBehaviour {
   /// </summary>
   void OnEnable() {
     ArEventManager.Game.PostSession += OnPostSession;
+    ArEventManager.Dungeon.OnFloorEntered += OnFloorEntered;
+    ArEventManager.Population.OnEnemiesPlaced += OnEnemiesPlaced;
   }
 
   void OnDisable() {
     ArEventManager.Game.PostSession -= OnPostSession;
+    ArEventManager.Dungeon.OnFloorEntered -= OnFloorEntered;
+    ArEventManager.Population.OnEnemiesPlaced -= OnEnemiesPlaced;
   }
 
   void OnPostSession(Session session) {

@@ -69,6 +69,16 @@ public class GameplayTests : GameTest {
 		Assert.Equal(0f, edge.x * toVanishing.y - edge.y * toVanishing.x, 3);
 	}
 
+	[Fact]
+	public void EnteringTheFloorPostsItsRoomCountsToTheMetricsServer() {
+		StartRun(1, 1);
+		runner.Run(0.5f);
+
+		string requests = System.IO.File.ReadAllText(System.IO.Path.Combine(Engine.DataFolder, "www-requests.log"));
+		Assert.Contains("metrics.game.example/api/floor", requests);
+		Assert.Contains("\\\"totalRooms\\\":4", requests);
+	}
+
 	static ArRoomData[] AllRooms() {
 		System.Collections.Generic.List<ArRoomData> rooms = new System.Collections.Generic.List<ArRoomData>();
 		Floor.floor.ApplyToRooms(rooms.Add);
