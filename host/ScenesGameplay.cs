@@ -9,7 +9,6 @@ using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		public const int ClipCountPlayer = ArTypes.SmoothMoves.Animations.Player.IDLELOW + 1;
 
 		/// J13, J14, J24, J25: a floor at ArWhiteBoard.session.depth.
 		[Scene]
