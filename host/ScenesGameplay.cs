@@ -504,9 +504,24 @@ namespace GameHost {
 			go.AddComponent<ArPosition>();
 			ArGameRoom room = go.AddComponent<ArGameRoom>();
 			room.maximapIcon = maximapIcon;
-			if (combat) go.AddComponent<ArCombatRoom>();
+			if (combat) {
+				go.AddComponent<ArCombatRoom>();
+				room.specialContents = DoodadGroup(go);
+			}
 			if (makePrefab) Engine.MakePrefab(go);
 			return room;
+		}
+
+		/// The room's doodads: one crate, placed at a fraction of the floor.
+		public static ArDoodadGroup DoodadGroup(GameObject room) {
+			ArDoodadGroup group = room.AddComponent<ArDoodadGroup>();
+			GameObject crate = new GameObject("Crate");
+			crate.AddComponent<ArPosition>();
+			crate.AddComponent<ArDoodadComponent>();
+			Engine.MakePrefab(crate);
+			group.contents = new[] { crate.transform };
+			group.positions = new[] { new Vector3(0.25f, 0f, 0.75f) };
+			return group;
 		}
 
 		/// ArFloorManager with one material per tier, its door and room mesh prefabs.

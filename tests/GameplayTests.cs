@@ -118,19 +118,54 @@ public class GameplayTests : GameTest {
 		Assert.All(doors, d => Assert.False(d.open));
 		Assert.False(Floor.currRoom.complete);
 
-		// shoot the enemies down (EZ Kill Blaster: a tap on an enemy), closing any popup
-		for (int shots = 0; shots < 40 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			Collider enemy = Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>();
-			Vector3 at = Dump.CameraFor(enemy.gameObject).WorldToScreenPoint(enemy.bounds.center);
-			runner.Tap(at.x, at.y);
-			runner.Run(0.7f);
-		}
+		ShootTheEnemiesDown();
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.Empty(Object.FindObjectsOfType<ArEnemyController>());
 		Assert.True(Floor.currRoom.complete);
 		Assert.All(doors, d => Assert.True(d.open));
+	}
+
+	/// EZ Kill Blaster: a tap on an enemy shoots it; popups (low health, overheat) are closed.
+	void ShootTheEnemiesDown() {
+		for (int shots = 0; shots < 40 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			Tap(Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>());
+			runner.Run(0.7f);
+		}
+	}
+
+	void Tap(Collider target) {
+		Vector3 at = Dump.CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center);
+		runner.Tap(at.x, at.y);
+	}
+
+	void WalkThrough(ArDirection dir) {
+		Tap(Floor.doors[(int)dir].GetComponent<Collider>());
+		runner.Run(3f);
+	}
+
+	[Fact]
+	public void AClearedRoomKeepsItsDoodadsAndGetsNoNewOnes() {
+		StartRun(1, 8);	// one door, north
+		WalkThrough(ArDirection.NORTH);
+		ArRoomData room = Floor.currRoom;
+		ArDoodadComponent crate = Object.FindObjectOfType<ArDoodadComponent>();
+		Assert.NotNull(crate);
+		ShootTheEnemiesDown();
+
+		WalkThrough(ArDirection.SOUTH);
+		Assert.Same(Floor.floor.startingRoom, Floor.currRoom);
+		Assert.False(crate.gameObject.activeSelf);
+
+		WalkThrough(ArDirection.NORTH);
+		Assert.Same(room, Floor.currRoom);
+		Assert.True(crate.gameObject.activeSelf);
+		Assert.Single(Object.FindObjectsOfType<ArDoodadComponent>());
+		Assert.Contains(crate.GetComponent<ArPosition>(), room.gameRoom.contents);
+		Assert.Empty(Object.FindObjectsOfType<ArEnemyController>());
+		Assert.All(Floor.doors.Where(d => d.gameObject.activeSelf), d => Assert.True(d.open));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
