@@ -19,6 +19,7 @@ namespace GameHost {
 			Popups(hudRoot);
 			Player();
 			FloorGenerator();
+			Pickups(hudRoot);
 		}
 
 		// ---------------------------------------------------------------- run set-up
@@ -688,6 +689,7 @@ namespace GameHost {
 		public static ArHealthCollectible HealthPrefab() {
 			GameObject go = Sprite("Health");
 			go.AddComponent<ArPosition>();
+			go.AddComponent<SphereCollider>().isTrigger = true;
 			go.AddComponent<ArBouncy>();
 			ArHealthCollectible health = go.AddComponent<ArHealthCollectible>();
 			health.healthPickupParticles = Child<ParticleSystem>(go, "Pickup Particles");

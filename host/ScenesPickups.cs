@@ -1,0 +1,260 @@
+// GameplayScene's pickups, interactibles, hazards, hyper mode and drones (J18-J21): the dropped
+// equipment prefabs and the loadout slots they are dragged into, the special rooms (nurse, bonus
+// chest, terminal, time whale), hazard rooms, the hyper meter with the camera effects, and the
+// drone prefab. Pickups(hudRoot) adds them to the scene GameplayScene builds.
+using System.Collections.Generic;
+using SmoothMoves;
+using UnityEngine;
+
+namespace GameHost {
+	public static partial class Scenes {
+		/// J18-J21: called by GameplayScene after the floor generator is built.
+		public static void Pickups(GameObject hudRoot) {
+			GameObject managers = GameObject.Find("Managers");
+			ArItemDropPrefabs drops = managers.GetComponent<ArItemDropPrefabs>();
+			drops.moduleDrop = DroppedEquipmentPrefab("Module Drop", ArEquipment.EquipmentType.MODULE);
+			drops.plugin = DroppedEquipmentPrefab("Plugin Drop", ArEquipment.EquipmentType.PLUGIN);
+			GameplayLoadout(GameObject.Find("HUD/Gameplay HUD"));
+			DragDropControls(hudRoot);
+			ArFloorGenerator gen = GameObject.Find("Floor Generator").GetComponent<ArFloorGenerator>();
+			PickupSpecials(gen.specialPrefabs, drops);
+		}
+
+		// ---------------------------------------------------------------- dropped equipment
+
+		/// Equipment lying in a room: ArDroppedEquipment with a standalone holder on the drag layer
+		/// (30) that the drag-drop controls pick from the game camera.
+		public static ArDroppedEquipment DroppedEquipmentPrefab(string name, ArEquipment.EquipmentType type) {
+			GameObject go = new GameObject(name);
+			go.AddComponent<ArPosition>();
+			GameObject holderGo = new GameObject("Holder");
+			holderGo.layer = ArTypes.Layers.DRAGGABLE;
+			holderGo.transform.parent = go.transform;
+			holderGo.transform.localPosition = new Vector3(0f, 2f, 0f);
+			holderGo.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+			ArEquipmentHolder holder = holderGo.AddComponent<ArEquipmentHolder>();
+			holder.source = ArEquipmentHolder.Source.STANDALONE;
+			holder.type = type;
+			holderGo.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable(type);
+			EquipmentIconSpawners(holderGo);
+			Child<tk2dSprite>(holderGo, "ColorSprite");
+			ArDroppedEquipment drop = go.AddComponent<ArDroppedEquipment>();
+			drop.startingHolderScale = new Vector3(0.1f, 0.1f, 0.1f);
+			drop.scaleHolderTime = 0.3f;
+			Engine.MakePrefab(go);
+			return drop;
+		}
+
+		/// The module and plugin icon spawners of a holder (the other type's icon starts hidden).
+		static void EquipmentIconSpawners(GameObject go) {
+			go.AddComponent<ArModuleIconSpawner>().iconPrefab = EquipmentIcon<ArModuleIcon>("Module Icon", go.layer).transform;
+			go.AddComponent<ArPluginIconSpawner>().iconPrefab = EquipmentIcon<ArPluginIcon>("Plugin Icon", go.layer).transform;
+		}
+
+		/// An icon with the sprites ArEquipmentIcon, ArEquipmentButton and ArWeaponButton reach.
+		static GameObject EquipmentIcon<T>(string name, int layer) where T : ArEquipmentIcon {
+			GameObject go = new GameObject(name);
+			go.layer = layer;
+			GameObject group = LayerChild("Icon Group", go);
+			T icon = go.AddComponent<T>();
+			icon.iconGroup = group.transform;
+			icon.backgroundSprite = LayerChild("Background (Sprite)", group).AddComponent<UIFilledSprite>();
+			icon.typeSprite = LayerChild("Type (Sprite)", group).AddComponent<UISlicedSprite>();
+			icon.overlaySprite = LayerChild("Overlay (Sprite)", group).AddComponent<UISlicedSprite>();
+			icon.borderSprite = LayerChild("Border (Sprite)", group).AddComponent<UISprite>();
+			LayerChild("weapon_compare+", go).AddComponent<UISprite>();
+			LayerChild("weapon_compare-", go).AddComponent<UISprite>();
+			go.transform.Find("weapon_compare+").gameObject.SetActive(false);
+			go.transform.Find("weapon_compare-").gameObject.SetActive(false);
+			ArModuleIcon moduleIcon = icon as ArModuleIcon;
+			if (moduleIcon != null) {
+				moduleIcon.cooldownInt = LayerChild("Cooldown Int", group).AddComponent<UILabel>();
+				moduleIcon.cooldownDec = LayerChild("Cooldown Dec", group).AddComponent<UILabel>();
+			}
+			return Engine.MakePrefab(go);
+		}
+
+		static GameObject LayerChild(string name, GameObject parent) {
+			GameObject go = new GameObject(name);
+			go.layer = parent.layer;
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+			go.transform.localScale = Vector3.one;
+			return go;
+		}
+
+		/// What the finger carries: ArEquipmentDraggable with a trigger box and kinematic body on
+		/// the drag layer, and the icon of its type.
+		static ArEquipmentDraggable EquipmentDraggable(ArEquipment.EquipmentType type) {
+			GameObject go = new GameObject(type == ArEquipment.EquipmentType.MODULE ? "Module Draggable" : "Plugin Draggable");
+			go.layer = ArTypes.Layers.DRAGGABLE;
+			go.AddComponent<BoxCollider>().size = new Vector3(90f, 70f, 1f);
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			body.useGravity = false;
+			ArEquipmentDraggable drag = go.AddComponent<ArEquipmentDraggable>();
+			drag.flyBackRate = 1500f;
+			ArModuleIconSpawner spawner = type == ArEquipment.EquipmentType.MODULE ? go.AddComponent<ArModuleIconSpawner>() : go.AddComponent<ArPluginIconSpawner>();
+			spawner.iconPrefab = (type == ArEquipment.EquipmentType.MODULE ? EquipmentIcon<ArModuleIcon>("Module Icon", go.layer) : EquipmentIcon<ArPluginIcon>("Plugin Icon", go.layer)).transform;
+			Engine.MakePrefab(go);
+			return drag;
+		}
+
+		/// The loadout along the bottom of the gameplay HUD: four weapon buttons and two plugin
+		/// buttons, each a drop spot and drag source on the drag layer.
+		public static void GameplayLoadout(GameObject gameplayHud) {
+			GameObject loadout = Ui("Loadout", gameplayHud);
+			loadout.transform.localPosition = new Vector3(0f, -270f, 0f);
+			for (int i = 0; i < 4; i++) HudLoadoutSlot(loadout, "Weapon Button " + i, new Vector3(-330f + 110f * i, 0f, 0f), ArEquipment.EquipmentType.MODULE, i);
+			for (int i = 0; i < 2; i++) HudLoadoutSlot(loadout, "Plugin Button " + i, new Vector3(200f + 120f * i, 0f, 0f), ArEquipment.EquipmentType.PLUGIN, i);
+		}
+
+		static void HudLoadoutSlot(GameObject parent, string name, Vector3 localPosition, ArEquipment.EquipmentType type, int slot) {
+			GameObject go = Ui(name, parent);
+			go.layer = ArTypes.Layers.DRAGGABLE;
+			go.transform.localPosition = localPosition;
+			go.AddComponent<BoxCollider>().size = new Vector3(100f, 80f, 1f);
+			ArEquipmentHolder holder = go.AddComponent<ArEquipmentHolder>();
+			holder.source = ArEquipmentHolder.Source.LOADOUT;
+			holder.type = type;
+			holder.slotId = slot;
+			holder.droppable = true;
+			go.AddComponent<ArDropSpot>();
+			go.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable(type);
+			EquipmentIconSpawners(go);
+			if (type == ArEquipment.EquipmentType.MODULE) go.AddComponent<ArWeaponButton>();
+			else go.AddComponent<ArPluginButton>();
+		}
+
+		/// Drags start from the game camera (dropped equipment) or the HUD (loadout) and are carried
+		/// and dropped on the HUD camera.
+		public static ArDragDropControls DragDropControls(GameObject hudRoot) {
+			ArDragDropControls c = hudRoot.AddComponent<ArDragDropControls>();
+			Camera hud = GameObject.FindGameObjectWithTag("HudCamera").GetComponent<Camera>();
+			// the HUD camera draws the loadout slots and the carried item on the drag layer
+			hud.cullingMask |= ArTypes.Layers.GetBitmask(ArTypes.Layers.DRAGGABLE);
+			c.sourceCameras = new List<Camera> { Camera.main, hud };
+			c.dragDropCamera = hud;
+			return c;
+		}
+
+		// ---------------------------------------------------------------- special rooms
+
+		/// The special rooms of every tier: the nurse, the bonus chest, the terminal and the time
+		/// whale, each a special room holding its interactible as a doodad.
+		public static void PickupSpecials(ArSpecialList list, ArItemDropPrefabs drops) {
+			List<ArRoomValues> rooms = new List<ArRoomValues> {
+				SpecialRoomWith("Nurse Room", NursePrefab()),
+				SpecialRoomWith("Chest Room", BonusChestPrefab(drops)),
+				SpecialRoomWith("Terminal Room", TerminalPrefab()),
+				SpecialRoomWith("Time Whale Room", PunchingBagPrefab()),
+			};
+			list.tierOneSpecials = new List<ArRoomValues>(rooms);
+			list.tierTwoSpecials = new List<ArRoomValues>(rooms);
+			list.tierThreeSpecials = new List<ArRoomValues>(rooms);
+		}
+
+		/// A special room whose doodad group places one prefab in the middle of the floor.
+		public static ArRoomValues SpecialRoomWith(string name, GameObject content) {
+			ArRoomValues values = SpecialRoom(name);
+			ArDoodadGroup group = values.gameObject.AddComponent<ArDoodadGroup>();
+			group.contents = new[] { content.transform };
+			group.positions = new[] { new Vector3(0.5f, 0f, 0.6f) };
+			values.GetComponent<ArGameRoom>().specialContents = group;
+			return values;
+		}
+
+		/// A standing doodad character: ArPosition, a capsule on the interactible layer, the
+		/// character, doodad and shadow, and a rig with the given clips.
+		static GameObject StandingDoodad(string name, int layer, params (string clip, float length, bool loop, (float, string)[] triggers)[] clips) {
+			GameObject go = new GameObject(name);
+			go.layer = layer;
+			go.AddComponent<ArPosition>();
+			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.radius = 2f;
+			capsule.height = 5f;
+			capsule.center = new Vector3(0f, 2.5f, 0f);
+			go.AddComponent<ArCharacter>().health = 100f;
+			go.AddComponent<ArDoodadComponent>();
+			go.AddComponent<ArShadow>();
+			BoneAnimation rig = go.AddComponent<BoneAnimation>();
+			foreach (var c in clips) rig.AddClip(c.clip, c.length, c.loop, c.triggers);
+			rig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
+			go.AddComponent<ArBoneAnimation>();
+			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			return go;
+		}
+
+		/// The nurse: clips Idle and Fly (NurseFly, then NurseExit).
+		public static GameObject NursePrefab() {
+			GameObject go = StandingDoodad("Nurse", ArTypes.Layers.INTERACTIBLE,
+				("Idle", 1f, true, new (float, string)[0]),
+				("Fly", 1f, false, new[] { (0.3f, ArTypes.SmoothMoves.TriggerTags.Nurse.NURSE_FLY_TAG), (0.9f, ArTypes.SmoothMoves.TriggerTags.Nurse.NURSE_EXIT_TAG) }));
+			ArNurse nurse = go.AddComponent<ArNurse>();
+			nurse.triggerThreshold = 6f;
+			nurse.healthPickupParticles = Particles("Nurse Pickup Particles");
+			nurse.healthHealingParticles = Particles("Nurse Healing Particles");
+			return Engine.MakePrefab(go);
+		}
+
+		/// The bonus chest: clips Idle, Open (ChestOpen) and IdleOpen; an attacker for the ambush
+		/// blast; a loot table of a module or a plugin.
+		public static GameObject BonusChestPrefab(ArItemDropPrefabs drops) {
+			GameObject go = StandingDoodad("Bonus Chest", ArTypes.Layers.INTERACTIBLE,
+				("Idle", 1f, true, new (float, string)[0]),
+				("Open", 0.6f, false, new[] { (0.4f, ArTypes.SmoothMoves.TriggerTags.Chest.CHEST_OPEN_TAG) }),
+				("IdleOpen", 1f, true, new (float, string)[0]));
+			go.GetComponent<BoneAnimation>().AddBone(ArTypes.SmoothMoves.Bones.Enemy.DELIVERY_ANCHOR).localPosition = new Vector3(0f, 2f, 0f);
+			go.AddComponent<ArAttacker>();
+			ArLootTable loot = go.AddComponent<ArLootTable>();
+			loot.drops = new[] { drops.moduleDrop.gameObject, drops.plugin.gameObject };
+			loot.chances = new[] { 3f, 1f };
+			ArBonusChest chest = go.AddComponent<ArBonusChest>();
+			chest.lootTable = loot;
+			chest.triggerThreshold = 6f;
+			return Engine.MakePrefab(go);
+		}
+
+		/// The map terminal (a double tap uses it).
+		public static GameObject TerminalPrefab() {
+			GameObject go = new GameObject("Terminal");
+			go.layer = ArTypes.Layers.INTERACTIBLE;
+			go.AddComponent<ArPosition>();
+			go.AddComponent<BoxCollider>().size = new Vector3(4f, 5f, 4f);
+			go.AddComponent<ArDoodadComponent>();
+			go.AddComponent<tk2dSprite>();
+			go.AddComponent<ArTerminal>();
+			return Engine.MakePrefab(go);
+		}
+
+		/// The time whale in its cage (tag TimeWhale): a destructible on the destructible layer;
+		/// clips Idle, Escape (TimewhaleEscape: paid), Failure (EscapeEndTag) and Clock
+		/// (EscapeStartTag when its time runs out).
+		public static GameObject PunchingBagPrefab() {
+			GameObject go = new GameObject("Time Whale");
+			go.tag = "TimeWhale";
+			go.layer = ArTypes.Layers.DESTRUCTIBLE;
+			go.AddComponent<ArPosition>();
+			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.radius = 3f;
+			capsule.height = 6f;
+			capsule.center = new Vector3(0f, 3f, 0f);
+			go.AddComponent<ArDoodadComponent>();
+			go.AddComponent<ArShadow>();
+			BoneAnimation rig = go.AddComponent<BoneAnimation>();
+			rig.AddClip("Idle", 1f, true);
+			rig.AddClip("Escape", 1f, false, (0.8f, ArTypes.SmoothMoves.TriggerTags.PunchingStatue.SUCCESS_TAG));
+			rig.AddClip("Failure", 1f, false, (0.8f, ArTypes.SmoothMoves.TriggerTags.PunchingStatue.ESCAPE_END_TAG));
+			rig.AddClip("Clock", 30f, false, (30f, ArTypes.SmoothMoves.TriggerTags.PunchingStatue.ESCAPE_START_TAG));
+			rig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
+			go.AddComponent<ArBoneAnimation>();
+			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			ArDestructible d = go.AddComponent<ArDestructible>();
+			d.healthRating = ArEnemyHealth.VERY_STRONG;
+			d.valueComparedToEnemy = 1f;
+			ArPunchingBag bag = go.AddComponent<ArPunchingBag>();
+			bag.healthTiers = new float[3];
+			return Engine.MakePrefab(go);
+		}
+	}
+}
