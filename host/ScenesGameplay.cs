@@ -402,6 +402,7 @@ namespace GameHost {
 			UiPath(go, "Left Border/Left Border (Sprite)").AddComponent<UISprite>();
 			UiPath(go, "Right Border/Right Border (Sprite)").AddComponent<UISprite>();
 			go.AddComponent<ArRarityIndicator>();
+			EquipmentIconSpawners(go);
 		}
 
 		// ---------------------------------------------------------------- player

@@ -22,22 +22,24 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- dropped equipment
 
-		/// Equipment lying in a room: ArDroppedEquipment with a standalone holder on the drag layer
-		/// (30) that the drag-drop controls pick from the game camera.
+		/// Equipment lying in a room: ArDroppedEquipment on a standalone holder on the drag layer
+		/// (30), which the drag-drop controls pick from the game camera. The holder comes first,
+		/// as ArDroppedEquipment.OnEnable reads its drag source.
 		public static ArDroppedEquipment DroppedEquipmentPrefab(string name, ArEquipment.EquipmentType type) {
 			GameObject go = new GameObject(name);
+			go.layer = ArTypes.Layers.DRAGGABLE;
 			go.AddComponent<ArPosition>();
-			GameObject holderGo = new GameObject("Holder");
-			holderGo.layer = ArTypes.Layers.DRAGGABLE;
-			holderGo.transform.parent = go.transform;
-			holderGo.transform.localPosition = new Vector3(0f, 2f, 0f);
-			holderGo.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
-			ArEquipmentHolder holder = holderGo.AddComponent<ArEquipmentHolder>();
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			box.size = new Vector3(4f, 4f, 4f);
+			box.center = new Vector3(0f, 2f, 0f);
+			ArEquipmentHolder holder = go.AddComponent<ArEquipmentHolder>();
 			holder.source = ArEquipmentHolder.Source.STANDALONE;
 			holder.type = type;
-			holderGo.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable(type);
-			EquipmentIconSpawners(holderGo);
-			Child<tk2dSprite>(holderGo, "ColorSprite");
+			go.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable(type);
+			EquipmentIconSpawners(go);
+			GameObject color = new GameObject("ColorSprite");
+			color.transform.parent = go.transform;
+			color.AddComponent<tk2dSprite>();
 			ArDroppedEquipment drop = go.AddComponent<ArDroppedEquipment>();
 			drop.startingHolderScale = new Vector3(0.1f, 0.1f, 0.1f);
 			drop.scaleHolderTime = 0.3f;

@@ -44,4 +44,93 @@ public class PickupsTests : GameTest {
 		Assert.Equal(Player.maxHealth, Player.health);
 		Assert.Null(Object.FindObjectOfType<ArNurse>());
 	}
+
+	/// A finger put down at from, moved to to over the given seconds, and lifted.
+	void Drag(Vector2 from, Vector2 to, float seconds) {
+		HostInput.Down(0, from.x, from.y);
+		runner.Step();
+		int steps = (int)(seconds / Engine.FrameStep);
+		for (int i = 1; i <= steps; i++) {
+			Vector2 p = Vector2.Lerp(from, to, (float)i / steps);
+			HostInput.Move(0, p.x, p.y);
+			runner.Step();
+		}
+		HostInput.Up(0);
+		runner.Run(0.5f);
+	}
+
+	static Vector2 ScreenOf(GameObject go, Camera cam) {
+		Vector3 p = cam.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+		return new Vector2(p.x, p.y);
+	}
+
+	static Camera HudCamera { get { return GameObject.FindGameObjectWithTag("HudCamera").GetComponent<Camera>(); } }
+
+	[Fact]
+	public void TheBonusChestGivesAModuleThatIsDraggedIntoTheLoadout() {
+		StartRun(1, 12);	// the chest room lies south
+		WalkThrough(ArDirection.SOUTH);
+		ArBonusChest chest = Object.FindObjectOfType<ArBonusChest>();
+		Tap(chest.GetComponent<Collider>());
+		runner.Run(3f);
+
+		ArDroppedEquipment drop = Object.FindObjectOfType<ArDroppedEquipment>();
+		Assert.NotNull(drop);
+		ArModule module = (ArModule)drop.equipment;
+		Drag(ScreenOf(drop.gameObject, Camera.main), ScreenOf(GameObject.Find("HUD/Gameplay HUD/Loadout/Weapon Button 2"), HudCamera), 1f);
+
+		runner.Click("HUD/Popups/Progression Pieces/Progression Button");	// the new module type's popup
+		Assert.Empty(Engine.Exceptions);
+		Assert.Same(module, ArWhiteBoard.loadout[2]);
+		Assert.Null(Object.FindObjectOfType<ArDroppedEquipment>());
+	}
+
+	[Fact]
+	public void ADoubleTapOnTheTerminalRevealsTheWholeFloor() {
+		StartRun(1, 13);	// the terminal room lies west
+		WalkThrough(ArDirection.WEST);
+		Assert.Contains(AllRooms(), r => !r.discovered);
+		Vector2 at = ScreenOf(Object.FindObjectOfType<ArTerminal>().gameObject, Camera.main);
+
+		runner.Tap(at.x, at.y);
+		runner.Run(0.1f);
+		runner.Tap(at.x, at.y);
+		runner.Run(0.5f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.All(AllRooms(), r => Assert.True(r.discovered));
+		Assert.Null(Object.FindObjectOfType<ArTerminal>());
+	}
+
+	static ArRoomData[] AllRooms() {
+		System.Collections.Generic.List<ArRoomData> rooms = new System.Collections.Generic.List<ArRoomData>();
+		Floor.floor.ApplyToRooms(rooms.Add);
+		return rooms.ToArray();
+	}
+
+	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
+
+	/// A tap on an enemy shoots it; popups (low health, overheat) are closed.
+	void ShootTheEnemiesDown() {
+		for (int shots = 0; shots < 80 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			Tap(Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>());
+			runner.Run(0.7f);
+		}
+	}
+
+	[Fact]
+	public void KillingTheMinibossDropsItsModuleReadyToDrag() {
+		StartRun(6, 1);	// the miniboss room lies east
+		WalkThrough(ArDirection.EAST);
+		ShootTheEnemiesDown();
+		runner.Run(1f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(Floor.currRoom.complete);
+		ArDroppedEquipment drop = Object.FindObjectOfType<ArDroppedEquipment>();
+		Assert.NotNull(drop);
+		Assert.Equal(Vector3.one, drop.transform.localScale);
+		Assert.True(drop.GetComponent<ArDragSource>().canSpawnDraggables);
+	}
 }
