@@ -290,8 +290,8 @@ namespace GameHost {
 			GameObject bossSubtitle = Ui("Boss Subtitle", go);
 			bossSubtitle.AddComponent<UILabel>();
 			ArAlertManager a = go.AddComponent<ArAlertManager>();
-			a.sideSwipeLeft = new[] { Tween<TweenPosition>(left) };
-			a.sideSwipeRight = new[] { Tween<TweenPosition>(right) };
+			a.sideSwipeLeft = new[] { Tween<TweenPosition>(left), Tween<TweenPosition>(left) };
+			a.sideSwipeRight = new[] { Tween<TweenPosition>(right), Tween<TweenPosition>(right) };
 			a.alert = Tween<TweenAlpha>(alert);
 			a.bossName = Tween<TweenAlpha>(bossName);
 			a.bossSubtitle = Tween<TweenAlpha>(bossSubtitle);

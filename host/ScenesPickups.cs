@@ -148,7 +148,7 @@ namespace GameHost {
 			List<ArRoomValues> rooms = new List<ArRoomValues> {
 				SpecialRoomWith("Nurse Room", NursePrefab()),
 				SpecialRoomWith("Chest Room", BonusChestPrefab(drops)),
-				SpecialRoomWith("Terminal Room", TerminalPrefab()),
+				SpecialRoomWith("Terminal Room", TerminalPrefab(), ScrapSpawnerPrefab(), HealthSpawnerPrefab()),
 				SpecialRoomWith("Time Whale Room", PunchingBagPrefab()),
 			};
 			list.tierOneSpecials = new List<ArRoomValues>(rooms);
@@ -156,14 +156,34 @@ namespace GameHost {
 			list.tierThreeSpecials = new List<ArRoomValues>(rooms);
 		}
 
-		/// A special room whose doodad group places one prefab in the middle of the floor.
-		public static ArRoomValues SpecialRoomWith(string name, GameObject content) {
+		/// A special room whose doodad group places its prefabs across the middle of the floor.
+		public static ArRoomValues SpecialRoomWith(string name, params GameObject[] contents) {
 			ArRoomValues values = SpecialRoom(name);
 			ArDoodadGroup group = values.gameObject.AddComponent<ArDoodadGroup>();
-			group.contents = new[] { content.transform };
-			group.positions = new[] { new Vector3(0.5f, 0f, 0.6f) };
+			group.contents = new Transform[contents.Length];
+			group.positions = new Vector3[contents.Length];
+			for (int i = 0; i < contents.Length; i++) {
+				group.contents[i] = contents[i].transform;
+				group.positions[i] = new Vector3(0.5f - 0.25f * i, 0f, 0.6f - 0.15f * i);
+			}
 			values.GetComponent<ArGameRoom>().specialContents = group;
 			return values;
+		}
+
+		/// A pile of ten 1-scrap pieces that spills when the room is entered.
+		public static GameObject ScrapSpawnerPrefab() {
+			GameObject go = new GameObject("Scrap Spawner");
+			go.AddComponent<ArPosition>();
+			go.AddComponent<ArScrapSpawner>().scrapOnHitPool = 0;	// nothing hits it: it pays only its pile
+			return Engine.MakePrefab(go);
+		}
+
+		/// One to four health pickups that spill when the room is entered.
+		public static GameObject HealthSpawnerPrefab() {
+			GameObject go = new GameObject("Health Spawner");
+			go.AddComponent<ArPosition>();
+			go.AddComponent<ArHealthSpawner>().scrapOnHitPool = 0;
+			return Engine.MakePrefab(go);
 		}
 
 		/// A standing doodad character: ArPosition, a capsule on the interactible layer, the
@@ -231,7 +251,7 @@ namespace GameHost {
 
 		/// The time whale in its cage (tag TimeWhale): a destructible on the destructible layer;
 		/// clips Idle, Escape (TimewhaleEscape: paid), Failure (EscapeEndTag) and Clock
-		/// (EscapeStartTag when its time runs out).
+		/// (EscapeStartTag when its time runs out), the clock on its own layer beside the others.
 		public static GameObject PunchingBagPrefab() {
 			GameObject go = new GameObject("Time Whale");
 			go.tag = "TimeWhale";
@@ -247,11 +267,11 @@ namespace GameHost {
 			rig.AddClip("Idle", 1f, true);
 			rig.AddClip("Escape", 1f, false, (0.8f, ArTypes.SmoothMoves.TriggerTags.PunchingStatue.SUCCESS_TAG));
 			rig.AddClip("Failure", 1f, false, (0.8f, ArTypes.SmoothMoves.TriggerTags.PunchingStatue.ESCAPE_END_TAG));
-			rig.AddClip("Clock", 30f, false, (30f, ArTypes.SmoothMoves.TriggerTags.PunchingStatue.ESCAPE_START_TAG));
+			rig.AddClip("Clock", 40f, false, (40f, ArTypes.SmoothMoves.TriggerTags.PunchingStatue.ESCAPE_START_TAG)).layer = 1;
 			rig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
 			go.AddComponent<ArBoneAnimation>();
 			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
-			ArDestructible d = go.AddComponent<ArDestructible>();
+			ArDestructible d = Filled(go.AddComponent<ArDestructible>());
 			d.healthRating = ArEnemyHealth.VERY_STRONG;
 			d.valueComparedToEnemy = 1f;
 			ArPunchingBag bag = go.AddComponent<ArPunchingBag>();

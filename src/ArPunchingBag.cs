@@ -170,8 +170,9 @@ public class ArPunchingBag : MonoBehaviour {
 		// The first hit turns the room into a combat room and adds the cage as an enemy.
 		_room.Combatify();
 		_room.combat.enemies.Add(this.gameObject);
-		// Removes itself so this setup runs once through this delegate.
+		// Removes itself from both delegates so this setup runs once.
 		OnTakeDamage -= FirstHit;
+		_destructible.OnTakeDamage -= FirstHit;
 	}
 	
 	private void Death() {

@@ -133,4 +133,64 @@ public class PickupsTests : GameTest {
 		Assert.Equal(Vector3.one, drop.transform.localScale);
 		Assert.True(drop.GetComponent<ArDragSource>().canSpawnDraggables);
 	}
+
+	/// The time whale pays a tier each time it is beaten below one (the first calls an ambush)
+	/// until its clock runs out; its room then clears like a combat room.
+	[Fact]
+	public void TheTimeWhalePaysTheTiersItIsBeatenDownToAndItsRoomClears() {
+		StartRun(1, 35);	// the time whale room lies north
+		WalkThrough(ArDirection.NORTH);
+		ArPunchingBag bag = Object.FindObjectOfType<ArPunchingBag>();
+		for (int shots = 0; shots < 200 && bag != null; shots++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			Tap(bag.GetComponent<Collider>());
+			runner.Run(0.5f);
+		}
+		Assert.True(bag == null, "the whale is gone");
+		Assert.NotEmpty(Object.FindObjectsOfType<ArEnemyController>());	// the first tier's ambush
+		Assert.False(Floor.currRoom.complete);
+		ShootTheEnemiesDown();
+		runner.Run(3f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(ArWhiteBoard.session.currentScrap >= 40, "two scrap puffs of 20 or more");
+		Assert.True(Floor.currRoom.complete);
+		Assert.All(Floor.doors.Where(d => d.gameObject.activeSelf), d => Assert.True(d.open));
+	}
+
+	/// Only the first hit makes the whale's room a fight (closing the bridges) and lists the whale.
+	[Fact]
+	public void OnlyTheFirstHitOnTheTimeWhaleStartsTheFight() {
+		StartRun(1, 35);
+		WalkThrough(ArDirection.NORTH);
+		ArPunchingBag bag = Object.FindObjectOfType<ArPunchingBag>();
+		int closes = 0;
+		System.Action count = () => closes++;
+		ArEventManager.Dungeon.CloseDoors += count;
+		for (int shots = 0; shots < 3; shots++) {
+			Tap(bag.GetComponent<Collider>());
+			runner.Run(0.5f);
+		}
+		ArEventManager.Dungeon.CloseDoors -= count;
+
+		Assert.True(bag.GetComponent<ArDestructible>().health < bag.GetComponent<ArDestructible>().maxHealth - 100f, "hit more than once");
+		Assert.Equal(1, closes);
+		Assert.Single(Floor.currRoom.gameRoom.combat.enemies, e => e == bag.gameObject);
+	}
+
+	[Fact]
+	public void ScrapFliesToThePlayerAndHealthIsPickedUpByWalkingOverIt() {
+		StartRun(1, 13, 40);	// the terminal room, with a scrap pile and health spawner, lies west
+		WalkThrough(ArDirection.WEST);
+		runner.Run(3f);
+		Assert.Equal(10, ArWhiteBoard.session.currentScrap);
+
+		ArHealthCollectible health = Object.FindObjectOfType<ArHealthCollectible>();
+		Tap(health.GetComponent<Collider>());
+		runner.Run(2f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(Player.maxHealth, Player.health);
+		Assert.False(health.gameObject.activeInHierarchy);
+	}
 }

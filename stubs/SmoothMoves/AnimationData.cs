@@ -15,6 +15,8 @@ namespace SmoothMoves {
 		public string name;
 		public float length = 1f;
 		public bool loop;
+		// The clip's animation layer: playing a clip stops only the clips of its own layer.
+		public int layer;
 		public List<UserTrigger> triggers = new List<UserTrigger>();
 
 		public AnimationClipSM AddTrigger(float time, string tag, string boneName = null) {

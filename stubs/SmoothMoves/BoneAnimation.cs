@@ -167,7 +167,7 @@ namespace SmoothMoves {
 			AnimationStateSM s = State(clipIndex);
 			if (s == null) return;
 			_rt.queue.Clear();
-			foreach (AnimationStateSM o in _rt.states) if (o != s && o.enabled) StopState(o);
+			foreach (AnimationStateSM o in _rt.states) if (o != s && o.enabled && o.clip.layer == s.clip.layer) StopState(o);
 			if (!s.enabled) StartState(s);
 			FadeTo(s, 1f, 0f, false);
 		}
