@@ -193,4 +193,21 @@ public class PickupsTests : GameTest {
 		Assert.Equal(Player.maxHealth, Player.health);
 		Assert.False(health.gameObject.activeInHierarchy);
 	}
+
+	[Fact]
+	public void AnAmbushChestBlowsUpAndFillsTheRoomWithEnemies() {
+		StartRun(1, 12);
+		WalkThrough(ArDirection.SOUTH);
+		ArBonusChest chest = Object.FindObjectOfType<ArBonusChest>();
+		chest.ambushChance = 1f;
+		Tap(chest.GetComponent<Collider>());
+		runner.Run(3f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(chest == null, "the chest blew up");
+		Assert.Null(Object.FindObjectOfType<ArDroppedEquipment>());
+		Assert.NotEmpty(Object.FindObjectsOfType<ArEnemyController>());
+		Assert.False(Floor.currRoom.complete);
+		Assert.All(Floor.doors.Where(d => d.gameObject.activeSelf), d => Assert.False(d.open));
+	}
 }
