@@ -135,7 +135,7 @@ namespace GameHost {
 			p.bossDeathParticlePrefab = Particles("BossDeathParticles");
 			p.playerDeathParticlePrefab = Particles("PlayerDeathParticles");
 			p.healingParticlePrefab = Particles("HealingParticles");
-			p.laserNode = Pooled(new GameObject("LaserNode"));
+			p.laserNode = LaserNodePrefab();
 			p.healthRingPrefab = HealthRingPrefab();
 			return p;
 		}

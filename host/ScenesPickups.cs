@@ -18,6 +18,15 @@ namespace GameHost {
 			DragDropControls(hudRoot);
 			ArFloorGenerator gen = GameObject.Find("Floor Generator").GetComponent<ArFloorGenerator>();
 			PickupSpecials(gen.specialPrefabs, drops);
+			gen.tier2CombatRooms = Append(gen.tier2CombatRooms, HazardRoom("Tier 2 Hazard Room"));
+			gen.tier3CombatRooms = Append(gen.tier3CombatRooms, HazardRoom("Tier 3 Hazard Room"));
+		}
+
+		static T[] Append<T>(T[] array, T item) {
+			T[] a = new T[array.Length + 1];
+			array.CopyTo(a, 0);
+			a[array.Length] = item;
+			return a;
 		}
 
 		// ---------------------------------------------------------------- dropped equipment
@@ -276,6 +285,126 @@ namespace GameHost {
 			d.valueComparedToEnemy = 1f;
 			ArPunchingBag bag = go.AddComponent<ArPunchingBag>();
 			bag.healthTiers = new float[3];
+			return Engine.MakePrefab(go);
+		}
+	
+		// ---------------------------------------------------------------- hazards (J19)
+
+		/// A combat room of the deeper tiers whose doodads are hazards: a sweeping laser, a
+		/// lightning panel, an exploding barrel, a crate standing on the panel and the danger-room
+		/// meteor drone.
+		public static ArGameRoom HazardRoom(string name) {
+			ArGameRoom room = RoomPrefab(name, true, "map_basic", false);
+			ArDoodadGroup group = room.specialContents;
+			group.contents = new[] { LaserSpawnerPrefab().transform, LightningPanelSpawnerPrefab().transform, ExplodingBarrelPrefab().transform, CratePrefab().transform, DangerRoomHazardPrefab().transform };
+			group.positions = new[] { new Vector3(0.5f, 0f, 0.5f), new Vector3(0.25f, 0f, 0.3f), new Vector3(0.75f, 0f, 0.7f), new Vector3(0.25f, 0f, 0.3f), new Vector3(0.25f, 0f, 0.8f) };
+			Engine.MakePrefab(room.gameObject);
+			return room;
+		}
+
+		/// The laser's end node (ArMiscPrefabs.laserNode): clips BlinkOn (LaserTriggerOn), Idle, On;
+		/// a character for the beam renderer to join.
+		public static GameObject LaserNodePrefab() {
+			GameObject go = new GameObject("LaserNode");
+			go.AddComponent<ArPosition>();
+			go.AddComponent<ArCharacter>();
+			BoneAnimation rig = go.AddComponent<BoneAnimation>();
+			rig.AddClip("BlinkOn", 1f, false, (1f, ArTypes.SmoothMoves.TriggerTags.LaserHazard.LASER_ON_TRIGGER));
+			rig.AddClip("Idle", 0.5f, false);
+			rig.AddClip("On", 1f, true);
+			rig.playAutomatically = false;
+			go.AddComponent<ArBoneAnimation>();
+			go.AddComponent<ArLaserNode>();
+			return Engine.MakePrefab(go);
+		}
+
+		/// A laser sweeping across the room between two stops, half a turn in 4 s each way.
+		public static GameObject LaserSpawnerPrefab() {
+			GameObject go = new GameObject("Laser Spawner");
+			ArLaserSpawner s = go.AddComponent<ArLaserSpawner>();
+			s.centerPosition = new[] { new Vector3(0f, 0f, -4f), new Vector3(0f, 0f, 4f) };
+			s.rotations = new[] { Vector3.zero, new Vector3(0f, 180f, 0f) };
+			s.timeStep = new[] { 4f, 4f };
+			s.radius = 12f;
+			GameObject laser = new GameObject("Laser");
+			laser.transform.position = new Vector3(0f, 1f, 0f);
+			laser.AddComponent<BoxCollider>().isTrigger = true;
+			Rigidbody body = laser.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			body.useGravity = false;
+			laser.AddComponent<LineRenderer>();
+			laser.AddComponent<ArLightningRenderer>();
+			s.LaserPrefab = laser.AddComponent<ArLaserHazard>();
+			Engine.MakePrefab(laser);
+			return Engine.MakePrefab(go);
+		}
+
+		/// A floor panel: off 3 s, ready 1 s, on 2 s.
+		public static GameObject LightningPanelSpawnerPrefab() {
+			GameObject go = new GameObject("Lightning Panel Spawner");
+			ArLightningPanelSpawner s = go.AddComponent<ArLightningPanelSpawner>();
+			s.initializeDelay = 1f;
+			GameObject panel = new GameObject("Lightning Panel");
+			panel.AddComponent<ArPosition>();
+			BoxCollider box = panel.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(8f, 2f, 8f);
+			Rigidbody body = panel.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			body.useGravity = false;
+			panel.AddComponent<ArDoodadComponent>();
+			panel.AddComponent<tk2dSprite>();
+			LightningHazard hazard = panel.AddComponent<LightningHazard>();
+			hazard.turnOn = Child<ParticleSystem>(panel, "Turn On Particles");
+			s.hazardPrefab = hazard;
+			Engine.MakePrefab(panel);
+			return Engine.MakePrefab(go);
+		}
+
+		/// A destructible standing doodad on the destructible layer that enemies walk around.
+		static GameObject DestructibleDoodad<T>(string name, params (string clip, float length, bool loop)[] clips) where T : ArDestructible {
+			GameObject go = new GameObject(name);
+			go.layer = ArTypes.Layers.DESTRUCTIBLE;
+			go.AddComponent<ArPosition>();
+			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.radius = 1.5f;
+			capsule.height = 3f;
+			capsule.center = new Vector3(0f, 1.5f, 0f);
+			go.AddComponent<ArDoodadComponent>();
+			go.AddComponent<ArShadow>();
+			go.AddComponent<ArRepellant>().strength = 2f;
+			BoneAnimation rig = go.AddComponent<BoneAnimation>();
+			foreach (var c in clips) rig.AddClip(c.clip, c.length, c.loop);
+			rig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 3f, 0f);
+			go.AddComponent<ArBoneAnimation>();
+			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			T d = Filled(go.AddComponent<T>());
+			d.health = d.maxHealth = 3f;
+			d.valueComparedToEnemy = 1f;
+			return go;
+		}
+
+		/// The exploding barrel: three hits, then its blast (ArAnimationSets.Destructible clips).
+		public static GameObject ExplodingBarrelPrefab() {
+			GameObject go = DestructibleDoodad<ArExplodingBarrel>("Exploding Barrel", ("Idle", 1f, true), ("Exploding", 0.7f, false), ("Destroyed", 0.7f, false));
+			return Engine.MakePrefab(go);
+		}
+
+		/// A crate that breaks after three hits.
+		public static GameObject CratePrefab() {
+			GameObject go = DestructibleDoodad<ArDestructible>("Destructible Crate", ("Idle", 1f, true));
+			return Engine.MakePrefab(go);
+		}
+
+		/// The danger-room meteor drone: drifts after its target and drops a meteor where it
+		/// stops.
+		public static GameObject DangerRoomHazardPrefab() {
+			GameObject go = new GameObject("Danger Room Hazard");
+			go.AddComponent<ArPosition>();
+			go.AddComponent<ArHazard>();
+			go.AddComponent<ArCharacter>();	// the attacker's owner
+			go.AddComponent<ArAttacker>();
+			go.AddComponent<ArDangerRoomHazard>();
 			return Engine.MakePrefab(go);
 		}
 	}

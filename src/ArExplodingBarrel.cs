@@ -88,8 +88,8 @@ public class ArExplodingBarrel: ArDestructible {
 	/// Plays the Die animation, then attacks, then plays the Destroyed animation and destroys itself.
 	/// </summary>
 	public override IEnumerator Die() {
-		// Overrides the base Die, so OnDeath is not invoked and the death sound is played
-		// directly.
+		// Overrides the base Die; OnDeath (the death sound and the scrap) is raised when the blast
+		// goes off.
 		isDead = true;
 		_tintableBones.updateColors = true;
 		boneAnimation.PlayAnimation((int)ArAnimationSets.Destructible.DeathState, false);
@@ -99,7 +99,7 @@ public class ArExplodingBarrel: ArDestructible {
 		
 		_attacker.Attack(position.position, position.position, _holderModule, 12, 1, true);
 		
-		ArManagerReferences.soundManager.PlayOneShot(OnDeathSound);
+		OnDeath();
 		boneAnimation.PlayAnimation((int)ArAnimationSets.Destructible.DestroyedState, false);
 		yield return new WaitForSeconds(DEATH_DELAY);
 		// Removed from room contents before destruction, so the room's list never holds a

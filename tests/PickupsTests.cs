@@ -210,4 +210,52 @@ public class PickupsTests : GameTest {
 		Assert.False(Floor.currRoom.complete);
 		Assert.All(Floor.doors.Where(d => d.gameObject.activeSelf), d => Assert.False(d.open));
 	}
+
+	// J19
+	/// Taps the door and runs until the next room is entered.
+	void EnterThrough(ArDirection dir) {
+		ArRoomData from = Floor.currRoom;
+		Tap(Floor.doors[(int)dir].GetComponent<Collider>());
+		for (int i = 0; i < 150 && Floor.currRoom == from; i++) runner.Step();
+	}
+
+	/// Runs the given seconds, closing the low-health popup whenever it shows.
+	void RunClosingPopups(float seconds) {
+		for (float t = 0f; t < seconds - 1e-4f; t += 0.1f) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			runner.Run(0.1f);
+		}
+	}
+
+	[Fact]
+	public void HazardsDamageWhatTheyHitOnTheirSchedules() {
+		StartRun(6, 7);	// the hazard room lies south
+		EnterThrough(ArDirection.SOUTH);
+		ArDestructible crate = Object.FindObjectsOfType<ArDestructible>().Single(d => !(d is ArExplodingBarrel));
+		ArExplodingBarrel barrel = Object.FindObjectOfType<ArExplodingBarrel>();
+
+		RunClosingPopups(1.9f);	// the panel under the crate is off, then ready
+		Assert.Equal(3f, crate.health);
+		RunClosingPopups(1f);	// it is on
+		Assert.True(crate == null, "the lightning panel broke the crate");
+		Assert.Equal(3f, barrel.health);
+		RunClosingPopups(2f);	// the laser sweeps over the barrel, which blows up
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(barrel.isDead);
+	}
+
+	[Fact]
+	public void ABlownUpBarrelPaysItsScrap() {
+		StartRun(6, 7);
+		EnterThrough(ArDirection.SOUTH);
+		ArExplodingBarrel barrel = Object.FindObjectOfType<ArExplodingBarrel>();
+		runner.Run(0.1f);
+		Assert.True(barrel.scrapDeathPool > 0);
+
+		RunClosingPopups(5f);
+
+		Assert.True(barrel == null, "the barrel blew up");
+		Assert.Equal(0, barrel.scrapDeathPool + barrel.scrapOnHitPool);
+	}
 }
