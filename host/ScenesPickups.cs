@@ -15,6 +15,8 @@ namespace GameHost {
 			drops.moduleDrop = DroppedEquipmentPrefab("Module Drop", ArEquipment.EquipmentType.MODULE);
 			drops.plugin = DroppedEquipmentPrefab("Plugin Drop", ArEquipment.EquipmentType.PLUGIN);
 			GameplayLoadout(GameObject.Find("HUD/Gameplay HUD"));
+			HyperMeter(GameObject.Find("HUD/Gameplay HUD"));
+			CameraEffects(Camera.main);
 			DragDropControls(hudRoot);
 			ArFloorGenerator gen = GameObject.Find("Floor Generator").GetComponent<ArFloorGenerator>();
 			PickupSpecials(gen.specialPrefabs, drops);
@@ -406,6 +408,50 @@ namespace GameHost {
 			go.AddComponent<ArAttacker>();
 			go.AddComponent<ArDangerRoomHazard>();
 			return Engine.MakePrefab(go);
+		}
+	
+		// ---------------------------------------------------------------- hyper mode (J20)
+
+		/// The hyper meter under the HP bar: its fill sprite, the HYPER and PRESS texts, the
+		/// pulse tweens, and a collider so a click on it starts hyper mode.
+		public static ArHyperMeter HyperMeter(GameObject gameplayHud) {
+			GameObject go = Button("Hyper Meter", gameplayHud, new Vector3(-330f, 200f, 0f));
+			GameObject fill = Ui("Hyper Fill", go);
+			UIFilledSprite fillSprite = fill.AddComponent<UIFilledSprite>();
+			fillSprite.fillAmount = 0f;
+			GameObject hyper = Ui("Hyper Text", go);
+			hyper.AddComponent<UILabel>().text = "HYPER";
+			GameObject press = Ui("Press Text", go);
+			press.AddComponent<UILabel>().text = "PRESS!";
+			press.SetActive(false);
+			ArHyperMeter meter = go.AddComponent<ArHyperMeter>();
+			meter.hyperFillSprite = fillSprite;
+			meter.fillColorTween = Tween<TweenColor>(fill);
+			meter.fillColorTween.style = UITweener.Style.PingPong;
+			meter.pressAlphaTween = Tween<TweenAlpha>(press);
+			meter.pressAlphaTween.style = UITweener.Style.PingPong;
+			meter.hyperTextObject = hyper;
+			meter.pressTextObject = press;
+			meter.drainColor = Color.cyan;
+			return meter;
+		}
+
+		/// Hyper's camera effects on the game camera: the post effect and motion blur, and the
+		/// low-quality overlay mesh (hidden until hyper starts).
+		public static ArCameraEffects CameraEffects(Camera game) {
+			GameObject go = game.gameObject;
+			go.AddComponent<MotionBlur>();
+			go.AddComponent<ArHyperModeEffect>();
+			GameObject overlay = new GameObject("Hyper Overlay");
+			overlay.transform.parent = go.transform;
+			overlay.AddComponent<MeshFilter>();
+			MeshRenderer mesh = overlay.AddComponent<MeshRenderer>();
+			mesh.material = Mat("HyperOverlay");
+			mesh.material.SetVector("_TintColor", new Vector4(1f, 1f, 1f, 0f));
+			overlay.SetActive(false);
+			ArCameraEffects effects = go.AddComponent<ArCameraEffects>();
+			effects.lowQualityHyperMesh = mesh;
+			return effects;
 		}
 	}
 }

@@ -258,4 +258,42 @@ public class PickupsTests : GameTest {
 		Assert.True(barrel == null, "the barrel blew up");
 		Assert.Equal(0, barrel.scrapDeathPool + barrel.scrapOnHitPool);
 	}
+
+	// J20
+	const string HyperMeter = "HUD/Gameplay HUD/Hyper Meter";
+
+	/// Shoots the first enemy until the hyper meter asks to be pressed.
+	void FillTheHyperMeter() {
+		for (int shots = 0; shots < 80 && GameObject.Find(HyperMeter + "/Press Text") == null; shots++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			Tap(Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>());
+			runner.Run(0.5f);
+		}
+		runner.Run(0.5f);
+		if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");	// "fills the Hyper bar"
+	}
+
+	static ArPlayerController PlayerController { get { return GameObject.FindGameObjectWithTag("Player").GetComponent<ArPlayerController>(); } }
+
+	[Fact]
+	public void ComboFillsTheHyperMeterAndAClickStartsSlowMotionUntilItsTimeRunsOut() {
+		StartRun(6, 1);	// the miniboss room lies east: its enemies last
+		EnterThrough(ArDirection.EAST);
+		FillTheHyperMeter();
+		Assert.NotNull(GameObject.Find(HyperMeter + "/Press Text"));
+		Assert.Equal(1f, Time.timeScale);
+
+		runner.Click(HyperMeter);
+		runner.Run(1f);
+		Assert.True(PlayerController.hyperActive);
+		Assert.Equal(0.25f, Time.timeScale);
+		Assert.True(Object.FindObjectOfType<ArHyperMeter>().hyperFillSprite.fillAmount < 1f, "the meter drains");
+		Assert.Null(GameObject.Find(HyperMeter + "/Press Text"));
+		runner.Run(5.5f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(PlayerController.hyperActive);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0f, Object.FindObjectOfType<ArComboTracker>().meter);
+	}
 }
