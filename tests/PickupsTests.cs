@@ -289,7 +289,7 @@ public class PickupsTests : GameTest {
 		Assert.Equal(0.25f, Time.timeScale);
 		Assert.True(Object.FindObjectOfType<ArHyperMeter>().hyperFillSprite.fillAmount < 1f, "the meter drains");
 		Assert.Null(GameObject.Find(HyperMeter + "/Press Text"));
-		runner.Run(5.5f);
+		RunClosingPopups(6f);
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.False(PlayerController.hyperActive);
