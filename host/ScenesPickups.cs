@@ -17,6 +17,7 @@ namespace GameHost {
 			GameplayLoadout(GameObject.Find("HUD/Gameplay HUD"));
 			HyperMeter(GameObject.Find("HUD/Gameplay HUD"));
 			CameraEffects(Camera.main);
+			managers.GetComponent<ArAttackPrefabs>().droneAllyPrefab = DronePrefab();
 			DragDropControls(hudRoot);
 			ArFloorGenerator gen = GameObject.Find("Floor Generator").GetComponent<ArFloorGenerator>();
 			PickupSpecials(gen.specialPrefabs, drops);
@@ -452,6 +453,51 @@ namespace GameHost {
 			ArCameraEffects effects = go.AddComponent<ArCameraEffects>();
 			effects.lowQualityHyperMesh = mesh;
 			return effects;
+		}
+	
+		// ---------------------------------------------------------------- drones (J21)
+
+		/// The ally drone a DRONE plugin brings (ArAttackPrefabs.droneAllyPrefab): controller,
+		/// character and shadow on the drone layer, with its body (clips Idle, Attack raising
+		/// "AttackTag", Happy; the DeliveryAnchor bone) and legs (clips Idle, Move; BodyAnchor).
+		public static ArDroneController DronePrefab() {
+			GameObject go = new GameObject("Drone");
+			go.layer = ArTypes.Layers.DRONE;
+			go.AddComponent<ArPosition>();
+			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.radius = 1f;
+			capsule.height = 2f;
+			capsule.center = new Vector3(0f, 1f, 0f);
+			go.AddComponent<ArCharacter>().health = 100f;
+			go.AddComponent<ArShadow>();
+			ArDroneController drone = go.AddComponent<ArDroneController>();
+
+			GameObject body = new GameObject("Drone Body");
+			body.layer = ArTypes.Layers.DRONE;
+			BoneAnimation bodyRig = body.AddComponent<BoneAnimation>();
+			bodyRig.AddClip("Idle", 1f, true);
+			bodyRig.AddClip("Attack", 0.5f, false, (0.25f, ArTypes.SmoothMoves.TriggerTags.Enemy.ATTACK_TAG));
+			bodyRig.AddClip("Happy", 1f, true);
+			bodyRig.AddBone("DeliveryAnchor").localPosition = new Vector3(0f, 1f, 0f);
+			bodyRig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 2f, 0f);
+			body.AddComponent<ArBoneAnimation>();
+			body.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			drone.bodyPrefab = body.AddComponent<ArDroneBody>();
+			Engine.MakePrefab(body);
+
+			GameObject legs = new GameObject("Drone Legs");
+			legs.layer = ArTypes.Layers.DRONE;
+			BoneAnimation legsRig = legs.AddComponent<BoneAnimation>();
+			legsRig.AddClip("Idle", 1f, false);
+			legsRig.AddClip("Move", 0.5f, false);
+			legsRig.AddBone("BodyAnchor").localPosition = new Vector3(0f, 2f, 0f);
+			legs.AddComponent<ArBoneAnimation>();
+			legs.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			drone.legsPrefab = legs.AddComponent<ArDroneLegs>();
+			Engine.MakePrefab(legs);
+
+			Engine.MakePrefab(go);
+			return drone;
 		}
 	}
 }

@@ -141,7 +141,7 @@ public class ArDroneController : MonoBehaviour {
     /// </summary>
     public void FindTarget(bool playerOnly = false) {
         Vector3 direction;
-        if (usesBeforeCoolDown > 0) {
+        if (droneBody.weapon.usesRemaining > 0) {
             target = ArUtil.NearestEnemy(this.transform.position);
             if (target != null) {
                 direction = target.position - character.position.position;

@@ -7,12 +7,12 @@ public class PickupsTests : GameTest {
 	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 
 	/// A run as the menu starts it: a fresh session at depth, the starter loadout.
-	void StartRun(int depth, int seed, int playerHealth = int.MaxValue) {
+	void StartRun(int depth, int seed, int playerHealth = int.MaxValue, ArPlugin plugin = null) {
 		ArWhiteBoard.session = new Session();
 		ArWhiteBoard.session.depth = depth;
 		ArWhiteBoard.session.playerHealth = playerHealth;
 		ArWhiteBoard.loadout = new ArModule[4];
-		ArWhiteBoard.plugins = new ArPlugin[2];
+		ArWhiteBoard.plugins = new ArPlugin[] { plugin, null };
 		runner = Runner.Start("GameplayScene", seed);
 		runner.Run(1f);
 	}
@@ -295,5 +295,42 @@ public class PickupsTests : GameTest {
 		Assert.False(PlayerController.hyperActive);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0f, Object.FindObjectOfType<ArComboTracker>().meter);
+	}
+
+	// J21
+	[Fact]
+	public void ADronePluginBringsADroneThatFollowsThePlayerAndShootsEnemies() {
+		StartRun(1, 1, int.MaxValue, ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE));
+		Assert.NotNull(Object.FindObjectOfType<ArDroneController>());
+		EnterThrough(ArDirection.EAST);
+		runner.Run(1f);
+		ArDroneController drone = Object.FindObjectOfType<ArDroneController>();	// rebuilt in each room
+		Assert.True(Vector3.Distance(drone.transform.position, Player.transform.position) < 8f, "it came along");
+
+		ArCharacter[] enemies = Object.FindObjectsOfType<ArEnemyController>().Select(e => e.GetComponent<ArCharacter>()).ToArray();
+		RunClosingPopups(8f);	// the player never shoots
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Contains(enemies, e => e == null || e.health < e.maxHealth);
+	}
+
+	/// Out of uses, the drone flies back to the player until its weapon has cooled down.
+	[Fact]
+	public void ADroneCoolingDownStaysWithThePlayer() {
+		StartRun(1, 1, int.MaxValue, ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE));
+		EnterThrough(ArDirection.EAST);
+		ArDroneController drone = Object.FindObjectOfType<ArDroneController>();
+		int coolingFrames = 0, awayFrames = 0;
+		for (int i = 0; i < 300; i++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			runner.Step();
+			ArModule weapon = drone.droneBody.weapon;
+			if (weapon.usesRemaining > 0 || weapon.currCooldown <= 0f || drone.target == null) continue;
+			coolingFrames++;
+			if (drone.target != drone.playerPos) awayFrames++;
+		}
+
+		Assert.True(coolingFrames > 0);
+		Assert.Equal(0, awayFrames);
 	}
 }
