@@ -113,7 +113,6 @@ public class ArScrap: ArCollectible {
 		ArManagerReferences.soundManager.PlayOneShot(ArManagerReferences.soundManager.utilityClips.scrapPickup);
 		var pos = GameObject.FindGameObjectWithTag("Player").GetComponent<ArPosition>();
 		var particlePosition = new Vector3(pos.center.x, pos.center.y + 3f, pos.center.z - 3f);
-		ArPoolManager.instance.Activate(scrapPickupParticles.gameObject, particlePosition, scrapPickupParticles.transform.rotation);
 		//Add the particle to the current position of the player and make it a child of the player
 		var particleInstance = (ArPoolManager.instance.Activate(scrapPickupParticles.gameObject, particlePosition, scrapPickupParticles.transform.rotation) as GameObject);
 		var particleTr = particleInstance.GetComponent<Transform>();

@@ -184,6 +184,8 @@ public class PickupsTests : GameTest {
 		WalkThrough(ArDirection.WEST);
 		runner.Run(3f);
 		Assert.Equal(10, ArWhiteBoard.session.currentScrap);
+		Assert.Equal(10, Player.transform.Cast<Transform>().Count(t => t.name == "Pickup Particles(Clone)"));
+		Assert.DoesNotContain(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Pickup Particles(Clone)" && p.transform.parent == null);	// one effect a piece, on the player
 
 		ArHealthCollectible health = Object.FindObjectOfType<ArHealthCollectible>();
 		Tap(health.GetComponent<Collider>());
