@@ -7,7 +7,7 @@ using UnityEngine;
 namespace GameHost {
 	public static class Program {
 		public static int Main(string[] args) {
-			string scene = "ResumeChecker", inputFile = null;
+			string scene = "ResumeChecker", inputFile = null, loadout = null;
 			float seconds = float.PositiveInfinity;
 			int seed = 1, depth = 0;
 			bool obb = true;
@@ -19,8 +19,9 @@ namespace GameHost {
 					case "--seed": seed = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
 					case "--no-obb": obb = false; break;
 					case "--depth": depth = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
+					case "--loadout": loadout = args[++i]; break;
 					default:
-						Console.Error.WriteLine("usage: Host [--scene NAME] [--input FILE] [--seconds T] [--seed N] [--no-obb] [--depth N]");
+						Console.Error.WriteLine("usage: Host [--scene NAME] [--input FILE] [--seconds T] [--seed N] [--no-obb] [--depth N] [--loadout TYPE,TYPE,...]");
 						return 2;
 				}
 			}
@@ -28,6 +29,8 @@ namespace GameHost {
 			if (float.IsPositiveInfinity(seconds) && inputFile != null) seconds = script.EndTime + 1f;
 			// the floor a run starts on, as the menu's tier choice sets it
 			if (depth > 0) ArWhiteBoard.session.depth = depth;
+			// the modules the run starts with (ArModule.Type names), as the menu's loadout hands them on
+			if (loadout != null) Scenes.Loadout(loadout);
 			Runner runner = Runner.Start(scene, seed, obb);
 			runner.Play(script, seconds);
 			return 0;

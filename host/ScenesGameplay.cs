@@ -38,7 +38,7 @@ namespace GameHost {
 		/// The scene-wide managers and prefab holders, each registering itself in Awake.
 		public static GameObject Managers() {
 			GameObject go = new GameObject("Managers");
-			AttackPrefabs(go);
+			CombatDeliveries(AttackPrefabs(go));
 			CombatPrefabs(go);
 			ItemDropPrefabs(go);
 			go.AddComponent<ArGameplayText>().damageText = Pooled(TextMesh("DamageText"), typeof(ArDamageText)).GetComponent<tk2dTextMesh>();
@@ -107,7 +107,7 @@ namespace GameHost {
 		/// Enemy pools per floor and the difficulty budgets, 15 floors each.
 		public static ArCombatPrefabs CombatPrefabs(GameObject holder) {
 			ArCombatPrefabs p = holder.AddComponent<ArCombatPrefabs>();
-			GameObject[] enemies = EnemyPrefabs();
+			GameObject[] enemies = CombatEnemies();
 			foreach (FieldInfo f in typeof(ArCombatPrefabs).GetFields())
 				if (f.FieldType == typeof(GameObject[])) f.SetValue(p, enemies);
 			p.easyDifficultyPoints = Fill(15, 3);
