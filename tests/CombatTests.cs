@@ -12,12 +12,20 @@ public class CombatTests : GameTest {
 		ArWhiteBoard.plugins = new ArPlugin[2];
 		if (loadout.Length > 0) Scenes.Loadout(loadout);
 		runner = Runner.Start("GameplayScene", seed);
+		// the one-time popups (low health, overheat) pause the game: seen on an earlier run
+		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = true;
 		runner.Run(1f);
 	}
 
 	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 	static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
 	static ArEnemyController[] Enemies { get { return Object.FindObjectsOfType<ArEnemyController>(); } }
+
+	/// An enemy on the ground and on screen, to aim a gesture at.
+	ArEnemyController Target() {
+		return Enemies.First(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
+			&& new Rect(40f, 40f, 880f, 560f).Contains(ScreenOf(e)));
+	}
 
 	void EnterCombatRoom() {
 		runner.Click("Door(Clone)");
@@ -77,5 +85,56 @@ public class CombatTests : GameTest {
 		runner.Run(1f);
 		Assert.True((Player.transform.position - start).magnitude > 5f);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void InACombatRoomATapDashesAndATapOnAnEnemyShootsIt() {
+		StartRun(1);
+		EnterCombatRoom();
+		ArPlayerController player = Player.GetComponent<ArPlayerController>();
+		ArModule blaster = ArWhiteBoard.loadout[0];
+
+		Vector3 clear = new[] { new Vector3(8f, 0f, -6f), new Vector3(-8f, 0f, -6f), new Vector3(8f, 0f, 6f), new Vector3(-8f, 0f, 6f) }
+			.Select(o => Player.transform.position + o).OrderBy(p => -Enemies.Min(e => (e.transform.position - p).magnitude)).First();
+		Tap(Screen(clear));
+		Assert.Equal("DASH", typeof(ArPlayerController).GetField("moveState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(player).ToString());
+		Assert.True(Player.GetComponent<ArCharacter>().isDodging);
+		runner.Run(1f);
+
+		Tap(ScreenOf(Target()));
+		runner.Run(0.1f);
+		Assert.Equal(blaster.uses - 1, blaster.usesRemaining);
+		Assert.True(Active("bulletDeliveryPrefab"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Theory]
+	[InlineData(0f, 1f, "uppercutDeliveryPrefab")]
+	[InlineData(0f, -1f, "downSmashDeliveryPrefab")]
+	[InlineData(1f, 0f, "slashDeliveryPrefab")]
+	public void AFlickAcrossAnEnemyStrikesWithTheModuleOfItsDirection(float dx, float dy, string delivery) {
+		StartRun(1, ArModule.Type.UPPERCUT, ArModule.Type.DOWNSLAM, ArModule.Type.SLASH);
+		EnterCombatRoom();
+
+		Vector2 at = ScreenOf(Target()), dir = new Vector2(dx, dy) * 60f;
+		Drag(at - dir, at + dir, 0.15f);
+		for (int i = 0; i < 60 && !Active(delivery); i++) runner.Step();
+
+		Assert.True(Active(delivery));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AFlickOverNoEnemyShowsTheCrossAndAModuleOutOfUsesTheClock() {
+		StartRun(1, ArModule.Type.CLOSEBURST, ArModule.Type.UPPERCUT);
+		Drag(new Vector2(300f, 150f), new Vector2(300f, 400f), 0.2f);
+		Assert.NotNull(GameObject.Find("ErrorCross(Clone)"));
+
+		for (int i = 0; i < 4; i++) {
+			runner.Run(1f);
+			Tap(ScreenOf(Player.GetComponent<ArPlayerController>()));
+		}
+		Assert.NotNull(GameObject.Find("ErrorClock(Clone)"));
+		Assert.True(ArWhiteBoard.loadout[0].currCooldown > 0f);
 	}
 }
