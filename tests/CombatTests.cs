@@ -137,4 +137,70 @@ public class CombatTests : GameTest {
 		Assert.NotNull(GameObject.Find("ErrorClock(Clone)"));
 		Assert.True(ArWhiteBoard.loadout[0].currCooldown > 0f);
 	}
+
+	/// Taps on an enemy until none is left (or the shots run out); the highest combo seen.
+	int ShootTheEnemiesDown(int shots) {
+		ArComboTracker combo = Player.GetComponent<ArComboTracker>();
+		int best = 0;
+		for (int i = 0; i < shots && Enemies.Length > 0; i++) {
+			ArEnemyController target = Enemies.FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
+				&& new Rect(40f, 40f, 880f, 560f).Contains(ScreenOf(e)));
+			if (target != null) Tap(ScreenOf(target));
+			for (int f = 0; f < 15; f++) { runner.Step(); best = Mathf.Max(best, combo.currCombos); }
+		}
+		return best;
+	}
+
+	// J16
+	[Fact]
+	public void ShotsKillTheEnemiesRaiseTheComboAndTheClearedRoomDropsScrapAndOpensItsDoors() {
+		StartRun(1);
+		EnterCombatRoom();
+		ArGameDoor[] doors = Floor.doors.Where(d => d.gameObject.activeSelf).ToArray();
+		Assert.All(doors, d => Assert.False(d.open));
+		int scrap = 0;
+		ArEventManager.Combat.OnRoomCleared += room => scrap = Object.FindObjectsOfType<ArScrap>().Length;
+
+		int combo = ShootTheEnemiesDown(120);
+
+		Assert.Empty(Enemies);
+		Assert.True(combo > 1);
+		Assert.True(Floor.currRoom.complete);
+		Assert.All(doors, d => Assert.True(d.open));
+		Assert.True(scrap > 0);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AStunningShotTakesItsDamageOffTheEnemyAndStunsIt() {
+		StartRun(1);
+		ArWhiteBoard.loadout[0] = new ArModule(ArModule.Type.BULLET, 1, 30f, 3f, 6, "Stunner", new[] { new ArModifier(ArModifier.Type.STUN), null, null, null });
+		ArWhiteBoard.loadout[0].ResetUsesAndCooldown();
+		EnterCombatRoom();
+		ArEnemyController target = Target();
+		float health = target.character.health;
+
+		Tap(ScreenOf(target));
+		for (int i = 0; i < 30 && target.character.health == health; i++) runner.Step();
+
+		Assert.Equal(health - 30f, target.character.health, 3);
+		Assert.True(target.character.isStunned);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AModuleOutOfUsesCoolsDownAndThenGetsItsUsesBack() {
+		StartRun(1, ArModule.Type.CLOSEBURST);
+		ArModule burst = ArWhiteBoard.loadout[0];
+		for (int i = 0; i < 3; i++) {
+			Tap(ScreenOf(Player.GetComponent<ArPlayerController>()));
+			runner.Run(0.8f);
+		}
+		Assert.Equal(0f, burst.usesRemaining);
+		Assert.InRange(burst.currCooldown, 1.5f, 2.5f);
+
+		runner.Run(2.5f);
+		Assert.Equal(0f, burst.currCooldown);
+		Assert.Equal(3f, burst.usesRemaining);
+	}
 }
