@@ -68,7 +68,7 @@ namespace GameHost {
 		public static GameObject[] CombatEnemies() {
 			return new[] {
 				CombatEnemy("Gun Turret", CombatPart<ArGunBody>("Gun Body", true), CombatPart<ArTurretLegs>("Turret Legs", false), 40f),
-				CombatEnemy("Blade Scuttler", CombatPart<ArBladeBody>("Blade Body", true), CombatPart<ArScuttleLegs>("Scuttle Legs", false), 5f),
+				CombatEnemy("Blade Scuttler", CombatPart<ArBladeBody>("Blade Body", true), CombatPart<ArScuttleLegs>("Scuttle Legs", false), 10f),
 				CombatEnemy("Shotgun Tank", CombatPart<ArShotgunBody>("Shotgun Body", true), CombatPart<ArTankLegs>("Tank Legs", false), 30f),
 				CombatEnemy("Missile Hover", CombatPart<ArMissileBody>("Missile Body", true), CombatPart<ArHoverLegs>("Hover Legs", false), 40f),
 				CombatEnemy("Suicide Rocket", CombatPart<ArSuicideBody>("Suicide Body", true), CombatPart<ArRocketLegs>("Rocket Legs", false), 5f),

@@ -17,6 +17,13 @@ public class CombatTests : GameTest {
 		runner.Run(1f);
 	}
 
+	/// The loadout and the one-time popup flags are static: the next test starts without them.
+	public override void Dispose() {
+		base.Dispose();
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = false;
+	}
+
 	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 	static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
 	static ArEnemyController[] Enemies { get { return Object.FindObjectsOfType<ArEnemyController>(); } }
@@ -202,5 +209,60 @@ public class CombatTests : GameTest {
 		runner.Run(2.5f);
 		Assert.Equal(0f, burst.currCooldown);
 		Assert.Equal(3f, burst.usesRemaining);
+	}
+
+	// J17
+	[Fact]
+	public void TheEnemiesHurtThePlayerOnTheHPBarUntilItDiesAndTheRunEndsInTheResults() {
+		StartRun(1, ArModule.Type.CLOSEBURST);
+		EnterCombatRoom();
+		Transform mask = GameObject.Find("HUD/Gameplay HUD/HP Bar/mask").transform;
+		ArCharacter player = Player.GetComponent<ArCharacter>();
+		Assert.Equal(0f, mask.localScale.x);
+
+		for (int i = 0; i < 60 && player.health == player.maxHealth; i++) runner.Run(0.5f);
+		runner.Run(0.5f);
+		Assert.True(player.health < player.maxHealth);
+		Assert.Equal(1f - player.health / player.maxHealth, mask.localScale.x, 3);
+
+		for (int i = 0; i < 120 && !AskedFor("ResultsScene"); i++) runner.Run(0.5f);
+		Assert.True(player == null || player.isDead);
+		Assert.True(AskedFor("ResultsScene"));
+		Assert.False(ArWhiteBoard.session.victory);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void EveryLegKindMovesAndEveryBodyKindStrikesOnItsAttackTag() {
+		StartRun(1, ArModule.Type.CLOSEBURST);
+		EnterCombatRoom();
+		Player.GetComponent<ArCharacter>().isInvincible = true;
+		GameObject[] kinds = ArManagerReferences.combatPrefabs.allEnemies.ToArray();
+		ArEnemyController[] spawned = new ArEnemyController[kinds.Length];
+		Vector3[] from = new Vector3[kinds.Length];
+		for (int i = 0; i < kinds.Length; i++) {
+			spawned[i] = ArEnemyController.InstantiateEnemy(kinds[i]);
+			ArPlacer.Place(spawned[i].GetComponent<ArPosition>(), Floor.roomMesh, 0.2f + 0.1f * i, 0.3f + 0.05f * i);
+		}
+		runner.Step();
+		bool[] moved = new bool[kinds.Length], struck = new bool[kinds.Length];
+		for (int i = 0; i < kinds.Length; i++) from[i] = spawned[i].transform.position;
+
+		for (int f = 0; f < 30 * 15; f++) {
+			runner.Step();
+			ArAttackDelivery[] deliveries = Object.FindObjectsOfType<ArAttackDelivery>();
+			for (int i = 0; i < kinds.Length; i++) {
+				if (spawned[i] == null || spawned[i].enemyBody == null) continue;
+				moved[i] |= (spawned[i].transform.position - from[i]).magnitude > 2f;
+				ArAttacker attacker = spawned[i].enemyBody.GetComponent<ArAttacker>();
+				struck[i] |= deliveries.Any(d => d.attacker == attacker && d.gameObject.activeInHierarchy);
+			}
+		}
+
+		for (int i = 0; i < kinds.Length; i++) {
+			Assert.True(moved[i] == !(spawned[i].enemyLegs is ArTurretLegs), kinds[i].name + " moved: " + moved[i]);
+			Assert.True(struck[i], kinds[i].name + " struck");
+		}
+		Assert.Empty(Engine.Exceptions);
 	}
 }

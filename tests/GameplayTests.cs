@@ -128,9 +128,11 @@ public class GameplayTests : GameTest {
 
 	/// EZ Kill Blaster: a tap on an enemy shoots it; popups (low health, overheat) are closed.
 	void ShootTheEnemiesDown() {
-		for (int shots = 0; shots < 40 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
+		for (int shots = 0; shots < 80 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
 			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			Tap(Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>());
+			// an enemy on the ground (leapers fly with their collider off, hoppers bounce)
+			ArEnemyController enemy = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.transform.position.y < 0.5f);
+			if (enemy != null) Tap(enemy.GetComponent<Collider>());
 			runner.Run(0.7f);
 		}
 	}
