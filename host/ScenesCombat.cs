@@ -2,6 +2,7 @@
 // deliveries (boomerang, shockwave), and the enemy pool: each body kind on a leg kind, with the
 // clips and "AttackTag" triggers their code plays.
 using System;
+using System.Reflection;
 using SmoothMoves;
 using UnityEngine;
 
@@ -31,10 +32,14 @@ namespace GameHost {
 		// ---------------------------------------------------------------- deliveries
 
 		/// The deliveries that travel: the boomerang flies out and comes back to its owner
-		/// (ArBoomerang), the shockwave rolls out from the player.
+		/// (ArBoomerang), the shockwave rolls out from the player. Every delivery's inspector
+		/// module is a blank one, as Unity's serializer fills a [Serializable] field: the player's
+		/// death burst is activated from the pool without setDeliveryValues and reads it.
 		public static ArAttackPrefabs CombatDeliveries(ArAttackPrefabs p) {
 			p.boomerangDeliveryPrefab = DeliveryPrefab<ArBoomerang>("boomerangDeliveryPrefab", 30f, 2f, 2f, false);
 			p.shockwaveDeliveryPrefab = DeliveryPrefab<ArAttackDelivery>("shockwaveDeliveryPrefab", 30f, 0.6f, 3f, false);
+			foreach (FieldInfo f in typeof(ArAttackPrefabs).GetFields())
+				if (f.FieldType == typeof(ArAttackDelivery)) ((ArAttackDelivery)f.GetValue(p)).module = new ArModule(false);
 			return p;
 		}
 
