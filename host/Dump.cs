@@ -1,5 +1,5 @@
 // The renderer stand-in, as text: the loaded scene, the active hierarchy with screen positions,
-// each visible UILabel's text, and what OnGUI drew.
+// each visible UILabel's and GUIText's text, and what OnGUI drew.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,8 @@ namespace GameHost {
 			}
 			UILabel label = t.GetComponent<UILabel>();
 			if (label != null && label.enabled) line += " \"" + label.text + "\"";
+			GUIText guiText = t.GetComponent<GUIText>();
+			if (guiText != null && guiText.enabled) line += " \"" + guiText.text.Replace("\n", " | ") + "\"";
 			lines.Add(line);
 			for (int i = 0; i < t.childCount; i++) Write(t.GetChild(i), depth + 1, lines);
 		}

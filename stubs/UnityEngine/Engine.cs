@@ -112,6 +112,9 @@ namespace UnityEngine {
 			if (QuitRequested) return;
 			QuitRequested = true;
 			SendToAll("OnApplicationQuit", null);
+			// then, as Unity does on quitting, every object goes (OnDisable, OnDestroy)
+			foreach (GameObject go in objects.ToArray())
+				if (!go.destroyed && go.transform.parent == null && !go.isPrefab) go.DestroyNow();
 		}
 		static void SendToAll(string message, object arg) {
 			foreach (MonoBehaviour mb in behaviours.ToArray())

@@ -1,0 +1,189 @@
+// The helper's scenes: the debug panel (DebugScene), the saved data's keepers with the store and
+// the options box they feed (SaveScene), and the demo/test components on plain objects (DemoScene).
+// No scene of the game holds these as they are here: each holds only what its components look up.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GameHost {
+	public static partial class Scenes {
+		const int UILayer = 0;
+
+		/// An orthographic UI camera where one world unit is one pixel, screen centre at the origin.
+		static Camera UICameraObject() {
+			Camera cam = MakeCamera("UI Camera", true);
+			cam.orthographicSize = Settings.ScreenHeight / 2f;
+			cam.gameObject.AddComponent<UICamera>();
+			return cam;
+		}
+
+		/// A clickable widget: a box collider at (x, y) and a label for the dump.
+		static GameObject Widget(string name, Transform parent, float x, float y, string text = null) {
+			GameObject go = new GameObject(name);
+			go.layer = UILayer;
+			if (parent != null) go.transform.parent = parent;
+			go.transform.localPosition = new Vector3(x, y, 0f);
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			box.size = new Vector3(110f, 36f, 1f);
+			if (text != null) go.AddComponent<UILabel>().text = text;
+			return go;
+		}
+
+		/// A label only (not clickable).
+		static GameObject Label(string name, Transform parent, float x, float y, string text) {
+			GameObject go = new GameObject(name);
+			if (parent != null) go.transform.parent = parent;
+			go.transform.localPosition = new Vector3(x, y, 0f);
+			go.AddComponent<UILabel>().text = text;
+			return go;
+		}
+
+		static UINumberInput NumberField(string name, Transform parent, float x, float y, float value, float max, string format) {
+			GameObject go = Widget(name, parent, x, y);
+			UINumberInput input = go.AddComponent<UINumberInput>();
+			input.label = go.AddComponent<UILabel>();
+			input.initialValue = value;
+			input.maxValue = max;
+			input.format = format;
+			return input;
+		}
+
+		static UIPopupList PopupList(string name, Transform parent, float x, float y, params string[] items) {
+			GameObject go = Widget(name, parent, x, y);
+			UIPopupList list = go.AddComponent<UIPopupList>();
+			list.textLabel = go.AddComponent<UILabel>();
+			list.items = new List<string>(items);
+			return list;
+		}
+
+		static T Button<T>(string name, Transform parent, float x, float y, string text) where T : Component {
+			return Widget(name, parent, x, y, text).AddComponent<T>();
+		}
+
+		/// The debug panel: the Debug button slides the DEBUG panel in, Return slides it out. The
+		/// editor's fields are found by name (ArDebugEditor, ArRandomLoadout).
+		static void DebugPanel() {
+			GameObject panel = new GameObject("DEBUG");
+			Vector3 hidden = new Vector3(2000f, 0f, 0f);
+			panel.transform.localPosition = hidden;
+			TweenPosition tween = panel.AddComponent<TweenPosition>();
+			tween.from = hidden;
+			tween.to = Vector3.zero;
+			tween.duration = 0.3f;
+			tween.enabled = false;
+			Transform p = panel.transform;
+
+			Button<ArDebugButtons>("Debug (Button)", null, -420f, 290f, "DEBUG").DEBUGTween = tween;
+			Button<ArDebugButtons>("Return (Button)", p, -420f, 250f, "RETURN").DEBUGTween = tween;
+
+			// module editor
+			PopupList("Module Type", p, -300f, 250f, "Slash", "Bullet", "Uppercut", "Shotgun", "Closeburst", "Downslam", "Drone", "Boomerang", "Meteor", "Shockwave");
+			NumberField("Damage Value", p, -300f, 210f, 100f, 9999f, "0");
+			NumberField("Cooldown Value", p, -300f, 170f, 3f, 99f, "0.0");
+			NumberField("Use Value", p, -300f, 130f, 3f, 99f, "0");
+			string[] modifierNames = { "None", "Knockback", "Launch", "Fire", "Lightning", "ExplodeOnDeath", "Gravity", "AreaDamage", "Frost", "Stun", "Acid", "Multistrike", "Cross", "Pierce", "Drain" };
+			for (int i = 0; i < 4; i++) {
+				PopupList("Modifier List " + (i + 1), p, -180f, 250f - 40f * i, modifierNames);
+				PopupList("Modifier Rank " + (i + 1), p, -60f, 250f - 40f * i, "I", "II", "III");
+			}
+			for (int i = 0; i < 4; i++) {
+				Button<ArDebugSlotButton>("Slot " + (i + 1), p, -300f + 120f * i, 80f, "SLOT " + (i + 1)).index = i;
+			}
+
+			// plugin editor
+			GameObject plugins = new GameObject("PLUGINS");
+			plugins.transform.parent = p;
+			plugins.transform.localPosition = new Vector3(0f, 20f, 0f);
+			PopupList("Plugin Type", plugins.transform, -300f, 0f, "Offensive", "Defensive", "Utility", "Drone", "Singleuse");
+			NumberField("Plugin Rank", plugins.transform, -180f, 0f, 1f, 20f, "0");
+			for (int i = 0; i < 2; i++) {
+				Button<ArDebugPluginButton>("Plugin Slot " + (i + 1), plugins.transform, -60f + 120f * i, 0f, "PLUGIN " + (i + 1)).index = i;
+			}
+
+			// loadout buttons
+			Button<ArDebugClearButton>("Clear", p, -300f, -40f, "CLEAR");
+			Button<ArDebugSaveButton>("Save", p, -180f, -40f, "SAVE");
+			Button<ArDebugLoadButton>("Load", p, -60f, -40f, "LOAD");
+			Button<ArDebugStashButton>("Stash", p, 60f, -40f, "STASH");
+			NumberField("Random Rank", p, -300f, -80f, 1f, 20f, "0");
+			Button<ArRandomLoadout>("Random Loadout", p, -180f, -80f, "RANDOM");
+
+			// tier starts
+			Button<ArCheatButtons>("Sunset", p, -300f, -120f, "SUNSET").myTier = ArCheatButtons.CheatTier.SUNSET;
+			Button<ArCheatButtons>("Glitch", p, -180f, -120f, "GLITCH").myTier = ArCheatButtons.CheatTier.GLITCH;
+			Button<ArCheatButtons>("Cpu", p, -60f, -120f, "CPU").myTier = ArCheatButtons.CheatTier.CPU;
+		}
+
+		/// The keepers of saved gear: the loadout (saved on every change), the stash and the unique
+		/// drop mask.
+		static void SaveKeepers() {
+			GameObject keepers = new GameObject("Save Keepers");
+			keepers.AddComponent<ArSaveManager>();
+			keepers.AddComponent<ArLoadout>();
+			keepers.AddComponent<ArInventory>();
+			keepers.AddComponent<ArUniqueDropTable>();
+		}
+
+		/// J32: the debug panel over the loadout, the generator screens (keys), a movable cube
+		/// (ArDebugMove), a door (OpenDoor, key B) and ArDebug.
+		[Scene]
+		public static void DebugScene() {
+			UICameraObject();
+			SaveKeepers();
+			DebugPanel();
+
+			GameObject moduleGen = new GameObject("Module Gen");
+			moduleGen.AddComponent<ArDebugModuleGen>().debugDisplay = moduleGen.AddComponent<GUIText>();
+			GameObject pluginGen = new GameObject("Plugin Gen");
+			pluginGen.AddComponent<ArDebugPluginGen>().debugDisplay = pluginGen.AddComponent<GUIText>();
+
+			GameObject mover = new GameObject("Mover");
+			mover.AddComponent<ArDebugMove>();
+
+			GameObject door = new GameObject("Door");
+			door.AddComponent<BoxCollider>();
+			Rigidbody body = door.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			door.AddComponent<OpenDoor>();
+
+			new GameObject("ArDebug").AddComponent<ArDebug>();
+		}
+
+		/// J30: the keepers, the store (slots 0-2 modules, 3 a plugin), the error-feedback option
+		/// box, the menu's first-visit mark, and the debug panel to make gear to save.
+		[Scene]
+		public static void SaveScene() {
+			UICameraObject();
+			SaveKeepers();
+			new GameObject("Menu Initializer").AddComponent<ArMenuInitializer>();
+
+			GameObject store = new GameObject("STORE");
+			store.transform.localPosition = new Vector3(0f, -200f, 0f);
+			GameObject items = new GameObject("ITEMS");
+			items.transform.parent = store.transform;
+			GameObject itemGrid = new GameObject("Item Grid");
+			itemGrid.transform.parent = items.transform;
+			GameObject priceGrid = new GameObject("Price Grid");
+			priceGrid.transform.parent = items.transform;
+			for (int i = 0; i < 4; i++) {
+				GameObject item = Widget("Item " + (i + 1), itemGrid.transform, 200f + 80f * i, 0f);
+				item.AddComponent<ArDragSource>();
+				item.AddComponent<ArPosition>();
+				ArEquipmentHolder holder = item.AddComponent<ArEquipmentHolder>();
+				holder.source = ArEquipmentHolder.Source.STANDALONE;
+				holder.type = i < 3 ? ArEquipment.EquipmentType.MODULE : ArEquipment.EquipmentType.PLUGIN;
+				Label("Price " + (i + 1), priceGrid.transform, 200f + 80f * i, -40f, "");
+			}
+			GameObject respin = new GameObject("RE-SPIN");
+			respin.transform.parent = store.transform;
+			Label("reSpin_price", respin.transform, 200f, -80f, "");
+			store.AddComponent<ArStoreManager>();
+
+			GameObject feedback = Widget("Error Feedback", null, 300f, 250f);
+			feedback.AddComponent<UICheckbox>();
+			Label("Label", feedback.transform, 0f, 0f, "");
+			feedback.AddComponent<ArErrorFeedbackButton>();
+
+			DebugPanel();
+		}
+	}
+}

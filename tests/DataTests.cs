@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// J30-J33: saves, equipment generation, the debug tools and the demo components.
+public class DataTests : GameTest {
+	/// A restart of the host: the engine forgets its objects and prefs, and the game's static
+	/// state is what a new process starts with (the options and progress read from the prefs).
+	void Restart(string scene) {
+		Engine.Reset();
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArWhiteBoard.plugins = new ArPlugin[2];
+		ArWhiteBoard.moduleStash.Clear();
+		ArWhiteBoard.pluginStash.Clear();
+		ArWhiteBoard.visitedGame = ArWhiteBoard.visitedMenu = false;
+		ArWhiteBoard.currentLuck = 0f;
+		ArWhiteBoard.session = new Session();
+		FieldInfo options = typeof(ArOptions).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
+		options.SetValue(null, Activator.CreateInstance(options.FieldType));
+		ArOptions.Load();
+		ArProgress.Load();
+		Start(scene);
+		runner.Run(0.3f);
+	}
+
+	static string[] Names(System.Collections.Generic.IEnumerable<ArEquipment> items) {
+		return items.Select(e => e == null ? "-" : e.name + "/" + e.rank).ToArray();
+	}
+
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	static string[] Prices() { return Enumerable.Range(1, 4).Select(i => Label("STORE/ITEMS/Price Grid/Price " + i)).ToArray(); }
+
+	// J30
+	[Fact]
+	public void GearOptionsProgressStoreAndStashSurviveARestart() {
+		Restart("SaveScene");
+		runner.Click("Error Feedback");
+		runner.Click("Debug (Button)");
+		runner.Run(0.5f);
+		runner.Click("DEBUG/Random Loadout");
+		runner.Click("DEBUG/Stash");
+		string[] loadout = Names(ArWhiteBoard.loadout), stash = Names(ArWhiteBoard.moduleStash), prices = Prices();
+		Engine.Quit();
+
+		Restart("SaveScene");
+		Assert.Equal(loadout, Names(ArWhiteBoard.loadout));
+		Assert.Equal(stash, Names(ArWhiteBoard.moduleStash));
+		Assert.Equal(prices, Prices());
+		Assert.Equal("ERROR FEEDBACK: OFF", Label("Error Feedback/Label"));
+		Assert.False(ArOptions.showGestureErrors);
+		Assert.True(ArProgress.playedTutorial);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ACorruptSaveReadsAsMissing() {
+		Restart("SaveScene");
+		Engine.Quit();
+		foreach (string key in new[] { ArLoadout.LOADOUT_KEY, ArInventory.MODULE_INVENTORY_KEY, ArOptions.OPTIONS_KEY, ArProgress.PROGRESS_KEY, "__AR_STORE__" })
+			PlayerPrefs.SetString(key, key.Length % 2 == 0 ? "not base64 at all" : Convert.ToBase64String(new byte[] { 1, 2, 3 }));
+		PlayerPrefs.Save();
+
+		Restart("SaveScene");
+		Assert.All(ArWhiteBoard.loadout, m => Assert.Null(m));
+		Assert.Empty(ArWhiteBoard.moduleStash);
+		Assert.True(ArOptions.showGestureErrors);
+		Assert.Equal(1, ArProgress.farthestTeir);
+		// the store rolls a fresh day
+		Assert.All(Prices(), p => Assert.NotEqual("XXXXXX", p));
+		Assert.Equal("100", Label("STORE/RE-SPIN/reSpin_price"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ADroppedUniqueStaysDroppedAfterARestart() {
+		Restart("SaveScene");
+		ArWhiteBoard.session.depth = 1;
+		string[] uniques = Enumerable.Range(0, 3).Select(i => ArUniqueDropTable.PickModule().name).ToArray();
+		Assert.Equal(3, uniques.Distinct().Count());
+		Engine.Quit();
+
+		Restart("SaveScene");
+		ArWhiteBoard.session.depth = 1;
+		ArEquipment next = ArUniqueDropTable.PickModule();
+		Assert.NotEqual(ArEquipment.Rarity.UNIQUE, next.rarity);
+		Assert.DoesNotContain(next.name, uniques);
+	}
+}
