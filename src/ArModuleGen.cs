@@ -294,7 +294,6 @@ public static class ArModuleGen
                         }
                     }
 
-                    moduleType = 10;
                     typeChosen = true;
 
                     //Yeah, it's a break.....
@@ -411,7 +410,7 @@ public static class ArModuleGen
                 {
                     damageFavor -= MODIFIER_UTILITY_IMPACT;
                 }
-                if (speedFavor < (MIN_BASESTAT_UTILITY - MODIFIER_UTILITY_IMPACT))
+                if (speedFavor < (MAX_BASESTAT_UTILITY - MODIFIER_UTILITY_IMPACT))
                 {
                     speedFavor += MODIFIER_UTILITY_IMPACT;
                 }

@@ -160,7 +160,7 @@ public static class ArPluginGen {
         passiveImpact += (addTier - 1) * TIER_IMPACT;  //add tier bonus
         passiveImpact += (int)temp * RARITY_IMPACT; //add rarity bonus
 
-        // The passive cap equals the tier.
+        // The passive cap equals the tier (the list holds at most TOTAL_MAX_PASSIVES).
         int passiveCount = addTier;
         tempPlugin.tier = addTier;
         tempPlugin.rank = floorValue;
@@ -225,7 +225,7 @@ public static class ArPluginGen {
 
                 // Each eligible passive is taken with its own percent chance and then costs its
                 // tier value from the budget. Picking stops once there are as many passives as the
-                // tier.
+                // tier, and at most TOTAL_MAX_PASSIVES.
                 randPercent = UnityEngine.Random.Range(0f, PASSIVE_UTILITY_MAX_RANGE); // % chance to get that passive.
                 if (randPercent >= ArModuleData.PassiveData.getPassiveRarity(tempPassive.type)) {
                     continue;
@@ -240,7 +240,7 @@ public static class ArPluginGen {
                     passiveCount++;
                 }
 
-                if (passiveCount >= addTier) {
+                if (passiveCount >= addTier || passiveCount >= TOTAL_MAX_PASSIVES) {
                     break; //we have all the passives we can have.
                 }
             }

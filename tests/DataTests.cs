@@ -88,4 +88,68 @@ public class DataTests : GameTest {
 		Assert.NotEqual(ArEquipment.Rarity.UNIQUE, next.rarity);
 		Assert.DoesNotContain(next.name, uniques);
 	}
+
+	// J31
+	[Fact]
+	public void GeneratedEquipmentKeepsTheRulesOfItsTierRankRarityAndLuck() {
+		Restart("DebugScene");
+		for (int floor = 1; floor <= 20; floor++) {
+			int tier = floor <= 5 ? 1 : floor <= 10 ? 2 : floor <= 15 ? 3 : 4;
+			foreach (ArEquipment.Rarity min in new[] { ArEquipment.Rarity.COMMON, ArEquipment.Rarity.RARE }) {
+				ArModule m = ArModuleGen.GenerateModule(floor, true, min);
+				Assert.Equal(tier, m.tier);
+				Assert.Equal(floor, m.rank);
+				Assert.True(m.rarity >= min);
+				Assert.True(ArModuleData.ModuleStats.getImplemented(m.moduleType) && ArModuleData.ModuleStats.getFirstFloor(m.moduleType) <= floor, m.moduleType + " on floor " + floor);
+				int limit = new[] { 1, 2, 3, 4 }[(int)m.rarity];
+				Assert.InRange(m.modifiers.Count(x => x != null), 0, limit);
+				Assert.All(m.modifiers.Where(x => x != null), x => Assert.InRange(x.rank, 1, 3));
+				Assert.False(string.IsNullOrEmpty(m.name));
+				Assert.True(m.damage > 0 && m.uses >= 1 && m.cooldown >= 1.5f);
+
+				ArPlugin p = ArPluginGen.GeneratePlugin(floor, true, ArPlugin.Type.NONE, min);
+				Assert.Equal(tier, p.tier);
+				Assert.InRange(p.rank, Math.Max(floor - 1, (tier - 1) * 5 + 1), Math.Min(floor + 1, tier * 5));
+				Assert.True(p.rarity >= min);
+				Assert.InRange(p.passiveCount, 1, Math.Min(tier, 3));
+				Assert.StartsWith(new[] { "Offensive Plugin", "Defensive Addon", "Utility Drive", "Drone Chip" }[(int)p.pluginType], p.name);
+				if (p.pluginType == ArPlugin.Type.DRONE) Assert.Equal(ArModule.Type.DRONE, p.DroneSlot.moduleType);
+				else Assert.All(p.passives.Take(p.passiveCount), x => Assert.True(ArModuleData.PassiveData.isClass(x.type, p.pluginType)));
+			}
+		}
+		ArWhiteBoard.currentLuck = 1f;
+		Assert.Equal(ArEquipment.Rarity.LEGENDARY, ArModuleGen.GenerateModule(3).rarity);
+	}
+
+	[Fact]
+	public void SpeedAndDamageShareAnEvenModuleTypesBudgetEvenly() {
+		Restart("DebugScene");
+		// the blade favours damage and speed alike (.35 each)
+		float damage = 0f, speed = 0f;
+		for (int i = 0; i < 1000; i++) {
+			ArModule m = ArModuleGen.GenerateModule(3, true, ArEquipment.Rarity.COMMON, ArModule.Type.SLASH);
+			damage += m.damageFavor;
+			speed += m.speedFavor;
+		}
+		Assert.InRange(damage / speed, 0.9f, 1.1f);
+	}
+
+	[Fact]
+	public void AFloorNoModuleTypeIsOpenOnFallsBackToAnImplementedType() {
+		Restart("DebugScene");
+		runner.Click("Debug (Button)");
+		runner.Run(0.5f);
+		GameObject.Find("Random Rank").GetComponent<UINumberInput>().text = "0";
+		runner.Click("DEBUG/Random Loadout");
+		Assert.All(ArWhiteBoard.loadout, m => Assert.True(ArModuleData.ModuleStats.getImplemented(m.moduleType), m.name));
+	}
+
+	[Fact]
+	public void ATierFourPluginHoldsAtMostThreePassives() {
+		Restart("DebugScene");
+		for (int i = 0; i < 50; i++) {
+			ArPlugin p = ArPluginGen.GeneratePlugin(20, ArEquipment.Rarity.LEGENDARY);
+			Assert.InRange(p.passiveCount, 1, 3);
+		}
+	}
 }
