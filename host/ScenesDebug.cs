@@ -6,13 +6,13 @@ using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		const int UILayer = 0;
+		const int UILayer = 0, WorldLayer = 20;
 
 		/// An orthographic UI camera where one world unit is one pixel, screen centre at the origin.
 		static Camera UICameraObject() {
-			Camera cam = MakeCamera("UI Camera", true);
+			Camera cam = MakeCamera("UI Camera", true, true, 1 << UILayer);
 			cam.orthographicSize = Settings.ScreenHeight / 2f;
-			cam.gameObject.AddComponent<UICamera>();
+			cam.gameObject.AddComponent<UICamera>().eventReceiverMask = 1 << UILayer;
 			return cam;
 		}
 
@@ -136,10 +136,17 @@ namespace GameHost {
 			GameObject pluginGen = new GameObject("Plugin Gen");
 			pluginGen.AddComponent<ArDebugPluginGen>().debugDisplay = pluginGen.AddComponent<GUIText>();
 
+			// a perspective camera on the world objects, so their moves show on screen
+			Camera world = MakeCamera("World Camera", false, false, 1 << WorldLayer);
+			world.depth = -1f;
 			GameObject mover = new GameObject("Mover");
+			mover.layer = WorldLayer;
+			mover.transform.position = new Vector3(-2f, 0f, 0f);
 			mover.AddComponent<ArDebugMove>();
 
 			GameObject door = new GameObject("Door");
+			door.layer = WorldLayer;
+			door.transform.position = new Vector3(2f, 0f, 0f);
 			door.AddComponent<BoxCollider>();
 			Rigidbody body = door.AddComponent<Rigidbody>();
 			body.useGravity = false;

@@ -274,6 +274,7 @@ public class ArDebug : MonoBehaviour {
 	/// Runs through the loop to query watched values
 	IEnumerator RunWatchUpdates() {
 		while (true) {
+			UpdateWatchedValues();
 			// WaitForSeconds uses scaled time, so a timeScale of 0 holds the loop here.
 			yield return new WaitForSeconds(WATCH_UPDATE_FREQUENCY);
 		}

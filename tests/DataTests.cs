@@ -152,4 +152,69 @@ public class DataTests : GameTest {
 			Assert.InRange(p.passiveCount, 1, 3);
 		}
 	}
+
+	// J32
+	[Fact]
+	public void TheDebugPanelEditsSavesStashesGeneratesAndStartsATier() {
+		Restart("DebugScene");
+		runner.Click("Debug (Button)");
+		runner.Run(0.5f);
+		Assert.Equal(Vector3.zero, GameObject.Find("DEBUG").transform.localPosition);
+
+		runner.Click("DEBUG/Module Type");
+		runner.Click("DEBUG/Modifier List 1");
+		runner.Click("DEBUG/Slot 2");
+		ArModule built = ArWhiteBoard.loadout[1];
+		Assert.Equal(ArModule.Type.BULLET, built.moduleType);
+		Assert.Equal(ArModifier.Type.KNOCKBACK, built.modifiers[0].type);
+		Assert.Equal(new[] { 100f, 3f, 3f }, new[] { built.damage, built.cooldown, built.uses });
+		runner.Click("DEBUG/PLUGINS/Plugin Type");
+		runner.Click("DEBUG/PLUGINS/Plugin Slot 1");
+		Assert.Equal(ArPlugin.Type.DEFENSIVE, ArWhiteBoard.plugins[0].pluginType);
+		Assert.Contains(ArWhiteBoard.plugins[0], ArWhiteBoard.pluginStash);
+		runner.Click("DEBUG/Stash");
+		Assert.Contains(built, ArWhiteBoard.moduleStash);
+		runner.Click("DEBUG/Save");
+		ArWhiteBoard.loadout[1] = null;
+		runner.Click("DEBUG/Load");
+		Assert.Equal(built.name, ArWhiteBoard.loadout[1].name);
+		runner.Click("DEBUG/Clear");
+		Assert.All(ArWhiteBoard.loadout, m => Assert.Null(m));
+		runner.Click("DEBUG/Random Loadout");
+		Assert.All(ArWhiteBoard.loadout, m => Assert.Equal(1, m.rank));
+
+		HostInput.PressKey(KeyCode.Q);
+		runner.Step();
+		Assert.Contains("Rank: 1", GameObject.Find("Module Gen").GetComponent<GUIText>().text);
+		Assert.Contains("Class: ", GameObject.Find("Plugin Gen").GetComponent<GUIText>().text);
+		float x = GameObject.Find("Mover").transform.position.x;
+		HostInput.PressKey(KeyCode.D);
+		HostInput.PressKey(KeyCode.B);
+		runner.Run(0.2f);
+		Assert.True(GameObject.Find("Mover").transform.position.x > x);
+		Assert.True(GameObject.Find("Door").GetComponent<Rigidbody>().velocity.z > 0f);
+
+		runner.Click("DEBUG/Return (Button)");
+		runner.Run(0.5f);
+		Assert.NotEqual(Vector3.zero, GameObject.Find("DEBUG").transform.localPosition);
+		runner.Click("Debug (Button)");
+		runner.Run(0.5f);
+		runner.Click("DEBUG/Cpu");
+		Assert.All(ArWhiteBoard.loadout, m => Assert.Equal(3, m.tier));
+		Assert.Equal(11, ArWhiteBoard.session.depth);
+		Assert.Equal("GameplayScene", ArWhiteBoard.levelToLoad);
+	}
+
+	[Fact]
+	public void ArDebugLogsAndWatchesAValue() {
+		Restart("DebugScene");
+		ArDebug.Log("hello from the debug log");
+		Assert.Contains(log, l => l.Contains("hello from the debug log"));
+		ArWhiteBoard.session.bestCombo = 12;
+		ArDebug.Watch(ArWhiteBoard.session, "bestCombo", "combo");
+		runner.Run(0.6f);
+		FieldInfo watched = typeof(ArDebug).GetField("_watchedString", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.Contains("combo.bestCombo: 12", (string)watched.GetValue(UnityEngine.Object.FindObjectOfType<ArDebug>()));
+		ArDebug.Unwatch(ArWhiteBoard.session, "bestCombo");
+	}
 }
