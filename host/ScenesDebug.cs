@@ -192,5 +192,78 @@ namespace GameHost {
 
 			DebugPanel();
 		}
+
+		static GameObject Thing(string name, float x, float y) {
+			GameObject go = new GameObject(name);
+			go.transform.position = new Vector3(x, y, 0f);
+			return go;
+		}
+
+		static MeshRenderer Painted(GameObject go) {
+			MeshRenderer r = go.AddComponent<MeshRenderer>();
+			r.sharedMaterial = new Material(Shader.Find("Diffuse"));
+			return r;
+		}
+
+		/// J33: the demo and test components, each on a plain object of its own.
+		[Scene]
+		public static void DemoScene() {
+			MakeCamera("Main Camera", true, false);
+			GameObject sphere = Engine.MakePrefab(new GameObject("Sphere"));
+
+			GameObject spinner = Thing("Spinner", -6f, 3f);
+			Rigidbody body = spinner.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			Thing("Spinner Child", -6f, 3f).transform.parent = spinner.transform;
+			spinner.AddComponent<AddSomeForce>();
+
+			Thing("Storage Cube", -4f, 3f).AddComponent<AdditionalDataStorage>();
+
+			ArrayOfPrefabs array = Thing("Prefab Array", -2f, 3f).AddComponent<ArrayOfPrefabs>();
+			array.style = new GUIStyle();
+			array.prefabs = new[] { sphere.transform };
+			array.aTextAsset = new TextAsset("a text asset");
+
+			Transform ball1 = Thing("Ball 1", 0f, 3f).transform, ball2 = Thing("Ball 2", 2f, 1f).transform;
+			CentreAndPointMe pointer = Thing("Pointer", 0f, 0f).AddComponent<CentreAndPointMe>();
+			pointer.ball1 = ball1;
+			pointer.ball2 = ball2;
+
+			GameObject colour = Thing("Colour Cube", 4f, 3f);
+			Painted(colour).sharedMaterial.color = Color.white;
+			colour.AddComponent<UniqueIdentifier>();
+			colour.AddComponent<ColorMe>();
+
+			for (int i = 0; i < 5; i++) {
+				Thing("Sphere Maker " + (i + 1), -6f + 2f * i, -1f).AddComponent<CreateChildSphere>().prefab = sphere.transform;
+			}
+
+			GameObject textureMaker = Thing("Texture Maker", -6f, -3f);
+			Painted(textureMaker);
+			CreateTexture createTexture = textureMaker.AddComponent<CreateTexture>();
+			createTexture.referenceTexture = Blank("Reference");
+			KeepAReference keeper = Thing("Keeper", -4f, -3f).AddComponent<KeepAReference>();
+			keeper.reference = textureMaker;
+			keeper.createTextureTest = createTexture;
+
+			GameObject deleter = Thing("Deleter", -2f, -3f);
+			deleter.AddComponent<DeletedComponent>();
+			deleter.AddComponent<DeleteComponent>();
+
+			GameObject check = Thing("Deserializing Check", 0f, -3f);
+			check.AddComponent<UniqueIdentifier>();
+			check.AddComponent<IsDeserializing>();
+
+			Thing("Event Test", 2f, -3f).AddComponent<EventTest>();
+
+			GameObject interactible = Thing("Test Interactible", 4f, -3f);
+			interactible.AddComponent<ArPosition>();
+			interactible.AddComponent<TestInteractible>();
+
+			ArEquipmentHolder holder = Thing("Holder Flipper", 6f, -3f).AddComponent<ArEquipmentHolder>();
+			holder.source = ArEquipmentHolder.Source.STANDALONE;
+			holder.draggable = false;
+			holder.gameObject.AddComponent<TestModulePluginHolder>();
+		}
 	}
 }

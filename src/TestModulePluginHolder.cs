@@ -12,6 +12,7 @@ public class TestModulePluginHolder : MonoBehaviour
 	
 	void Start()
 	{
+		StartCoroutine(ChangeType());
 	}
 	
 	/// <summary>
