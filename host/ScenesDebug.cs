@@ -2,6 +2,7 @@
 // the options box they feed (SaveScene), and the demo/test components on plain objects (DemoScene).
 // No scene of the game holds these as they are here: each holds only what its components look up.
 using System.Collections.Generic;
+using SmoothMoves;
 using UnityEngine;
 
 namespace GameHost {
@@ -264,6 +265,49 @@ namespace GameHost {
 			holder.source = ArEquipmentHolder.Source.STANDALONE;
 			holder.draggable = false;
 			holder.gameObject.AddComponent<TestModulePluginHolder>();
+
+			// the fist's strike is a close-burst delivery from the pool, with its launch sound
+			GameObject managers = new GameObject("Managers");
+			ArSoundManager sound = managers.AddComponent<ArSoundManager>();
+			sound.lowPrioritySource = managers.AddComponent<AudioSource>();
+			sound.hiPrioritySource = managers.AddComponent<AudioSource>();
+			sound.menuSource = managers.AddComponent<AudioSource>();
+			sound.attackClips = new ArSoundManager.Attacks { closeBurst = new ArSoundManager.SoundClip { clip = new[] { AudioClip.Create("CloseBurst", 4410, 1, 44100, false, false) } } };
+			GameObject burst = new GameObject("CloseBurst Delivery");
+			burst.AddComponent<ArPosition>();
+			burst.AddComponent<SphereCollider>().isTrigger = true;
+			burst.AddComponent<BoneAnimation>().AddClip("Burst", 0.5f, false);
+			burst.AddComponent<ArBoneAnimation>();
+			ArAttackDelivery delivery = burst.AddComponent<ArAttackDelivery>();
+			delivery.lifeTime = 0.5f;
+			delivery.forceFromCenter = true;
+			managers.AddComponent<ArAttackPrefabs>().closeBurstDeliveryPrefab = delivery;
+			Engine.MakePrefab(burst);
+
+			GameObject fist = Thing("Demo Fist", -3f, 0f);
+			fist.transform.position += new Vector3(0f, 0f, 4f);
+			fist.layer = ArTypes.Layers.ENEMY;
+			BoneAnimation fistClips = fist.AddComponent<BoneAnimation>();
+			fistClips.AddClip("Idle", 1f, true);
+			fistClips.AddClip("Tell", 2f, false);
+			fistClips.AddClip("Punch", 1f, false, (0.5f, "AttackTag"));
+			fist.AddComponent<ArBoneAnimation>();
+			fist.AddComponent<ArCharacter>().health = 100f;
+			fist.AddComponent<ArAttacker>();
+			fist.AddComponent<DemoFist>();
+
+			GameObject statue = Thing("Demo Statue", 3f, 0f);
+			statue.transform.position += new Vector3(0f, 0f, 4f);
+			statue.layer = ArTypes.Layers.ENEMY;
+			BoneAnimation statueClips = statue.AddComponent<BoneAnimation>();
+			statueClips.AddClip("Idle", 1f, true);
+			statueClips.AddClip("WantsGame", 1f, true);
+			statueClips.AddClip("Fight", 1f, true);
+			statueClips.AddClip("Exit", 1f, false, (0.9f, "EscapeStartTag"));
+			statueClips.AddClip("Escape", 1f, false, (0.9f, "EscapeEndTag"));
+			statue.AddComponent<ArBoneAnimation>();
+			statue.AddComponent<ArCharacter>().health = 1000f;
+			statue.AddComponent<DemoPunchingStatue>();
 		}
 	}
 }

@@ -34,6 +34,7 @@ public class DemoFist : MonoBehaviour
 	{
 		_boneAnimation.RegisterKeyframeTriggerDelegate( KeyframeTriggerHandler, false, false );
 		_boneAnimation.RegisterTriggerCollisionDelegate( TriggerCollisionHandler, false, false );
+		StartCoroutine( RunDemoAttack() );
 	}
 	
 

@@ -217,4 +217,45 @@ public class DataTests : GameTest {
 		Assert.Contains("combo.bestCombo: 12", (string)watched.GetValue(UnityEngine.Object.FindObjectOfType<ArDebug>()));
 		ArDebug.Unwatch(ArWhiteBoard.session, "bestCombo");
 	}
+
+	// J33
+	static T On<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
+
+	[Fact]
+	public void EachDemoComponentDoesItsOneThing() {
+		Restart("DemoScene");
+		runner.Run(0.7f);
+		Assert.NotEqual(Vector3.zero, On<Rigidbody>("Spinner").angularVelocity);
+		Assert.Equal("Spinner Child", On<AddSomeForce>("Spinner").aChild.name);
+		Assert.NotNull(On<AdditionalDataStorage>("Storage Cube").data);
+		Assert.Equal(Color.red, On<ArrayOfPrefabs>("Prefab Array").style.normal.textColor);
+		Assert.Contains("Label Hello", GUI.DrawnThisFrame);
+		Assert.Equal(new Vector3(1f, 2f, 0f), GameObject.Find("Pointer").transform.position);
+		Color colour = On<Renderer>("Colour Cube").material.color;
+		Assert.True(colour.r < 1f && colour.b == 1f);
+		Assert.Contains(Enumerable.Range(1, 5), i => GameObject.Find("Sphere Maker " + i).transform.childCount == 1);
+		Assert.NotNull(On<Renderer>("Texture Maker").material.mainTexture);
+		Assert.Same(GameObject.Find("Texture Maker"), On<KeepAReference>("Keeper").reference);
+		Assert.Null(On<DeletedComponent>("Deleter"));
+		Assert.Contains("False", log);
+		Assert.Contains("Start False", log);
+		ArEventManager.Player.OnHit(On<ArCharacter>("Demo Statue"));
+		Assert.Contains("I've been hit", log);
+		Assert.True(On<TestInteractible>("Test Interactible").Interact());
+		Assert.True(On<TestInteractible>("Test Interactible").DoubleTap());
+		ArEquipmentHolder holder = On<ArEquipmentHolder>("Holder Flipper");
+		ArEquipment.EquipmentType was = holder.type;
+		runner.Run(0.1f);
+		Assert.NotEqual(was, holder.type);
+		Assert.Equal(holder.type, holder.equipment.equipmentType);
+
+		// the fist punches on its clip's AttackTag (about 5.5 s), the statue escapes after its exit
+		runner.Run(4.6f);
+		ArAttackDelivery punch = UnityEngine.Object.FindObjectOfType<ArAttackDelivery>();
+		Assert.Equal(BelviVex.ArTypes.Layers.ATTACK_TARGET_PLAYER, punch.gameObject.layer);
+		Assert.Equal(5f, punch.attackDamage);
+		runner.Run(3f);
+		Assert.Null(GameObject.Find("Demo Statue"));
+		Assert.Empty(Engine.Exceptions);
+	}
 }
