@@ -156,8 +156,9 @@ namespace GameHost {
 			new GameObject("ArDebug").AddComponent<ArDebug>();
 		}
 
-		/// J30: the keepers, the store (slots 0-2 modules, 3 a plugin), the error-feedback option
-		/// box, the menu's first-visit mark, and the debug panel to make gear to save.
+		/// J30: the keepers, the store (slots 0-2 modules, 3 a plugin, its respin button), the
+		/// error-feedback option box, the menu's first-visit mark, and the debug panel to make gear
+		/// to save.
 		[Scene]
 		public static void SaveScene() {
 			UICameraObject();
@@ -181,9 +182,9 @@ namespace GameHost {
 				holder.type = i < 3 ? ArEquipment.EquipmentType.MODULE : ArEquipment.EquipmentType.PLUGIN;
 				Label("Price " + (i + 1), priceGrid.transform, 200f + 80f * i, -40f, "");
 			}
-			GameObject respin = new GameObject("RE-SPIN");
-			respin.transform.parent = store.transform;
-			Label("reSpin_price", respin.transform, 200f, -80f, "");
+			GameObject respin = Widget("RE-SPIN", store.transform, 200f, -80f, "RE-SPIN");
+			respin.AddComponent<ArRespinButton>();
+			Label("reSpin_price", respin.transform, 0f, -40f, "");
 			store.AddComponent<ArStoreManager>();
 
 			GameObject feedback = Widget("Error Feedback", null, 300f, 250f);

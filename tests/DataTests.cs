@@ -5,11 +5,16 @@ using UnityEngine;
 using Xunit;
 
 /// J30-J33: saves, equipment generation, the debug tools and the demo components.
-public class DataTests : GameTest {
-	/// A restart of the host: the engine forgets its objects and prefs, and the game's static
-	/// state is what a new process starts with (the options and progress read from the prefs).
+public class DataTests : GameTest, IDisposable {
+	/// A restart of the host: the game quits (its objects go, unhooking their events), the engine
+	/// forgets its prefs, and the game's static state is what a new process starts with (the
+	/// options and progress read from the prefs).
 	void Restart(string scene) {
+		Engine.Quit();
 		Engine.Reset();
+		ArEventManager.Loadout.OnChanged = null;
+		ArEventManager.Inventory.OnChanged = null;
+		ArEventManager.Store.RespinPurchased = null;
 		ArWhiteBoard.loadout = new ArModule[4];
 		ArWhiteBoard.plugins = new ArPlugin[2];
 		ArWhiteBoard.moduleStash.Clear();
@@ -23,6 +28,12 @@ public class DataTests : GameTest {
 		ArProgress.Load();
 		Start(scene);
 		runner.Run(0.3f);
+	}
+
+	/// Each test ends with the game quitting, so no event keeps a handler of its objects.
+	void IDisposable.Dispose() {
+		Engine.Quit();
+		Dispose();
 	}
 
 	static string[] Names(System.Collections.Generic.IEnumerable<ArEquipment> items) {
@@ -72,6 +83,21 @@ public class DataTests : GameTest {
 		Assert.All(Prices(), p => Assert.NotEqual("XXXXXX", p));
 		Assert.Equal("100", Label("STORE/RE-SPIN/reSpin_price"));
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheRespinPriceGoesOnFromWhereItWasAfterARestart() {
+		Restart("SaveScene");
+		ArProgress.globalScrap = 1000;
+		Assert.Equal("100", Label("STORE/RE-SPIN/reSpin_price"));
+		Engine.Quit();
+
+		Restart("SaveScene");
+		runner.Click("STORE/RE-SPIN");
+		Assert.Equal(900, ArProgress.globalScrap);
+		Assert.Equal("200", Label("STORE/RE-SPIN/reSpin_price"));
+		runner.Click("STORE/RE-SPIN");
+		Assert.Equal("300", Label("STORE/RE-SPIN/reSpin_price"));
 	}
 
 	[Fact]
