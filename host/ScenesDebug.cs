@@ -124,7 +124,7 @@ namespace GameHost {
 			keepers.AddComponent<ArUniqueDropTable>();
 		}
 
-		/// J32: the debug panel over the loadout, the generator screens (keys), a movable cube
+		/// J32: the debug panel over the loadout, the generator screens (keys), a movable object
 		/// (ArDebugMove), a door (OpenDoor, key B) and ArDebug.
 		[Scene]
 		public static void DebugScene() {
