@@ -71,4 +71,17 @@ public class ArMenuMusicManager : MonoBehaviour
     {
         _source.Stop();
     }
+
+    /// <summary>
+    /// As ArMusicManager.SetMute: unmuting at zero volume restores full volume.
+    /// </summary>
+    public void SetMute(bool mute)
+    {
+        _source.mute = mute;
+
+        if (ArOptions.musicVolume == 0.0f && !mute)
+        {
+            ArOptions.musicVolume = 1.0f;
+        }
+    }
 }

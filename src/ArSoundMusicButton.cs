@@ -51,7 +51,7 @@ public class ArSoundMusicButton : MonoBehaviour
         }
         else if (soundType == ArTypes.MainMenu.SoundType.MUSIC)
         {
-            ArManagerReferences.musicManager.SetMute(mute);
+            ArManagerReferences.menuMusicManager.SetMute(mute);
         }
     }
 }
