@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+/// The main menu (MainMenuScene): jobs J4-J12.
+public class MenuTests : GameTest, IDisposable {
+	const string Cam = "Menu/Menu Camera/";
+	const string Grid = Cam + "Main Panel/Anchor (Left)/Button Grid/";
+	const string Options = Cam + "Background Panel/OPTIONS ROOM/";
+
+	public MenuTests() { FreshStatics(); }
+
+	/// The game keeps its state in statics that outlive a scene; each test starts as a new install would.
+	static void FreshStatics() {
+		ArWhiteBoard.session = new Session();
+		ArWhiteBoard.firstTimeInGame = true;
+		ArWhiteBoard.visitedGame = false;
+		ArWhiteBoard.levelToLoad = string.Empty;
+		ArWhiteBoard.raidRounds = 0;
+		Array.Clear(ArWhiteBoard.loadout, 0, ArWhiteBoard.loadout.Length);
+		Array.Clear(ArWhiteBoard.plugins, 0, ArWhiteBoard.plugins.Length);
+		ArWhiteBoard.moduleStash.Clear();
+		ArWhiteBoard.pluginStash.Clear();
+		ArProgress.Load();
+		FieldInfo options = typeof(ArOptions).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
+		options.SetValue(null, Activator.CreateInstance(options.FieldType));
+	}
+
+	/// Ends the scene as Unity would (OnDisable unhooks the static events) before the engine resets.
+	public new void Dispose() {
+		EndScene();
+		base.Dispose();
+	}
+
+	static void EndScene() {
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+			if (go != null && go.transform.parent == null) UnityEngine.Object.DestroyImmediate(go);
+	}
+
+	/// Loads the menu and taps through the title to the main grid.
+	void ToMainMenu() {
+		Start("MainMenuScene");
+		runner.Run(0.5f);
+		runner.Click(Cam + "Background Panel/BLASTSHIELDS");
+		runner.Run(2.5f);
+	}
+
+	void Choose(int button) {
+		runner.Click(Grid + "Button " + button + "/SCREEN");
+		runner.Run(1.5f);
+	}
+
+	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	void NoExceptions() { Assert.Empty(Engine.Exceptions); }
+
+	// ---- J4 menu state machine
+
+	[Fact]
+	public void CampaignTierOneLoadsGameplayAtDepthOneAndALockedTierRefuses() {
+		ToMainMenu();
+		Assert.Equal("PLAY", Text(Grid + "Button 1/SCREEN/Label"));
+
+		Choose(1);
+		Assert.Equal("SUNSET FALLS", Text(Grid + "Button 1/SCREEN/Label"));
+		Assert.Equal("LOCKED", Text(Grid + "Button 2/SCREEN/Label"));
+
+		Choose(2);
+		Assert.Equal("SUNSET FALLS", Text(Grid + "Button 1/SCREEN/Label"));
+		Assert.DoesNotContain(log, l => l.Contains("couldn't be loaded"));
+
+		Choose(1);
+		Assert.Contains(log, l => l.Contains("'SunsetLoadingScene'") && l.Contains("couldn't be loaded"));
+		Assert.Equal("GameplayScene", ArWhiteBoard.levelToLoad);
+		Assert.Equal(1, ArWhiteBoard.session.depth);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheFarthestTierUnlocksCpuAtDepthEleven() {
+		ArProgress.farthestTeir = 3;
+		ToMainMenu();
+		Choose(1);
+		Assert.Equal("C.P.U.", Text(Grid + "Button 3/SCREEN/Label"));
+		Choose(3);
+		Assert.Contains(log, l => l.Contains("'CpuLoadingScene'"));
+		Assert.Equal(11, ArWhiteBoard.session.depth);
+	}
+
+	[Fact]
+	public void TutorialLoadsTheIntroCutscene() {
+		ToMainMenu();
+		Choose(4);
+		Assert.Contains(log, l => l.Contains("'LoadingScene'") && l.Contains("couldn't be loaded"));
+		Assert.Equal("IntroCutscene", ArWhiteBoard.levelToLoad);
+	}
+
+	[Fact]
+	public void RaidEngageLoadsTheRaidScene() {
+		ToMainMenu();
+		Choose(1);
+		Choose(4);
+		runner.Click(Cam + "Raid Panel/RAID/Raid Engage (Button)");
+		runner.Run(0.5f);
+		Assert.Equal("RaidScene", ArWhiteBoard.levelToLoad);
+		NoExceptions();
+	}
+
+	// ---- J5 options
+
+	[Fact]
+	public void OptionsAreSavedAndShownOnTheNextRun() {
+		ToMainMenu();
+		Choose(3);
+		runner.Run(1f);
+		// a quarter along the sound slider (300 wide, centred at x 580)
+		runner.Tap(580 - 150 + 75, 470);
+		runner.Click(Options + "Music Mute");
+		runner.Click(Options + "Quality/Tier 1");
+		runner.Click(Options + "Error Feedback");
+		Assert.Equal(0.25f, ArOptions.soundVolume, 2);
+		Assert.True(GameObject.Find("Menu/Menu Music").GetComponent<AudioSource>().mute);
+		Assert.False(ArOptions.highQuality);
+		Assert.Equal("ERROR FEEDBACK: OFF", Text(Options + "Error Feedback/Label"));
+		NoExceptions();
+
+		// the next run reads them back from the saved data
+		EndScene();
+		FieldInfo options = typeof(ArOptions).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
+		options.SetValue(null, Activator.CreateInstance(options.FieldType));
+		ArOptions.Load();
+		ToMainMenu();
+		Choose(3);
+		Assert.Equal(0.25f, GameObject.Find(Options + "Sound Slider").GetComponent<UISlider>().sliderValue, 2);
+		Assert.True(GameObject.Find(Options + "Quality/Tier 1").GetComponent<UICheckbox>().isChecked);
+		Assert.Equal("ERROR FEEDBACK: OFF", Text(Options + "Error Feedback/Label"));
+	}
+
+	[Fact]
+	public void CreditsOpenSwapAndClose() {
+		ToMainMenu();
+		Choose(3);
+		runner.Click(Options + "Credits (Button)");
+		UITexture texture = GameObject.Find(Cam + "Popup Manager/CREDITS/Credits (Texture)").GetComponent<UITexture>();
+		runner.Click(Cam + "Popup Manager/CREDITS/Credits (Texture)");
+		Assert.Equal("Credits Contact", texture.mainTexture.name);
+		runner.Tap(480, 60);
+		Assert.Null(GameObject.Find(Cam + "Popup Manager/CREDITS"));
+	}
+}
