@@ -53,6 +53,21 @@ public class MenuTests : GameTest, IDisposable {
 		runner.Run(1.5f);
 	}
 
+	/// Taps the popup button with this label.
+	void ClickPopup(string label) {
+		GameObject button = UnityEngine.Object.FindObjectsOfType<ArPopupButtons>()
+			.Select(b => b.gameObject).First(b => b.transform.Find("Label").GetComponent<UILabel>().text == label);
+		Tap(button);
+	}
+
+	/// A finger on the object's collider.
+	void Tap(GameObject go) {
+		Vector3 p = Dump.CameraFor(go).WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+		runner.Tap(p.x, p.y);
+	}
+
+	static string PopupText() { return GameObject.Find(Cam + "Popup Manager/Generic Pieces/Popup Text").GetComponent<UILabel>().text; }
+
 	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 
 	void NoExceptions() { Assert.Empty(Engine.Exceptions); }
@@ -149,5 +164,36 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal("Credits Contact", texture.mainTexture.name);
 		runner.Tap(480, 60);
 		Assert.Null(GameObject.Find(Cam + "Popup Manager/CREDITS"));
+	}
+
+	// ---- J6 purge
+
+	[Fact]
+	public void PurgeAsksAndYesWipesTheSavesButKeepsTheDeviceId() {
+		ToMainMenu();
+		Choose(3);
+		string id = ArData.uniqueId.ToString();
+		runner.Click(Cam + "Popup Manager");
+		Assert.Equal("Are you sure you want to delete your stored game data?", PopupText());
+		ClickPopup("Yes");
+		runner.Run(0.2f);
+		Assert.False(PlayerPrefs.HasKey(ArProgress.PROGRESS_KEY));
+		Assert.False(PlayerPrefs.HasKey("__AR_STORE__"));
+		Assert.Equal(id, PlayerPrefs.GetString("Unique_ID"));
+		Assert.Equal("ResumeChecker", ArWhiteBoard.levelToLoad);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void PurgeNoKeepsEverything() {
+		ToMainMenu();
+		Choose(3);
+		runner.Click(Cam + "Popup Manager");
+		ClickPopup("No");
+		runner.Run(0.2f);
+		Assert.True(PlayerPrefs.HasKey(ArProgress.PROGRESS_KEY));
+		Assert.True(PlayerPrefs.HasKey("__AR_STORE__"));
+		Assert.Null(GameObject.Find(Cam + "Popup Manager/Generic Pieces"));
+		Assert.Equal(string.Empty, ArWhiteBoard.levelToLoad);
 	}
 }
