@@ -55,6 +55,7 @@ namespace GameHost {
 			sound.menuSource = managers.AddComponent<AudioSource>();
 			FillSoundClips(sound, AudioClip.Create("Blank Sound", 4410, 1, 44100, false, false));
 
+			managers.AddComponent<ArSaveManager>();
 			ArDragDropControls drag = managers.AddComponent<ArDragDropControls>();
 			drag.dragDropCamera = cam;
 			drag.sourceCameras = new System.Collections.Generic.List<Camera> { cam };
@@ -310,7 +311,7 @@ namespace GameHost {
 
 			// the manager's collider is the drop spot for loadout items, on only while one is dragged
 			GameObject managerObj = Obj("Inventory Manager", panel.transform, new Vector3(0f, 0f, -3f), MenuDragLayer);
-			Box(managerObj, 900f, 500f).enabled = false;
+			Box(managerObj, 900f, 460f).enabled = false;
 			ArInventoryManager manager = managerObj.AddComponent<ArInventoryManager>();
 			manager.inventoryModulePrefab = prefabs.inventoryHolder;
 			manager.uiGrid = grid;

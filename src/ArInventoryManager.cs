@@ -34,7 +34,7 @@ public class ArInventoryManager : MonoBehaviour
     private List<ArEquipmentHolder> _holders = new List<ArEquipmentHolder>();
     /// <summary>
     /// Zero-based index of the last page, set by integer division in VisualizeModules. For example,
-    /// 30 items gives 30 / 24 = 1, so pages reports 2.
+    /// 30 items gives 29 / 24 = 1, so pages reports 2.
     /// </summary>
     private float _maxPage = 0;
 
@@ -332,8 +332,9 @@ public class ArInventoryManager : MonoBehaviour
             _holders[holderCount].gameObject.SetActive( false );
         }
 
-        // Integer division. Zero items gives 0, which is still one page.
-        _maxPage = visualList.Count / HOLDERS_PER_PAGE;
+        // Integer division. Zero items gives -1 / 24 = 0, which is still one page, and 24 items fill
+        // exactly one.
+        _maxPage = ( visualList.Count - 1 ) / HOLDERS_PER_PAGE;
     }
 
     /// <summary>

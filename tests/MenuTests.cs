@@ -66,6 +66,44 @@ public class MenuTests : GameTest, IDisposable {
 		runner.Tap(p.x, p.y);
 	}
 
+	static Vector2 ScreenOf(GameObject go) {
+		Vector3 p = Dump.CameraFor(go).WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+		return new Vector2(p.x, p.y);
+	}
+
+	/// Press and hold on from (so the drag starts where the finger is), move to to, let go.
+	void Drag(GameObject from, GameObject to) {
+		Vector2 a = ScreenOf(from), b = ScreenOf(to);
+		HostInput.Down(0, a.x, a.y);
+		for (int i = 0; i < 20; i++) runner.Step();
+		for (int i = 1; i <= 15; i++) { Vector2 p = Vector2.Lerp(a, b, i / 15f); HostInput.Move(0, p.x, p.y); runner.Step(); }
+		HostInput.Up(0);
+		runner.Run(0.5f);
+	}
+
+	const string Inventory = Cam + "Inventory Panel/";
+	const string Slots = Cam + "Overhead Panel/OVERHEAD TWEEN/Loadout/";
+
+	/// The stash holders shown in the grid, in grid order.
+	static GameObject[] Holders() {
+		Transform grid = GameObject.Find(Inventory + "Scroll Panel/Grid").transform;
+		return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).gameObject).Where(g => g.activeSelf).ToArray();
+	}
+
+	/// A first boot (J1) saves the two starter modules, equipped in slots 1 and 2; then the menu.
+	void FirstBootThenMenu() {
+		Start("ResumeChecker");
+		runner.Run(0.5f);
+		EndScene();
+		ToMainMenu();
+		runner.Click(Inventory + "Inventory Tab");
+		runner.Run(0.5f);
+	}
+
+	static ArModule Module(ArModule.Type type, string name, ArEquipment.Rarity rarity = ArEquipment.Rarity.COMMON) {
+		return new ArModule(type, 1, 50f, 2f, 3, name, null, 0, rarity);
+	}
+
 	static string PopupText() { return GameObject.Find(Cam + "Popup Manager/Generic Pieces/Popup Text").GetComponent<UILabel>().text; }
 
 	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
@@ -195,5 +233,82 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.True(PlayerPrefs.HasKey("__AR_STORE__"));
 		Assert.Null(GameObject.Find(Cam + "Popup Manager/Generic Pieces"));
 		Assert.Equal(string.Empty, ArWhiteBoard.levelToLoad);
+	}
+
+	// ---- J8 inventory
+
+	[Fact]
+	public void DraggingOffTheLoadoutUnequipsAndOntoASlotEquipsAndBothAreSaved() {
+		FirstBootThenMenu();
+		Assert.Equal(2, Holders().Length);
+
+		Drag(GameObject.Find(Slots + "Module Slot 2"), GameObject.Find(Inventory + "Inventory Manager"));
+		Assert.Null(ArWhiteBoard.loadout[1]);
+
+		// My First Slasher sorts after EZ Kill Blaster (same rank and rarity, type name)
+		Drag(Holders()[1], GameObject.Find(Slots + "Module Slot 3"));
+		Assert.Equal("My First Slasher", ArWhiteBoard.loadout[2].name);
+		NoExceptions();
+
+		Array.Clear(ArWhiteBoard.loadout, 0, 4);
+		ArLoadout.Load();
+		Assert.Equal(new[] { "EZ Kill Blaster", null, "My First Slasher", null }, ArWhiteBoard.loadout.Select(m => m == null ? null : m.name));
+	}
+
+	[Fact]
+	public void TrashDeletesAfterYesButRefusesTheLastModule() {
+		FirstBootThenMenu();
+		Drag(GameObject.Find(Slots + "Module Slot 2"), GameObject.Find(Inventory + "Inventory Manager"));
+		GameObject trashTab = GameObject.Find(Inventory + "Inventory Tab");
+
+		Drag(Holders()[1], trashTab);
+		Assert.Equal("Delete My First Slasher from your inventory? This cannot be undone.", PopupText());
+		ClickPopup("Yes");
+		Assert.Equal(new[] { "EZ Kill Blaster" }, ArWhiteBoard.moduleStash.Select(m => m.name));
+		ArWhiteBoard.moduleStash.Clear();
+		ArInventory.Load(ArWhiteBoard.moduleStash);
+		Assert.Single(ArWhiteBoard.moduleStash);
+
+		Drag(GameObject.Find(Slots + "Module Slot 1"), GameObject.Find(Inventory + "Inventory Manager"));
+		Drag(Holders()[0], trashTab);
+		Assert.Equal("EZ Kill Blaster is your last Module! You'll need it to defeat Wreckursion.", PopupText());
+		ClickPopup("OK");
+		Assert.Single(ArWhiteBoard.moduleStash);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TrashRefusesAUniqueItem() {
+		ArInventory.SaveModules(new System.Collections.Generic.List<ArModule> { Module(ArModule.Type.BULLET, "One Of A Kind", ArEquipment.Rarity.UNIQUE), Module(ArModule.Type.SLASH, "Plain") });
+		ToMainMenu();
+		runner.Click(Inventory + "Inventory Tab");
+		runner.Run(0.5f);
+		Drag(Holders()[0], GameObject.Find(Inventory + "Inventory Tab"));
+		Assert.Equal("One Of A Kind is the only one of its kind in the galaxy! You cannot delete it.", PopupText());
+		ClickPopup("OK");
+		Assert.Equal(2, ArWhiteBoard.moduleStash.Count);
+	}
+
+	[Fact]
+	public void TheTypeFilterShowsOnlyThatType() {
+		FirstBootThenMenu();
+		runner.Click(Inventory + "Type Options");
+		Assert.Equal("Slash", Text(Inventory + "Type Options/Label"));
+		Assert.Single(Holders());
+		Assert.Equal(ArWhiteBoard.moduleStash.IndexOf(ArWhiteBoard.moduleStash.First(m => m.moduleType == ArModule.Type.SLASH)), Holders()[0].GetComponent<ArEquipmentHolder>().slotId);
+	}
+
+	[Theory]
+	[InlineData(24, "1/1")]
+	[InlineData(25, "1/2")]
+	public void PagesHoldTwentyFourItems(int count, string pages) {
+		ArInventory.SaveModules(Enumerable.Range(0, count).Select(i => Module(ArModule.Type.BULLET, "M" + i)).ToList());
+		ToMainMenu();
+		runner.Click(Inventory + "Inventory Tab");
+		runner.Run(0.5f);
+		Assert.Equal(pages, Text(Inventory + "Page (Label)"));
+		runner.Click(Inventory + "Next");
+		runner.Run(0.5f);
+		Assert.Equal(pages == "1/1" ? "1/1" : "2/2", Text(Inventory + "Page (Label)"));
 	}
 }
