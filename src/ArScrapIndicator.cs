@@ -196,7 +196,7 @@ public class ArScrapIndicator : MonoBehaviour {
 	                           float totalTime, UILabel scrapText){
 		
 		// An unchanged value needs no count.
-		if (endScrap == 0 || startScrap == endScrap){
+		if (startScrap == endScrap){
 			yield break;
 		}
 		

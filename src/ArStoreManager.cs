@@ -310,7 +310,7 @@ public class ArStoreManager : MonoBehaviour {
 
 	void UpdateFibNums(int cost) {
 		int compute = cost/100;
-		int current = 0;
+		int current = 1;
 		int prev = 1;
 		while(prev < compute) {
 			int tempCurrent = prev;

@@ -311,4 +311,96 @@ public class MenuTests : GameTest, IDisposable {
 		runner.Run(0.5f);
 		Assert.Equal(pages == "1/1" ? "1/1" : "2/2", Text(Inventory + "Page (Label)"));
 	}
+
+	// ---- J10 store
+
+	const string Store = Cam + "Background Panel/STORE ROOM/Store/";
+
+	static ArEquipmentHolder StoreItem(int i) { return GameObject.Find(Store + "ITEMS/Item Grid/Item " + i).GetComponent<ArEquipmentHolder>(); }
+
+	void ToStore() {
+		ToMainMenu();
+		Choose(2);
+		runner.Run(0.5f);
+	}
+
+	void Respin() {
+		runner.Click(Store + "RE-SPIN");
+		runner.Run(1.5f);
+	}
+
+	[Fact]
+	public void DraggingAStoreItemToTheLoadoutBuysIt() {
+		ArProgress.globalScrap = 100000;
+		ToStore();
+		Assert.Equal(ArEquipment.EquipmentType.MODULE, StoreItem(1).equipment.equipmentType);
+		Assert.Equal(ArEquipment.EquipmentType.PLUGIN, StoreItem(4).equipment.equipmentType);
+		ArEquipment item = StoreItem(1).equipment;
+		int price = UnityEngine.Object.FindObjectOfType<ArStoreManager>().GetPrice(0);
+
+		Drag(StoreItem(1).gameObject, GameObject.Find(Slots + "Module Slot 3"));
+		runner.Run(1.5f);
+		Assert.Equal(item, ArWhiteBoard.loadout[2]);
+		Assert.Contains(item, ArWhiteBoard.moduleStash.Cast<ArEquipment>());
+		Assert.Equal(100000 - price, ArProgress.globalScrap);
+		Assert.Equal(string.Format("{0:#,###0}", 100000 - price), Text(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
+		Assert.Equal("XXXXXX", Text(Store + "ITEMS/Price Grid/Price 1"));
+		NoExceptions();
+
+		// the day's stock is saved without the bought item
+		EndScene();
+		ToStore();
+		Assert.Null(StoreItem(1).equipment);
+	}
+
+	[Fact]
+	public void RespinCostsFollowTheFibonacciNumbersTimesAHundred() {
+		ArProgress.globalScrap = 10000;
+		ToStore();
+		int spent = 0;
+		foreach (int cost in new[] { 100, 200, 300, 500, 800 }) {
+			Assert.Equal(string.Format("{0:#,###0}", cost), Text(Store + "RE-SPIN/reSpin_price"));
+			Respin();
+			spent += cost;
+			Assert.Equal(10000 - spent, ArProgress.globalScrap);
+		}
+	}
+
+	[Fact]
+	public void AReloadedStoreKeepsItsStockAndGoesOnWithTheRespinCosts() {
+		ArProgress.globalScrap = 10000;
+		ToStore();
+		ArEquipment item = StoreItem(2).equipment;
+		EndScene();
+		ToStore();
+		Assert.Equal(item, StoreItem(2).equipment);
+		Respin();
+		Assert.Equal(9900, ArProgress.globalScrap);
+		Assert.Equal("200", Text(Store + "RE-SPIN/reSpin_price"));
+	}
+
+	[Fact]
+	public void NotEnoughScrapRefusesARespinAndAPurchase() {
+		ToStore();
+		ArEquipment item = StoreItem(1).equipment;
+		runner.Click(Store + "RE-SPIN");
+		Assert.Equal("You do not have enough scrap to purchase a respin", PopupText());
+		ClickPopup("OK");
+		Drag(StoreItem(1).gameObject, GameObject.Find(Slots + "Module Slot 3"));
+		Assert.Equal("You do not have enough scrap to purchase this module", PopupText());
+		ClickPopup("OK");
+		runner.Run(1f);
+		Assert.Null(ArWhiteBoard.loadout[2]);
+		Assert.Equal(item, StoreItem(1).equipment);
+		Assert.Equal(0, ArProgress.globalScrap);
+	}
+
+	[Fact]
+	public void SpendingTheLastScrapShowsZero() {
+		ArProgress.globalScrap = 100;
+		ToStore();
+		Respin();
+		Assert.Equal(0, ArProgress.globalScrap);
+		Assert.Equal("0", Text(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
+	}
 }
