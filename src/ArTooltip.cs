@@ -250,6 +250,7 @@ public class ArTooltip : MonoBehaviour
 
     if (_gestureSprite != null)
     {
+      _gestureSprite.gameObject.SetActive(true);
       _gestureSprite.namePrefix =
         ArTypes.Sprites.GESTURE_SPRITE_REFERENCES[(int) module.moduleType];
     }

@@ -200,11 +200,11 @@ public class ArTooltipManager : MonoBehaviour
 		switch(type)
 		{
 		case ArEquipment.EquipmentType.MODULE:
-			_tooltip.SetModule((ArModule) equipment);
+			_tooltip.SetLoadoutModule((ArModule) equipment, -1);
 			break;
 			
 		case ArEquipment.EquipmentType.PLUGIN:
-			_tooltip.SetPlugin((ArPlugin) equipment);
+			_tooltip.SetLoadoutPlugin((ArPlugin) equipment, -1);
 			break;
 		}
 	}

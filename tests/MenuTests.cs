@@ -4,6 +4,7 @@ using System.Reflection;
 using GameHost;
 using UnityEngine;
 using Xunit;
+using BelviVex;
 
 /// The main menu (MainMenuScene): jobs J4-J12.
 public class MenuTests : GameTest, IDisposable {
@@ -402,5 +403,74 @@ public class MenuTests : GameTest, IDisposable {
 		Respin();
 		Assert.Equal(0, ArProgress.globalScrap);
 		Assert.Equal("0", Text(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
+	}
+
+	// ---- J9 tooltips
+
+	const string DropDown = Cam + "Drop Down Panel/Tooltip Anchor (Drop Down)/Tooltip(Clone)/";
+
+	[Fact]
+	public void ClickingEquipmentShowsItsNameAndStats() {
+		FirstBootThenMenu();
+		runner.Click(Inventory + "Inventory Tab");
+		runner.Run(0.5f);
+		runner.Click(Slots + "Module Slot 1");
+		runner.Run(0.5f);
+		Assert.Equal("EZ KILL BLASTER", Text(DropDown + "Module Pieces/Module/Module Name (Label)"));
+		Assert.Equal("70", Text(DropDown + "Module Pieces/Points/Stats Grid/Stat 1/Damage Value (Label)"));
+		Assert.Equal("6", Text(DropDown + "Module Pieces/Points/Stats Grid/Stat 2/Charges Value (Label)"));
+		Assert.Equal("3", Text(DropDown + "Module Pieces/Points/Stats Grid/Stat 3/Cooldown Value (Label)"));
+
+		runner.Click(DropDown.TrimEnd('/'));
+		runner.Run(0.5f);
+		Assert.Null(GameObject.Find(DropDown + "Module Pieces"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void WithTheInventoryOpenTheTooltipCoversTheGrid() {
+		FirstBootThenMenu();
+		Tap(Holders()[1]);
+		string tooltip = Inventory + "Tooltip Anchor (Inventory)/Tooltip(Clone)/";
+		Assert.Equal("MY FIRST SLASHER", Text(tooltip + "Module Pieces/Module/Module Name (Label)"));
+		Assert.Null(GameObject.Find(Inventory + "Scroll Panel"));
+
+		runner.Click(tooltip.TrimEnd('/'));
+		Assert.NotNull(GameObject.Find(Inventory + "Scroll Panel"));
+	}
+
+	[Fact]
+	public void AModuleTooltipAfterADroneTooltipShowsItsGesture() {
+		ArWhiteBoard.loadout[0] = Module(ArModule.Type.BULLET, "Blaster");
+		ArWhiteBoard.plugins[0] = ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE, ArEquipment.Rarity.COMMON, false);
+		ArLoadout.Save();
+		ToMainMenu();
+		runner.Click(Slots + "Plugin Slot 1");
+		runner.Run(0.5f);
+		Assert.Equal("DRONE", Text(DropDown + "Module Pieces/Type/Type Type (Label)"));
+		runner.Click(DropDown.TrimEnd('/'));
+		runner.Run(0.5f);
+
+		runner.Click(Slots + "Module Slot 1");
+		runner.Run(0.5f);
+		Assert.Equal("BULLET", Text(DropDown + "Module Pieces/Type/Type Type (Label)"));
+		Assert.NotNull(GameObject.Find(DropDown + "Module Pieces/Gesture Sprite (Animated)"));
+	}
+
+	[Fact]
+	public void AnOpenPluginTooltipKeepsItsSlotSelectedWhenTheLoadoutChanges() {
+		ArWhiteBoard.loadout[0] = Module(ArModule.Type.BULLET, "Blaster");
+		ArWhiteBoard.loadout[1] = Module(ArModule.Type.SLASH, "Slasher");
+		ArWhiteBoard.plugins[0] = ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.OFFENSIVE, ArEquipment.Rarity.COMMON, false);
+		ArLoadout.Save();
+		ToMainMenu();
+		UISlicedSprite overlay = GameObject.Find(Slots + "Plugin Slot 1").GetComponent<ArEquipmentHolder>().icon.overlaySprite;
+		runner.Click(Slots + "Plugin Slot 1");
+		runner.Run(0.5f);
+		Assert.Equal(ArTypes.Colors.TRANSPARENT, overlay.color);
+
+		Drag(GameObject.Find(Slots + "Module Slot 1"), GameObject.Find(Slots + "Module Slot 2"));
+		Assert.Equal("Slasher", ArWhiteBoard.loadout[0].name);
+		Assert.Equal(ArTypes.Colors.TRANSPARENT, overlay.color);
 	}
 }
