@@ -473,4 +473,43 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal("Slasher", ArWhiteBoard.loadout[0].name);
 		Assert.Equal(ArTypes.Colors.TRANSPARENT, overlay.color);
 	}
+
+	// ---- J11 raid setup
+
+	const string Raid = Cam + "Raid Panel/RAID/";
+
+	void ToRaid() {
+		ToMainMenu();
+		Choose(1);
+		Choose(4);
+	}
+
+	[Fact]
+	public void TheRoundSliderSetsTheRaidRounds() {
+		ToRaid();
+		Assert.Equal(1, ArWhiteBoard.raidRounds);
+		Assert.Equal("1", Text(Raid + "Raid Options/Round Number (Raid)"));
+		// the right end of the slider (300 wide, centred at x 630)
+		runner.Tap(779, 220);
+		Assert.Equal(10, ArWhiteBoard.raidRounds);
+		Assert.Equal("10", Text(Raid + "Raid Options/Round Number (Raid)"));
+		runner.Click(Raid + "Raid Engage (Button)");
+		runner.Run(0.5f);
+		Assert.Equal("RaidScene", ArWhiteBoard.levelToLoad);
+		Assert.Equal(1, ArWhiteBoard.session.depth);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ALockedRaidTierRefusesAndAReachedOneSetsItsDepth() {
+		ArProgress.farthestTeir = 2;
+		ToRaid();
+		string tiers = Raid + "Raid Options/Tier Radio Buttons (Raid)/";
+		Assert.Equal("LOCKED", Text(tiers + "Tier 3/Label"));
+		runner.Click(tiers + "Tier 3");
+		Assert.Equal(1, ArWhiteBoard.session.depth);
+		runner.Click(tiers + "Tier 2");
+		Assert.Equal(6, ArWhiteBoard.session.depth);
+		Assert.False(GameObject.Find(tiers + "Tier 1").GetComponent<UICheckbox>().isChecked);
+	}
 }
