@@ -512,4 +512,36 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(6, ArWhiteBoard.session.depth);
 		Assert.False(GameObject.Find(tiers + "Tier 1").GetComponent<UICheckbox>().isChecked);
 	}
+
+	// ---- J7 help buttons
+
+	[Fact]
+	public void AHelpButtonShowsItsTextInAPopup() {
+		ToMainMenu();
+		runner.Click(Cam + "Overhead Panel/Anchor (Help Button)/Help Button (Menu)");
+		Assert.StartsWith("Welcome to your ship!", PopupText());
+		ClickPopup("OK");
+		Assert.Null(GameObject.Find(Cam + "Popup Manager/Generic Pieces"));
+		NoExceptions();
+	}
+
+	/// The tutorial's help button (TutorialScene holds it; its popups go through the same popup
+	/// manager): after the first tutorial popup closes it becomes the TUTORIAL help, which replays
+	/// the last tutorial popup.
+	[Fact]
+	public void TheTutorialHelpButtonReplaysTheLastTutorialPopup() {
+		ToMainMenu();
+		GameObject help = GameObject.Find(Cam + "Overhead Panel/Anchor (Help Button)/Help Button (Menu)");
+		ArTutorialPopupManager tutorial = new GameObject("Tutorial Popups").AddComponent<ArTutorialPopupManager>();
+		tutorial.help = help;
+		tutorial.helpAnchor = help.transform.parent.gameObject;
+		tutorial.CombatIntroPopup();
+		string text = PopupText();
+		ClickPopup("OK");
+		Assert.Equal(ArHelpButton.HelpType.TUTORIAL, help.GetComponent<ArHelpButton>().helpType);
+
+		Tap(help);
+		Assert.Equal(text, PopupText());
+		NoExceptions();
+	}
 }
