@@ -544,4 +544,57 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(text, PopupText());
 		NoExceptions();
 	}
+
+	// ---- J12 sharing
+
+	static string[] Posts() {
+		string log = System.IO.Path.Combine(Engine.DataFolder, "social-posts.log");
+		return System.IO.File.Exists(log) ? System.IO.File.ReadAllLines(log) : new string[0];
+	}
+
+	[Fact]
+	public void AModuleIsSharedToFacebookFromItsTooltip() {
+		FirstBootThenMenu();
+		runner.Click(Inventory + "Inventory Tab");
+		runner.Click(Slots + "Module Slot 1");
+		runner.Run(0.5f);
+		runner.Click(DropDown + "Module Pieces/Share Facebook (Button)");
+		Assert.Equal("Do you want to share this module to Facebook?", PopupText());
+		ClickPopup("Yes");
+		runner.Run(0.5f);
+		Assert.Equal("Success!", PopupText());
+		string post = Assert.Single(Posts());
+		Assert.StartsWith("facebook-1\tfacebook\tsocial-post-1.png", post);
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Engine.DataFolder, "social-post-1.png")));
+		Assert.Equal("FACEBOOK LOGOUT", Text(Options + "Facebook (Login)/Label"));
+		ClickPopup("OK");
+		Assert.Null(GameObject.Find(Cam + "Popup Manager/Generic Pieces"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheLoginButtonLogsInAndOutAndSwitchesItsLabel() {
+		ToMainMenu();
+		Choose(3);
+		Assert.Equal("TWITTER CONNECT", Text(Options + "Twitter (Login)/Label"));
+		runner.Click(Options + "Twitter (Login)");
+		Assert.True(Prime31.TwitterAndroid.isLoggedIn());
+		Assert.Equal("TWITTER LOGOUT", Text(Options + "Twitter (Login)/Label"));
+		runner.Click(Options + "Twitter (Login)");
+		Assert.False(Prime31.TwitterAndroid.isLoggedIn());
+		Assert.Equal("TWITTER CONNECT", Text(Options + "Twitter (Login)/Label"));
+	}
+
+	[Fact]
+	public void TheTweetButtonLogsInThenTweets() {
+		ToMainMenu();
+		Choose(3);
+		runner.Click(Options + "Twitter (Button)");
+		Assert.Equal("Log in, then tap here to type your tweet", PopupText());
+		ClickPopup("Log In");
+		Assert.True(Prime31.TwitterAndroid.isLoggedIn());
+		ClickPopup("Tweet");
+		Assert.Contains("Log in, then tap here to type your tweet", Assert.Single(Posts()));
+		NoExceptions();
+	}
 }
