@@ -84,7 +84,6 @@ namespace GameHost {
 		static Transform MenuBackground(Transform camT) {
 			GameObject panel = Obj("Background Panel", camT, new Vector3(0f, 0f, 500f));
 			Tween<TweenPosition>(panel, new Vector3(0f, 0f, 500f), new Vector3(1368f, 0f, 500f), 0.5f);
-			Sprite(panel, "Background (Sprite)", Vector3.zero);
 
 			GameObject title = Obj("BLASTSHIELDS", panel.transform, new Vector3(0f, 0f, -1f));
 			Box(title, 960f, 640f);
@@ -92,7 +91,6 @@ namespace GameHost {
 			for (int i = 1; i <= 8; i++) {
 				float y = 280f - (i - 1) * 80f;
 				GameObject shield = Obj("blastShield_" + i, title.transform, new Vector3(0f, y, 0f));
-				shield.AddComponent<UISprite>().spriteName = "blastShield";
 				Tween<TweenPosition>(shield, new Vector3(0f, y, 0f), new Vector3(i % 2 == 0 ? 960f : -960f, y, 0f), 0.15f);
 			}
 			GameObject tap = Label(panel.transform, "TAPTOPLAY", new Vector3(0f, -200f, -2f), "TAP TO PLAY");
@@ -117,7 +115,7 @@ namespace GameHost {
 				Box(screen, 300f, 70f);
 				ArMenuButton menuButton = screen.AddComponent<ArMenuButton>();
 				menuButton.positionTween = Tween<TweenPosition>(screen, Vector3.zero, Vector3.zero, 0.2f);
-				menuButton.alphaTween = Tween<TweenAlpha>(screen, 0f, 1f, 0.15f);
+				menuButton.alphaTween = Fade(screen, 0f, 1f, 0.15f);
 				menuButton.textName = Label(screen.transform, "Label", new Vector3(0f, 5f, -5f), "").GetComponent<UILabel>();
 				menuButton.parentObject = button;
 				Obj("Screen_bg", screen.transform, Vector3.zero).AddComponent<UISlicedSprite>();
@@ -125,10 +123,10 @@ namespace GameHost {
 		}
 
 		/// A "Return (Button)": an ArMenuButton that slides in from off the screen.
-		static ArMenuButton MenuReturn(Transform parent, Vector3 hidden, Vector3 shown, string name = "Return (Button)", string text = "RETURN") {
-			GameObject button = Obj(name, parent, hidden);
+		static ArMenuButton MenuReturn(Transform parent, Vector3 hidden, Vector3 shown) {
+			GameObject button = Obj("Return (Button)", parent, hidden);
 			Box(button, 160f, 50f);
-			Label(button.transform, "Label", new Vector3(0f, 0f, -1f), text);
+			Label(button.transform, "Label", new Vector3(0f, 0f, -1f), "RETURN");
 			ArMenuButton menuButton = button.AddComponent<ArMenuButton>();
 			menuButton.positionTween = Tween<TweenPosition>(button, hidden, shown, 0.25f);
 			return menuButton;
@@ -148,7 +146,7 @@ namespace GameHost {
 
 			GameObject anchor = Obj("Anchor (Help Button)", overhead.transform, new Vector3(440f, 730f, 0f));
 			GameObject help = HelpButton(anchor.transform, "Help Button (Menu)", Vector3.zero, ArHelpButton.HelpType.MENU);
-			Tween<TweenAlpha>(help, 0f, 1f, 0.3f);
+			Fade(help, 0f, 1f, 0.3f);
 		}
 
 		static void LoadoutSlot(Transform parent, string name, Vector3 pos, ArEquipment.EquipmentType type, int slot, MenuPrefabs prefabs) {
@@ -256,7 +254,7 @@ namespace GameHost {
 			GameObject panel = Obj("Raid Panel", camT, new Vector3(0f, 0f, 20f));
 			GameObject raid = Obj("RAID", panel.transform, Vector3.zero);
 			MenuReturn(raid.transform, new Vector3(-700f, -250f, 0f), new Vector3(-380f, -250f, 0f));
-			MenuReturn(raid.transform, new Vector3(300f, -250f, 0f), new Vector3(300f, -250f, 0f), "Raid Engage (Button)", "ENGAGE");
+			Button(raid.transform, "Raid Engage (Button)", new Vector3(300f, -250f, 0f), "ENGAGE").AddComponent<ArMenuButton>();
 
 			GameObject options = Obj("Raid Options", raid.transform, Vector3.zero);
 			options.AddComponent<ArRaidOptions>();
@@ -283,7 +281,6 @@ namespace GameHost {
 			access.tapToOpenLabel = openText.GetComponent<UILabel>();
 			GameObject trash = Obj("Trash Can", tab.transform, new Vector3(0f, 0f, -2f), MenuDragLayer);
 			Box(trash, 160f, 40f);
-			trash.AddComponent<UISprite>().spriteName = "trash";
 			trash.AddComponent<ArTrashDropSpot>();
 			trash.SetActive(false);
 
@@ -330,7 +327,7 @@ namespace GameHost {
 			GameObject dropDown = Obj("Drop Down Panel", camT, new Vector3(0f, 0f, 3f));
 			GameObject anchor = Obj("Tooltip Anchor (Drop Down)", dropDown.transform, new Vector3(0f, 700f, 0f));
 			Tween<TweenPosition>(anchor, new Vector3(0f, 700f, 0f), Vector3.zero, 0.3f);
-			Obj("Tooltip Unsaved Divot", anchor.transform, new Vector3(0f, 220f, -1f)).AddComponent<UISprite>().spriteName = "divot";
+			Obj("Tooltip Unsaved Divot", anchor.transform, new Vector3(0f, 220f, -1f));
 
 			GameObject go = Obj("Tooltip Manager", root, Vector3.zero);
 			ArTooltipManager manager = go.AddComponent<ArTooltipManager>();
@@ -346,7 +343,6 @@ namespace GameHost {
 		static void MenuPopups(Transform camT, MenuPrefabs prefabs) {
 			GameObject go = Obj("Popup Manager", camT, new Vector3(0f, 0f, 2f));
 			GameObject generic = Obj("Generic Pieces", go.transform, Vector3.zero);
-			Sprite(generic, "Popup Background (Sprite)", new Vector3(0f, 0f, 0.5f));
 			Obj("Anchor (Buttons)", generic.transform, new Vector3(-510f, -60f, -0.5f));
 			GameObject text = Label(generic.transform, "Popup Text", new Vector3(0f, 80f, 0f), "");
 			text.AddComponent<UIInputSaved>().label = text.GetComponent<UILabel>();
@@ -473,8 +469,8 @@ namespace GameHost {
 				icon.typeSprite = Obj("Type (Sprite)", group.transform, Vector3.zero, MenuDragLayer).AddComponent<UISlicedSprite>();
 				icon.overlaySprite = Obj("Overlay (Sprite)", group.transform, Vector3.zero, MenuDragLayer).AddComponent<UISlicedSprite>();
 				icon.borderSprite = Obj("Border (Sprite)", group.transform, Vector3.zero, MenuDragLayer).AddComponent<UISprite>();
-				Obj("weapon_compare+", go.transform, new Vector3(30f, 20f, -1f), MenuDragLayer).AddComponent<UISprite>().spriteName = "compare+";
-				Obj("weapon_compare-", go.transform, new Vector3(30f, 20f, -1f), MenuDragLayer).AddComponent<UISprite>().spriteName = "compare-";
+				Obj("weapon_compare+", go.transform, new Vector3(30f, 20f, -1f), MenuDragLayer);
+				Obj("weapon_compare-", go.transform, new Vector3(30f, 20f, -1f), MenuDragLayer);
 				go.transform.Find("weapon_compare+").gameObject.SetActive(false);
 				go.transform.Find("weapon_compare-").gameObject.SetActive(false);
 				ArModuleIcon moduleIcon = icon as ArModuleIcon;
@@ -561,7 +557,7 @@ namespace GameHost {
 			string[] parts = path.Split('/');
 			for (int i = 0; i < parts.Length; i++) {
 				Transform next = t.Find(parts[i]);
-				if (next == null) next = Obj(parts[i], t, i == parts.Length - 1 ? Vector3.zero : Vector3.zero, root.gameObject.layer).transform;
+				if (next == null) next = Obj(parts[i], t, Vector3.zero, root.gameObject.layer).transform;
 				t = next;
 			}
 			t.position = root.TransformPoint(localPos);
@@ -585,14 +581,9 @@ namespace GameHost {
 			return go;
 		}
 
-		static void Sprite(GameObject parent, string name, Vector3 pos) {
-			Obj(name, parent.transform, pos, parent.layer).AddComponent<UISlicedSprite>();
-		}
-
 		static GameObject Button(Transform parent, string name, Vector3 pos, string text) {
 			GameObject go = Obj(name, parent, pos);
 			Box(go, 180f, 40f);
-			go.AddComponent<UISlicedSprite>();
 			Label(go.transform, "Label", new Vector3(0f, 0f, -0.1f), text);
 			return go;
 		}
@@ -600,7 +591,7 @@ namespace GameHost {
 		static GameObject HelpButton(Transform parent, string name, Vector3 pos, ArHelpButton.HelpType type) {
 			GameObject go = Obj(name, parent, pos);
 			Box(go, 40f, 40f);
-			go.AddComponent<UISprite>().spriteName = "help";
+			go.AddComponent<UISprite>();
 			go.AddComponent<ArHelpButton>().helpType = type;
 			return go;
 		}
@@ -608,9 +599,7 @@ namespace GameHost {
 		static GameObject Slider(Transform parent, string name, Vector3 pos) {
 			GameObject go = Obj(name, parent, pos);
 			Box(go, 300f, 30f);
-			GameObject fill = Obj("Foreground", go.transform, new Vector3(-150f, 0f, -0.1f));
-			fill.AddComponent<UIFilledSprite>();
-			go.AddComponent<UISlider>().foreground = fill.transform;
+			go.AddComponent<UISlider>();
 			return go;
 		}
 
@@ -618,7 +607,6 @@ namespace GameHost {
 			GameObject go = Obj(name, parent, pos);
 			Box(go, 120f, 40f);
 			Label(go.transform, "Label", new Vector3(40f, 0f, -0.1f), text);
-			Obj("Checkmark", go.transform, new Vector3(-40f, 0f, -0.1f)).AddComponent<UISprite>().spriteName = "check";
 			UICheckbox box = go.AddComponent<UICheckbox>();
 			box.startsChecked = startsChecked;
 			box.radioButtonRoot = radio;
@@ -644,7 +632,7 @@ namespace GameHost {
 			return tween;
 		}
 
-		static TweenAlpha Tween<T>(GameObject go, float from, float to, float duration) where T : TweenAlpha {
+		static TweenAlpha Fade(GameObject go, float from, float to, float duration) {
 			TweenAlpha tween = go.AddComponent<TweenAlpha>();
 			tween.from = from;
 			tween.to = to;

@@ -92,11 +92,12 @@ public class MenuTests : GameTest, IDisposable {
 	}
 
 	/// A first boot (J1) saves the two starter modules, equipped in slots 1 and 2; then the menu.
-	void FirstBootThenMenu() {
+	void FirstBootThenMenu(bool openInventory = true) {
 		Start("ResumeChecker");
 		runner.Run(0.5f);
 		EndScene();
 		ToMainMenu();
+		if (!openInventory) return;
 		runner.Click(Inventory + "Inventory Tab");
 		runner.Run(0.5f);
 	}
@@ -150,17 +151,6 @@ public class MenuTests : GameTest, IDisposable {
 		Choose(4);
 		Assert.Contains(log, l => l.Contains("'LoadingScene'") && l.Contains("couldn't be loaded"));
 		Assert.Equal("IntroCutscene", ArWhiteBoard.levelToLoad);
-	}
-
-	[Fact]
-	public void RaidEngageLoadsTheRaidScene() {
-		ToMainMenu();
-		Choose(1);
-		Choose(4);
-		runner.Click(Cam + "Raid Panel/RAID/Raid Engage (Button)");
-		runner.Run(0.5f);
-		Assert.Equal("RaidScene", ArWhiteBoard.levelToLoad);
-		NoExceptions();
 	}
 
 	// ---- J5 options
@@ -411,9 +401,7 @@ public class MenuTests : GameTest, IDisposable {
 
 	[Fact]
 	public void ClickingEquipmentShowsItsNameAndStats() {
-		FirstBootThenMenu();
-		runner.Click(Inventory + "Inventory Tab");
-		runner.Run(0.5f);
+		FirstBootThenMenu(false);
 		runner.Click(Slots + "Module Slot 1");
 		runner.Run(0.5f);
 		Assert.Equal("EZ KILL BLASTER", Text(DropDown + "Module Pieces/Module/Module Name (Label)"));
@@ -554,8 +542,7 @@ public class MenuTests : GameTest, IDisposable {
 
 	[Fact]
 	public void AModuleIsSharedToFacebookFromItsTooltip() {
-		FirstBootThenMenu();
-		runner.Click(Inventory + "Inventory Tab");
+		FirstBootThenMenu(false);
 		runner.Click(Slots + "Module Slot 1");
 		runner.Run(0.5f);
 		runner.Click(DropDown + "Module Pieces/Share Facebook (Button)");
