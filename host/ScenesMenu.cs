@@ -117,7 +117,6 @@ namespace GameHost {
 				menuButton.positionTween = Tween<TweenPosition>(screen, Vector3.zero, Vector3.zero, 0.2f);
 				menuButton.alphaTween = Fade(screen, 0f, 1f, 0.15f);
 				menuButton.textName = Label(screen.transform, "Label", new Vector3(0f, 5f, -5f), "").GetComponent<UILabel>();
-				menuButton.parentObject = button;
 				Obj("Screen_bg", screen.transform, Vector3.zero).AddComponent<UISlicedSprite>();
 			}
 		}
