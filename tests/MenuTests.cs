@@ -128,7 +128,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.DoesNotContain(log, l => l.Contains("couldn't be loaded"));
 
 		Choose(1);
-		Assert.Contains(log, l => l.Contains("'SunsetLoadingScene'") && l.Contains("couldn't be loaded"));
+		Assert.True(AskedFor("SunsetLoadingScene"));
 		Assert.Equal("GameplayScene", ArWhiteBoard.levelToLoad);
 		Assert.Equal(1, ArWhiteBoard.session.depth);
 		NoExceptions();
@@ -141,7 +141,7 @@ public class MenuTests : GameTest, IDisposable {
 		Choose(1);
 		Assert.Equal("C.P.U.", Text(Grid + "Button 3/SCREEN/Label"));
 		Choose(3);
-		Assert.Contains(log, l => l.Contains("'CpuLoadingScene'"));
+		Assert.True(AskedFor("CpuLoadingScene"));
 		Assert.Equal(11, ArWhiteBoard.session.depth);
 	}
 
@@ -149,7 +149,7 @@ public class MenuTests : GameTest, IDisposable {
 	public void TutorialLoadsTheIntroCutscene() {
 		ToMainMenu();
 		Choose(4);
-		Assert.Contains(log, l => l.Contains("'LoadingScene'") && l.Contains("couldn't be loaded"));
+		Assert.True(AskedFor("LoadingScene"));
 		Assert.Equal("IntroCutscene", ArWhiteBoard.levelToLoad);
 	}
 
