@@ -119,10 +119,10 @@ namespace UnityEngine {
 		}
 
 		public static void Reset() {
-			// the old world ends as play mode does: OnDisable/OnDestroy run, so handlers the game
-			// added to static events are taken off again
+			// the world ends as when the player quits (OnDisable, OnDestroy), so the game's static
+			// events let go of its objects
 			foreach (GameObject go in objects.ToArray())
-				if (!go.destroyed && go.transform.parent == null) { try { go.DestroyNow(); } catch (Exception e) { Log("Reset: " + e.Message); } }
+				if (!go.destroyed && go.transform.parent == null) Guard(go.DestroyNow);
 			foreach (GameObject go in objects.ToArray()) {
 				foreach (Component c in go.components) c.destroyed = true;
 				go.destroyed = true;
@@ -133,13 +133,14 @@ namespace UnityEngine {
 			loadRequested = false; loadName = null; loadOp = null;
 			Application.levelName = ""; Application.levelIndex = -1;
 			Time.scale = 1f; Time.dt = Time.unscaledDt = 0f; Time.gameTime = Time.fixedGameTime = Time.realTime = Time.levelLoadTime = 0;
-			Time.fixedStep = 0.02f; Time.frames = 0; Time.inFixed = false;
+			Time.fixedStep = 0.02f; Time.inFixed = false;
 			QuitRequested = false;
 			Random.seed = Random.lastSeed;
 			PlayerPrefs.Forget();
 			Exceptions.Clear();
 			Input.ResetInternal();
 			Physics.ResetInternal();
+			RenderAudioState.ResetInternal();
 		}
 
 		// one frame of 1/30 s real time
