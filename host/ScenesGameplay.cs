@@ -83,7 +83,7 @@ namespace GameHost {
 			ArMiscPrefabs p = holder.AddComponent<ArMiscPrefabs>();
 			p.errorCrossPrefab = Pooled(Sprite("ErrorCross"));
 			p.errorClockPrefab = Pooled(Sprite("ErrorClock"));
-			p.shadowPrefab = Pooled(new GameObject("Shadow"));
+			p.shadowPrefab = Pooled(Sprite("Shadow"));
 			p.deathParticlePrefab = Particles("DeathParticles");
 			p.deathstructibleParticlePrefab = Particles("DeathstructibleParticles");
 			p.bossDeathParticlePrefab = Particles("BossDeathParticles");

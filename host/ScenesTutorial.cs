@@ -1,0 +1,92 @@
+// TutorialScene: the gameplay scene's managers, cameras, HUD, popups and player, with the tutorial
+// floor (ArTutorialGenerator's four rooms), the tutorial popup chain and the loadout backup.
+using System;
+using System.Collections.Generic;
+using SmoothMoves;
+using UnityEngine;
+
+namespace GameHost {
+	public static partial class Scenes {
+		/// J26: the tutorial floor, entered from the intro cutscene.
+		[Scene]
+		public static void TutorialScene() {
+			StartingLoadout();
+			Managers();
+			Cameras();
+			GameObject hudRoot = Hud();
+			Popups(hudRoot);
+			TutorialManagers(hudRoot);
+			Player();
+			TutorialGenerator();
+		}
+
+		/// ArTutorialPopupManager with the help button it shows on the first close, and
+		/// ArTutorialLoadout.
+		public static void TutorialManagers(GameObject hudRoot) {
+			GameObject go = new GameObject("Tutorial");
+			go.AddComponent<ArTutorialLoadout>();
+			ArTutorialPopupManager popups = go.AddComponent<ArTutorialPopupManager>();
+			GameObject anchor = Ui("Help Anchor", hudRoot);
+			GameObject help = Button("Help Button", anchor, new Vector3(-400f, 280f, 0f));
+			help.AddComponent<ArHelpButton>();
+			help.SetActive(false);
+			anchor.SetActive(false);
+			popups.help = help;
+			popups.helpAnchor = anchor;
+		}
+
+		/// ArTutorialGenerator: the start room (ArTutorialIntroRoom), the gun turret room
+		/// (ArLearnBulletRoom), the scuttle blade room (ArLearnBladeRoom) and the teleporter room.
+		public static ArTutorialGenerator TutorialGenerator() {
+			GameObject go = new GameObject("Tutorial Generator");
+			ArTutorialGenerator gen = go.AddComponent<ArTutorialGenerator>();
+			gen.floorManPrefab = FloorManagerPrefab();
+			gen.startingRoomPrefab = TutorialRoom<ArTutorialIntroRoom>("Tutorial Intro Room", "map_start", null);
+			gen.gunTurretRoomPrefab = TutorialRoom<ArLearnBulletRoom>("Learn Bullet Room", "map_basic", r => r.bulletEnemyPrefab = TutorialEnemy("Gun Turret", true));
+			gen.scuttleBladeRoomPrefab = TutorialRoom<ArLearnBladeRoom>("Learn Blade Room", "map_basic", r => {
+				r.bladeEnemyPrefab = TutorialEnemy("Scuttle Blade", false);
+				r.ambushEnemies = new[] { TutorialEnemy("Ambush Gun Turret", true) };
+			});
+			gen.teleporterRoomPrefab = TutorialRoom<ArTutorialTeleporterRoom>("Tutorial Teleporter Room", "map_exit", r => TutorialTeleporter(r.gameObject));
+			return gen;
+		}
+
+		static ArGameRoom TutorialRoom<T>(string name, string icon, Action<T> setup) where T : ArTutorialRoom {
+			ArGameRoom room = RoomPrefab(name, false, icon, false);
+			T t = room.gameObject.AddComponent<T>();
+			if (setup != null) setup(t);
+			Engine.MakePrefab(room.gameObject);
+			return room;
+		}
+
+		/// The teleporter standing in the last room: an interactible with its sprite and particles.
+		static ArTutorialTeleporter TutorialTeleporter(GameObject room) {
+			GameObject go = new GameObject("Tutorial Teleporter");
+			go.transform.parent = room.transform;
+			go.layer = ArTypes.Layers.INTERACTIBLE;
+			go.AddComponent<ArPosition>();
+			go.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 6f);
+			GameObject sprite = new GameObject("Teleporter Sprite");
+			sprite.transform.parent = go.transform;
+			tk2dSprite s = sprite.AddComponent<tk2dSprite>();
+			s.collection = new tk2dSpriteCollectionData("TeleporterOff", "TeleporterOn", "RedTeleporterOff", "RedTeleporterOn");
+			GameObject dust = new GameObject("Dust Particles");
+			dust.transform.parent = go.transform;
+			dust.AddComponent<ParticleSystem>();
+			dust.SetActive(false);
+			GameObject ring = new GameObject("Ring Particles");
+			ring.transform.parent = go.transform;
+			ring.AddComponent<ParticleSystem>();
+			ring.SetActive(false);
+			ArTutorialTeleporter t = go.AddComponent<ArTutorialTeleporter>();
+			t.teleporterSprite = s;
+			t.teleporterDustParticles = dust;
+			t.teleporterRingParticles = ring;
+			return t;
+		}
+
+		static GameObject TutorialEnemy(string name, bool gun) {
+			return null;
+		}
+	}
+}
