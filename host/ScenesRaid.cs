@@ -13,16 +13,21 @@ namespace GameHost {
 		/// J27: the raid arena, loaded from the menu's raid setup.
 		[Scene]
 		public static void RaidScene() {
+			// The raid starts from the menu, which holds the saved loadout.
+			StartingLoadout();
+			ArLoadout.Load();
 			GameObject managers = Managers();
 			CombatPieces(managers);
 			ArCombatPrefabs combat = managers.GetComponent<ArCombatPrefabs>();
-			GameObject[] pool = { EnemyPrefab("Gun Turret", typeof(ArGunBody), typeof(ArTurretLegs), ArModule.Type.BULLET), EnemyPrefab("Scuttle Blade", typeof(ArBladeBody), typeof(ArScuttleLegs), ArModule.Type.SLASH) };
+			// One kind in a fixed group size: CreateEnemies and GenerateMiniboss pick with an
+			// unseeded System.Random, so only a single choice keeps the waves the same run to run.
+			GameObject[] pool = { EnemyPrefab("Gun Turret", typeof(ArGunBody), typeof(ArTurretLegs), ArModule.Type.BULLET) };
 			foreach (FieldInfo f in typeof(ArCombatPrefabs).GetFields())
 				if (f.Name.StartsWith("enemiesFloor")) f.SetValue(combat, pool);
 			Cameras();
 			GameObject hudRoot = Hud();
 			Popups(hudRoot);
-			Player();
+			CombatPlayer();
 			UnityEngine.Object.Instantiate(FloorManagerPrefab());
 			RaidRoom();
 		}
@@ -101,6 +106,14 @@ namespace GameHost {
 			}
 		}
 
+		/// The player, with the combo tracker its hits report to when the gameplay builder has
+		/// not given it one.
+		public static GameObject CombatPlayer() {
+			GameObject player = Player();
+			if (player.GetComponent<ArComboTracker>() == null) player.AddComponent<ArComboTracker>();
+			return player;
+		}
+
 		/// An attack delivery: a trigger sphere with its rig (the "DeliveryAnimation" bone the
 		/// attacker hides or shows) and tintable bones; the attacker sets the rest per shot.
 		public static ArAttackDelivery DeliveryPrefab(string name) {
@@ -133,6 +146,7 @@ namespace GameHost {
 			go.layer = ArTypes.Layers.ENEMY;
 			go.AddComponent<ArPosition>().halfHeight = 2f;
 			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.center = new Vector3(0f, 2f, 0f);
 			capsule.isTrigger = true;
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.isKinematic = true;
@@ -141,11 +155,11 @@ namespace GameHost {
 			go.AddComponent<ArShadow>();
 			ArPopulatable pop = go.AddComponent<ArPopulatable>();
 			pop.difficultyValue = 1;
-			pop.minSpawnNumber = 1;
+			pop.minSpawnNumber = 2;
 			pop.maxSpawnNumber = 3;
 			pop.rangeValue = ArPopulatable.RangeValue.MID;
 			ArEnemyController c = go.AddComponent<ArEnemyController>();
-			c.health = ArEnemyHealth.WEAK;
+			c.health = ArEnemyHealth.VERY_WEAK;
 			c.speed = 4f;
 			c.resultsName = name;
 			c.bodyPrefab = (ArEnemyBody)EnemyPart(name + " Body", bodyType, true).GetComponent(bodyType);

@@ -11,12 +11,12 @@ namespace GameHost {
 		[Scene]
 		public static void TutorialScene() {
 			StartingLoadout();
-			Managers();
+			CombatPieces(Managers());
 			Cameras();
 			GameObject hudRoot = Hud();
 			Popups(hudRoot);
 			TutorialManagers(hudRoot);
-			Player();
+			CombatPlayer();
 			TutorialGenerator();
 		}
 
