@@ -14,7 +14,8 @@ namespace GameHost {
 			CombatPieces(Managers());
 			Cameras();
 			GameObject hudRoot = Hud();
-			Popups(hudRoot);
+			ProgressionIcons(Popups(hudRoot));
+			DragDrop(hudRoot);
 			TutorialManagers(hudRoot);
 			CombatPlayer();
 			TutorialGenerator();
@@ -42,10 +43,11 @@ namespace GameHost {
 			ArTutorialGenerator gen = go.AddComponent<ArTutorialGenerator>();
 			gen.floorManPrefab = FloorManagerPrefab();
 			gen.startingRoomPrefab = TutorialRoom<ArTutorialIntroRoom>("Tutorial Intro Room", "map_start", null);
-			gen.gunTurretRoomPrefab = TutorialRoom<ArLearnBulletRoom>("Learn Bullet Room", "map_basic", r => r.bulletEnemyPrefab = TutorialEnemy("Gun Turret", true));
+			GameObject turret = EnemyPrefab("Gun Turret", typeof(ArGunBody), typeof(ArTurretLegs), ArModule.Type.BULLET);
+			gen.gunTurretRoomPrefab = TutorialRoom<ArLearnBulletRoom>("Learn Bullet Room", "map_basic", r => r.bulletEnemyPrefab = turret);
 			gen.scuttleBladeRoomPrefab = TutorialRoom<ArLearnBladeRoom>("Learn Blade Room", "map_basic", r => {
-				r.bladeEnemyPrefab = TutorialEnemy("Scuttle Blade", false);
-				r.ambushEnemies = new[] { TutorialEnemy("Ambush Gun Turret", true) };
+				r.bladeEnemyPrefab = EnemyPrefab("Scuttle Blade", typeof(ArBladeBody), typeof(ArScuttleLegs), ArModule.Type.SLASH);
+				r.ambushEnemies = new[] { turret };
 			});
 			gen.teleporterRoomPrefab = TutorialRoom<ArTutorialTeleporterRoom>("Tutorial Teleporter Room", "map_exit", r => TutorialTeleporter(r.gameObject));
 			return gen;
@@ -83,10 +85,6 @@ namespace GameHost {
 			t.teleporterDustParticles = dust;
 			t.teleporterRingParticles = ring;
 			return t;
-		}
-
-		static GameObject TutorialEnemy(string name, bool gun) {
-			return null;
 		}
 	}
 }

@@ -121,8 +121,7 @@ public class BootTests : GameTest {
 		Assert.Null(GameObject.Find("Scene 1"));
 		runner.Run(9f);
 
-		Assert.Equal("LoadingScene", Application.loadedLevelName);
-		Assert.True(AskedFor("TutorialScene"));
+		Assert.Equal("TutorialScene", Application.loadedLevelName);
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -32,6 +32,7 @@ public class RaidTests : GameTest {
 		ArWhiteBoard.raidRounds = 3;
 		Start("RaidScene");
 		runner.Run(1f);
+		int depth = ArWhiteBoard.session.depth;
 		List<string> labels = new List<string> { RoundLabel() };
 		List<bool> minibossWaves = new List<bool>();
 		for (int i = 0; i < 3; i++) {
@@ -41,6 +42,9 @@ public class RaidTests : GameTest {
 		Assert.Equal(new[] { "1/3", "2/3", "3/3", "3/3" }, labels);
 		Assert.Equal(new[] { false, false, true }, minibossWaves);
 		Assert.Equal(3, ArWhiteBoard.session.maxRaidRound);
+		// the depth rises once, before round 3; the miniboss's module is not dropped in a raid
+		Assert.Equal(depth + 1, ArWhiteBoard.session.depth);
+		Assert.Empty(Object.FindObjectsOfType<ArDroppedEquipment>());
 
 		ArRaidChest chest = Object.FindObjectOfType<ArRaidChest>();
 		Assert.NotNull(chest);
