@@ -64,7 +64,8 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- combat pieces
 
-		/// The prefabs enemies need when they spawn, are hit and die: the health ring and its
+		/// The prefabs enemies need when they spawn, attack, are hit and die: one attack delivery
+		/// and one hit particle for every delivery and particle slot, the health ring and its
 		/// panel, the scrap, health and module drops. Only slots the gameplay builders left empty.
 		public static void CombatPieces(GameObject managers) {
 			ArAttackPrefabs attacks = managers.GetComponent<ArAttackPrefabs>();
