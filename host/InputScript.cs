@@ -61,8 +61,12 @@ namespace GameHost {
 				case "hold": Finger(now, new Vector2(F(a[0]), F(a[1])), new Vector2(F(a[0]), F(a[1])), F(a[2])); break;
 				case "swipe": Finger(now, new Vector2(F(a[0]), F(a[1])), new Vector2(F(a[2]), F(a[3])), F(a[4])); break;
 				case "click":
-					Vector2 p = Dump.ScreenPointOf(a[0]);
-					Finger(now, p, p, 0f);
+					try {
+						Vector2 p = Dump.ScreenPointOf(a[0]);
+						Finger(now, p, p, 0f);
+					} catch (ArgumentException e) {
+						Debug.LogWarning("input script: " + e.Message);
+					}
 					break;
 				case "key": HostInput.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[0], true)); break;
 				case "pause": Engine.Pause(true); break;
