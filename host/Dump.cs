@@ -44,16 +44,31 @@ namespace GameHost {
 			return best;
 		}
 
-		/// The screen point of the collider (or else the position) of the object at a hierarchy path.
-		public static Vector2 ScreenPointOf(string path) {
-			GameObject go = GameObject.Find(path);
-			if (go == null) throw new ArgumentException("no active object at " + path);
+		/// The screen point of the collider (or else the position) of the object at a hierarchy path;
+		/// with an index, of the index-th active object at that path, oldest first (the pooled
+		/// doors of a room share one name).
+		public static Vector2 ScreenPointOf(string path, int index = 0) {
+			GameObject go = index == 0 ? GameObject.Find(path) : FindAll(path).ElementAtOrDefault(index);
+			if (go == null) throw new ArgumentException("no active object at " + path + (index == 0 ? "" : " #" + index));
 			Camera cam = CameraFor(go);
 			if (cam == null) throw new ArgumentException("no camera draws " + path);
 			Collider col = go.GetComponent<Collider>();
 			Vector3 world = col != null ? col.bounds.center : go.transform.position;
 			Vector3 p = cam.WorldToScreenPoint(world);
 			return new Vector2(p.x, p.y);
+		}
+
+		static IEnumerable<GameObject> FindAll(string path) {
+			string[] names = path.Trim('/').Split('/');
+			return UnityEngine.Object.FindObjectsOfType<Transform>()
+				.Where(t => t.gameObject.activeInHierarchy && At(t, names, path.StartsWith("/")))
+				.OrderBy(t => t.GetInstanceID()).Select(t => t.gameObject);
+		}
+
+		static bool At(Transform t, string[] names, bool rooted) {
+			for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+				if (t == null || t.name != names[i]) return false;
+			return !rooted || t == null;
 		}
 	}
 }

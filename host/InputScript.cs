@@ -26,7 +26,7 @@ namespace GameHost {
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				List<string> words = Split(line);
 				Command c = new Command { time = F(words[0]), verb = words[1], args = words.GetRange(2, words.Count - 2).ToArray() };
-				float length = c.verb == "hold" ? F(c.args[2]) : c.verb == "swipe" ? F(c.args[4]) : 0f;
+				float length = c.verb == "hold" ? F(c.args[2]) : c.verb == "swipe" ? F(c.args[4]) : c.verb == "drag" ? F(c.args[2]) : 0f;
 				script.EndTime = Math.Max(script.EndTime, c.time + length);
 				script._commands.Add(c);
 			}
@@ -62,8 +62,16 @@ namespace GameHost {
 				case "swipe": Finger(now, new Vector2(F(a[0]), F(a[1])), new Vector2(F(a[2]), F(a[3])), F(a[4])); break;
 				case "click":
 					try {
-						Vector2 p = Dump.ScreenPointOf(a[0]);
+						Vector2 p = Dump.ScreenPointOf(a[0], a.Length > 1 ? int.Parse(a[1], CultureInfo.InvariantCulture) : 0);
 						Finger(now, p, p, 0f);
+					} catch (ArgumentException e) {
+						Debug.LogWarning("input script: " + e.Message);
+					}
+					break;
+				case "drag":
+					// a swipe from the screen point of one object to that of another
+					try {
+						Finger(now, Dump.ScreenPointOf(a[0]), Dump.ScreenPointOf(a[1]), F(a[2]));
 					} catch (ArgumentException e) {
 						Debug.LogWarning("input script: " + e.Message);
 					}

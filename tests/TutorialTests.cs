@@ -25,7 +25,7 @@ public class TutorialTests : GameTest {
 	}
 
 	// J26: the host's input script for the tutorial (tests/Inputs/tutorial-j26.txt), played as
-	// `--scene TutorialScene --seed 7` plays it.
+	// `--scene TutorialScene --seed 7` plays it, through the results back to the ship.
 	[Fact]
 	public void FourRoomsWithTheirPopupsThenResultsWithTheLoadoutGivenBack() {
 		ArModule saved = new ArModule(ArModule.Type.SHOTGUN, 3, 50f, 2f, 4, "Saved Shotgun", null, 0, ArEquipment.Rarity.RARE);
@@ -33,6 +33,8 @@ public class TutorialTests : GameTest {
 		string[] steps = { "Good morning", "movement systems", "bridges", "dodging five", "Drag these Modules", "optimal loadout", "Teleporters will", "come back frequently" };
 		List<string> popups = new List<string>(), rooms = new List<string>();
 		bool wiped = false;
+		Session results = null;
+		ArModule[] loadoutAtResults = null;
 
 		Start("TutorialScene");
 		InputScript script = InputScript.Load(Path.Combine(Here(), "Inputs", "tutorial-j26.txt"));
@@ -45,16 +47,24 @@ public class TutorialTests : GameTest {
 			ArRoomData room = ArManagerReferences.floorManager == null ? null : ArManagerReferences.floorManager.currRoom;
 			if (room != null && room.gameRoom != null && !rooms.Contains(room.gameRoom.name)) rooms.Add(room.gameRoom.name);
 			if (rooms.Count == 1 && runner.Time > 1f && ArLoadout.GetModuleCount() == 0) wiped = true;
+			// the run as the results screen gets it (the menu starts a new session)
+			if (results == null && Application.loadedLevelName == "ResultsScene") {
+				results = ArWhiteBoard.session;
+				loadoutAtResults = (ArModule[])ArWhiteBoard.loadout.Clone();
+			}
 		}
 
 		Assert.Equal(new[] { "Tutorial Intro Room(Clone)", "Learn Bullet Room(Clone)", "Learn Blade Room(Clone)", "Tutorial Teleporter Room(Clone)" }, rooms);
 		Assert.Equal(steps, popups);
 		Assert.True(wiped);
-		Assert.True(ArWhiteBoard.session.tutorial);
-		Assert.True(ArWhiteBoard.session.victory);
-		Assert.True(AskedFor("ResultsScene"));
-		Assert.Same(saved, ArWhiteBoard.loadout[0]);
-		Assert.Equal(1, ArLoadout.GetModuleCount());
+		Assert.NotNull(results);
+		Assert.True(results.tutorial);
+		Assert.True(results.victory);
+		Assert.Same(saved, loadoutAtResults[0]);
+		Assert.Single(loadoutAtResults, m => m != null);
+		// the results' way back to the ship: the menu marks the tutorial played
+		Assert.Equal("MainMenuScene", Application.loadedLevelName);
+		Assert.True(ArProgress.playedTutorial);
 		Assert.Empty(Engine.Exceptions);
 	}
 
