@@ -29,6 +29,28 @@ namespace GameHost {
 			Loadout(types);
 		}
 
+		// ---------------------------------------------------------------- HUD
+
+		/// The combo counter: the value label (ArComboIndicator), the "x" label and the light
+		/// sprite, each with the alpha and scale tweens it plays.
+		public static ArComboIndicator ComboIndicator(GameObject parent) {
+			GameObject value = Ui("Combo Indicator", parent);
+			value.transform.localPosition = new Vector3(380f, 180f, 0f);
+			value.AddComponent<UILabel>();
+			GameObject x = Ui("Combo X", value);
+			x.AddComponent<UILabel>().text = "x";
+			GameObject light = Ui("Combo Light", value);
+			light.AddComponent<UISlicedSprite>();
+			ArComboIndicator c = value.AddComponent<ArComboIndicator>();
+			c.valueAlphaTween = Tween<TweenAlpha>(value);
+			c.xAlphaTween = Tween<TweenAlpha>(x);
+			c.lightAlphaTween = Tween<TweenAlpha>(light);
+			c.valueScaleTween = Tween<TweenScale>(value);
+			c.xScaleTween = Tween<TweenScale>(x);
+			c.lightScaleTween = Tween<TweenScale>(light);
+			return c;
+		}
+
 		// ---------------------------------------------------------------- deliveries
 
 		/// The deliveries that travel: the boomerang flies out and comes back to its owner

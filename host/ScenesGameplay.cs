@@ -188,6 +188,7 @@ namespace GameHost {
 
 			GameObject gameplayHud = Ui("Gameplay HUD", root);
 			GameObject hpBar = HpBar(gameplayHud);
+			ComboIndicator(gameplayHud);
 			GameObject floor = Ui("Floor Indicator", gameplayHud);
 			Ui("Floor Indicator (Label)", floor).AddComponent<UILabel>();
 			floor.AddComponent<ArFloorIndicator>();

@@ -145,15 +145,16 @@ public class CombatTests : GameTest {
 		Assert.True(ArWhiteBoard.loadout[0].currCooldown > 0f);
 	}
 
-	/// Taps on an enemy until none is left (or the shots run out); the highest combo seen.
+	/// Taps on an enemy until none is left (or the shots run out); the highest combo the HUD's
+	/// combo counter showed.
 	int ShootTheEnemiesDown(int shots) {
-		ArComboTracker combo = Player.GetComponent<ArComboTracker>();
+		UILabel combo = GameObject.Find("HUD/Gameplay HUD/Combo Indicator").GetComponent<UILabel>();
 		int best = 0;
 		for (int i = 0; i < shots && Enemies.Length > 0; i++) {
 			ArEnemyController target = Enemies.FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
 				&& new Rect(40f, 40f, 880f, 560f).Contains(ScreenOf(e)));
 			if (target != null) Tap(ScreenOf(target));
-			for (int f = 0; f < 15; f++) { runner.Step(); best = Mathf.Max(best, combo.currCombos); }
+			for (int f = 0; f < 15; f++) { runner.Step(); best = Mathf.Max(best, combo.text == "" ? 0 : int.Parse(combo.text)); }
 		}
 		return best;
 	}
