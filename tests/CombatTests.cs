@@ -159,6 +159,30 @@ public class CombatTests : GameTest {
 		return best;
 	}
 
+	[Fact]
+	public void ADoubleTapUsesTheInteractibleThatASingleTapOnlyWalksTo() {
+		StartRun(1);
+		GameObject terminal = new GameObject("Terminal");
+		terminal.layer = BelviVex.ArTypes.Layers.INTERACTIBLE;
+		terminal.AddComponent<ArPosition>();
+		terminal.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
+		terminal.AddComponent<ArTerminal>();
+		terminal.transform.position = Player.transform.position + new Vector3(10f, 1.5f, 5f);
+		runner.Step();
+		Vector2 at = ScreenOf(terminal.GetComponent<ArTerminal>());
+
+		Tap(at);
+		runner.Run(0.5f);
+		Assert.NotNull(terminal.GetComponent<ArTerminal>());
+		Tap(at);
+		runner.Step();
+		Tap(at);
+		runner.Step();
+
+		Assert.True(terminal == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// J16
 	[Fact]
 	public void ShotsKillTheEnemiesRaiseTheComboAndTheClearedRoomDropsScrapAndOpensItsDoors() {
