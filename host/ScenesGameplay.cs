@@ -692,6 +692,7 @@ namespace GameHost {
 			GameObject go = Sprite("Health");
 			go.AddComponent<ArPosition>();
 			go.AddComponent<SphereCollider>().isTrigger = true;
+			go.AddComponent<ArDoodadComponent>();	// listed in the room's contents, so it stays on the floor
 			go.AddComponent<ArBouncy>();
 			ArHealthCollectible health = go.AddComponent<ArHealthCollectible>();
 			health.healthPickupParticles = Child<ParticleSystem>(go, "Pickup Particles");

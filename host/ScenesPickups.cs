@@ -154,16 +154,21 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- special rooms
 
-		/// The special rooms of every tier: the nurse, the bonus chest, the terminal and the time
-		/// whale, each a special room holding its interactible as a doodad.
+		/// The special rooms. Tiers two and three: the nurse, the bonus chest, the terminal (with a
+		/// scrap pile and a health spawner) and the time whale, each in its own room. Tier one keeps
+		/// a single room, so the first floors are drawn from the same random numbers as before:
+		/// it holds the nurse, the chest, the terminal and the time whale together.
 		public static void PickupSpecials(ArSpecialList list, ArItemDropPrefabs drops) {
+			ArRoomValues tierOne = SpecialRoomWith("Special Room", NursePrefab(), BonusChestPrefab(drops), TerminalPrefab(), PunchingBagPrefab());
+			ArDoodadGroup group = tierOne.GetComponent<ArGameRoom>().specialContents;
+			group.positions = new[] { new Vector3(0.2f, 0f, 0.7f), new Vector3(0.8f, 0f, 0.7f), new Vector3(0.2f, 0f, 0.2f), new Vector3(0.8f, 0f, 0.2f) };
+			list.tierOneSpecials = new List<ArRoomValues> { tierOne };
 			List<ArRoomValues> rooms = new List<ArRoomValues> {
 				SpecialRoomWith("Nurse Room", NursePrefab()),
 				SpecialRoomWith("Chest Room", BonusChestPrefab(drops)),
 				SpecialRoomWith("Terminal Room", TerminalPrefab(), ScrapSpawnerPrefab(), HealthSpawnerPrefab()),
 				SpecialRoomWith("Time Whale Room", PunchingBagPrefab()),
 			};
-			list.tierOneSpecials = new List<ArRoomValues>(rooms);
 			list.tierTwoSpecials = new List<ArRoomValues>(rooms);
 			list.tierThreeSpecials = new List<ArRoomValues>(rooms);
 		}
@@ -176,7 +181,7 @@ namespace GameHost {
 			group.positions = new Vector3[contents.Length];
 			for (int i = 0; i < contents.Length; i++) {
 				group.contents[i] = contents[i].transform;
-				group.positions[i] = new Vector3(0.5f - 0.25f * i, 0f, 0.6f - 0.15f * i);
+				group.positions[i] = new Vector3(0.5f + 0.15f * (i % 2 == 0 ? i / 2 : -(i + 1) / 2), 0f, 0.6f - 0.15f * i);
 			}
 			values.GetComponent<ArGameRoom>().specialContents = group;
 			return values;

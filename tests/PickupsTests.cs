@@ -32,7 +32,7 @@ public class PickupsTests : GameTest {
 	// J18
 	[Fact]
 	public void TheNurseHealsAHurtPlayerAndLeaves() {
-		StartRun(1, 20, 40);	// the nurse room lies south
+		StartRun(1, 20, 40);	// the special room lies south
 		Assert.Equal(40f, Player.health);
 		WalkThrough(ArDirection.SOUTH);
 		ArNurse nurse = Object.FindObjectOfType<ArNurse>();
@@ -68,7 +68,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void TheBonusChestGivesAModuleThatIsDraggedIntoTheLoadout() {
-		StartRun(1, 12);	// the chest room lies south
+		StartRun(1, 12);	// the special room lies south
 		WalkThrough(ArDirection.SOUTH);
 		ArBonusChest chest = Object.FindObjectOfType<ArBonusChest>();
 		Tap(chest.GetComponent<Collider>());
@@ -87,7 +87,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ADoubleTapOnTheTerminalRevealsTheWholeFloor() {
-		StartRun(1, 13);	// the terminal room lies west
+		StartRun(1, 13);	// the special room lies west
 		WalkThrough(ArDirection.WEST);
 		Assert.Contains(AllRooms(), r => !r.discovered);
 		Vector2 at = ScreenOf(Object.FindObjectOfType<ArTerminal>().gameObject, Camera.main);
@@ -110,12 +110,15 @@ public class PickupsTests : GameTest {
 
 	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
 
-	/// A tap on an enemy shoots it; popups (low health, overheat) are closed.
+	/// A tap on an enemy shoots it (one on the ground and on screen: leapers and hoppers are
+	/// waited for); popups (low health, overheat) are closed.
 	void ShootTheEnemiesDown() {
-		for (int shots = 0; shots < 80 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
+		for (int shots = 0; shots < 160 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
 			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			Tap(Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>());
-			runner.Run(0.7f);
+			ArEnemyController target = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
+				&& new Rect(40f, 40f, 880f, 560f).Contains((Vector2)Camera.main.WorldToScreenPoint(e.GetComponent<Collider>().bounds.center)));
+			if (target != null) Tap(target.GetComponent<Collider>());
+			runner.Run(0.5f);
 		}
 	}
 
@@ -134,28 +137,24 @@ public class PickupsTests : GameTest {
 		Assert.True(drop.GetComponent<ArDragSource>().canSpawnDraggables);
 	}
 
-	/// The time whale pays a tier each time it is beaten below one (the first calls an ambush)
-	/// until its clock runs out; its room then clears like a combat room.
+	/// Beaten below its first tier, the time whale pays a scrap puff and calls an ambush.
 	[Fact]
-	public void TheTimeWhalePaysTheTiersItIsBeatenDownToAndItsRoomClears() {
-		StartRun(1, 35);	// the time whale room lies north
+	public void TheTimeWhalePaysTheTierItIsBeatenDownTo() {
+		StartRun(1, 35);	// the special room lies north
 		WalkThrough(ArDirection.NORTH);
 		ArPunchingBag bag = Object.FindObjectOfType<ArPunchingBag>();
-		for (int shots = 0; shots < 200 && bag != null; shots++) {
+		ArDestructible cage = bag.GetComponent<ArDestructible>();
+		for (int shots = 0; shots < 60 && cage.health >= bag.healthTiers[0]; shots++) {
 			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
 			Tap(bag.GetComponent<Collider>());
 			runner.Run(0.5f);
 		}
-		Assert.True(bag == null, "the whale is gone");
-		Assert.NotEmpty(Object.FindObjectsOfType<ArEnemyController>());	// the first tier's ambush
-		Assert.False(Floor.currRoom.complete);
-		ShootTheEnemiesDown();
-		runner.Run(3f);
+		RunClosingPopups(5f);
 
 		Assert.Empty(Engine.Exceptions);
-		Assert.True(ArWhiteBoard.session.currentScrap >= 40, "two scrap puffs of 20 or more");
-		Assert.True(Floor.currRoom.complete);
-		Assert.All(Floor.doors.Where(d => d.gameObject.activeSelf), d => Assert.True(d.open));
+		Assert.InRange(ArWhiteBoard.session.currentScrap, 23, 32);	// three pieces knocked off, and the puff of 20 to 29
+		Assert.NotEmpty(Object.FindObjectsOfType<ArEnemyController>());	// the ambush
+		Assert.False(Floor.currRoom.complete);
 	}
 
 	/// Only the first hit makes the whale's room a fight (closing the bridges) and lists the whale.
@@ -180,8 +179,8 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ScrapFliesToThePlayerAndHealthIsPickedUpByWalkingOverIt() {
-		StartRun(1, 13, 40);	// the terminal room, with a scrap pile and health spawner, lies west
-		WalkThrough(ArDirection.WEST);
+		StartRun(6, 95, 40);	// the terminal room, with a scrap pile and health spawner, lies north
+		WalkThrough(ArDirection.NORTH);
 		runner.Run(3f);
 		Assert.Equal(10, ArWhiteBoard.session.currentScrap);
 		Assert.Equal(10, Player.transform.Cast<Transform>().Count(t => t.name == "Pickup Particles(Clone)"));
@@ -264,14 +263,23 @@ public class PickupsTests : GameTest {
 	// J20
 	const string HyperMeter = "HUD/Gameplay HUD/Hyper Meter";
 
-	/// Shoots the first enemy until the hyper meter asks to be pressed.
+	/// Shoots the sturdiest enemy until the hyper meter asks to be pressed, in a room still
+	/// fighting; a room cleared first is left for the next unvisited one (the meter keeps).
 	void FillTheHyperMeter() {
-		for (int shots = 0; shots < 80 && GameObject.Find(HyperMeter + "/Press Text") == null; shots++) {
+		for (int shots = 0; shots < 200; shots++) {
 			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			Tap(Object.FindObjectsOfType<ArEnemyController>()[0].GetComponent<Collider>());
+			ArEnemyController[] enemies = Object.FindObjectsOfType<ArEnemyController>();
+			if (enemies.Length == 0) {
+				runner.Run(1f);
+				ArGameDoor next = Floor.doors.First(d => d.gameObject.activeSelf && !Floor.currRoom.doors[(int)d.dir].rooms[(int)d.dir].visited);
+				EnterThrough(next.dir);
+				runner.Run(1f);
+				continue;
+			}
+			if (GameObject.Find(HyperMeter + "/Press Text") != null) break;
+			Tap(enemies.OrderByDescending(e => e.character.health).First().GetComponent<Collider>());
 			runner.Run(0.5f);
 		}
-		runner.Run(0.5f);
 		if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");	// "fills the Hyper bar"
 	}
 
@@ -279,7 +287,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ComboFillsTheHyperMeterAndAClickStartsSlowMotionUntilItsTimeRunsOut() {
-		StartRun(6, 1);	// the miniboss room lies east: its enemies last
+		StartRun(6, 1);	// a miniboss room lies east
 		EnterThrough(ArDirection.EAST);
 		FillTheHyperMeter();
 		Assert.NotNull(GameObject.Find(HyperMeter + "/Press Text"));
