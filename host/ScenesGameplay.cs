@@ -17,6 +17,7 @@ namespace GameHost {
 			Cameras();
 			GameObject hudRoot = Hud();
 			Popups(hudRoot);
+			BossHud(hudRoot);
 			Player();
 			FloorGenerator();
 		}
@@ -121,6 +122,7 @@ namespace GameHost {
 			ArItemDropPrefabs p = holder.AddComponent<ArItemDropPrefabs>();
 			p.scrapDrop = ScrapPrefab();
 			p.healthDrop = HealthPrefab();
+			BossDrops(p);
 			return p;
 		}
 
@@ -155,7 +157,7 @@ namespace GameHost {
 			go.transform.parent = holder.transform;
 			go.AddComponent<AudioSource>();
 			ArMusicManager m = go.AddComponent<ArMusicManager>();
-			m.myPlaylist = new AudioClip[7];
+			m.myPlaylist = new AudioClip[8];
 			for (int i = 0; i < m.myPlaylist.Length; i++) m.myPlaylist[i] = Clip("Song" + i);
 			return m;
 		}
@@ -474,8 +476,8 @@ namespace GameHost {
 			gen.tier1CombatRooms = new[] { RoomPrefab("Tier 1 Combat Room", true) };
 			gen.tier2CombatRooms = new[] { RoomPrefab("Tier 2 Combat Room", true) };
 			gen.tier3CombatRooms = new[] { RoomPrefab("Tier 3 Combat Room", true) };
-			gen.minibossRoomPrefab = RoomPrefab("Miniboss Room", true, "map_exit");
-			ArGameRoom boss = RoomPrefab("Boss Room", true, "map_boss");
+			gen.minibossRoomPrefab = ExitRoom();
+			ArGameRoom boss = BossRoom();
 			gen.bossRooms = new[] { boss, boss, boss };
 			gen.specialPrefabs = SpecialList(go);
 			return gen;

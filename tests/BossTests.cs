@@ -1,0 +1,124 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+public class BossTests : GameTest {
+	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
+	static ArCharacter Player { get { return GameObject.FindWithTag("Player").GetComponent<ArCharacter>(); } }
+
+	void StartRun(int depth, int seed) {
+		ArWhiteBoard.session = new Session();
+		ArWhiteBoard.session.depth = depth;
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArWhiteBoard.plugins = new ArPlugin[2];
+		runner = Runner.Start("GameplayScene", seed);
+		runner.Run(1f);
+		// The walk to the last room is not what these tests are about: the hero does not fall on it.
+		Player.isInvincible = true;
+	}
+
+	/// Walks room by room to the floor's last room (boss or exit), shooting each room clear.
+	void WalkToTheLastRoom() {
+		List<ArRoomData> rooms = new List<ArRoomData>();
+		Floor.floor.ApplyToRooms(rooms.Add);
+		ArRoomData last = rooms.Single(r => r.teleporter);
+		for (int steps = 0; steps < 20 && Floor.currRoom != last; steps++) {
+			ShootTheEnemiesDown();
+			ArDirection dir = StepToward(Floor.currRoom, last);
+			System.Console.WriteLine("step " + dir + " from " + Floor.currRoom.floorX + "," + Floor.currRoom.floorY + " to " + last.floorX + "," + last.floorY + " doors " + string.Join(",", Floor.currRoom.doors.Select(d => d == null ? "-" : string.Join("/", d.rooms.Select(x => x == null ? "." : x.floorX + ":" + x.floorY)))));
+			Tap(Floor.doors[(int)dir].GetComponent<Collider>());
+			runner.Run(3f);
+		}
+		Assert.Same(last, Floor.currRoom);
+	}
+
+	static ArDirection StepToward(ArRoomData from, ArRoomData to) {
+		Dictionary<ArRoomData, ArDirection> first = new Dictionary<ArRoomData, ArDirection>();
+		Queue<ArRoomData> queue = new Queue<ArRoomData>();
+		queue.Enqueue(from);
+		first[from] = ArDirection.NONE;
+		while (queue.Count > 0) {
+			ArRoomData r = queue.Dequeue();
+			if (r == to) return first[r];
+			for (int i = 0; i < 4; i++) {
+				if (r.doors[i] == null) continue;
+				ArRoomData next = r.doors[i].rooms[i];
+				if (next == null || first.ContainsKey(next)) continue;
+				first[next] = r == from ? (ArDirection)i : first[r];
+				queue.Enqueue(next);
+			}
+		}
+		return ArDirection.NONE;
+	}
+
+	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
+
+	void ShootTheEnemiesDown() {
+		for (int shots = 0; shots < 40 && !Floor.currRoom.complete; shots++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			ArEnemyController enemy = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(e => e.GetComponent<Collider>() != null);
+			if (enemy != null) Tap(enemy.GetComponent<Collider>());
+			runner.Run(0.7f);
+		}
+	}
+
+	void Tap(Collider target) {
+		Vector3 at = Dump.CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center);
+		runner.Tap(at.x, at.y);
+	}
+
+	static ArWreckursionAI Boss { get { return Object.FindObjectOfType<ArWreckursionAI>(); } }
+	static ArCharacter Body { get { return Object.FindObjectOfType<ArWreckursionBody>().GetComponent<ArCharacter>(); } }
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+	const string Bar = "HUD/Gameplay HUD/Boss HP Indicator/BOSS HPBAR";
+
+	/// A player bullet at a part of the boss (the first tap walks the hero clear of the fists).
+	void Shoot(GameObject part) {
+		Tap(part.GetComponentsInChildren<Collider>().Single());
+		runner.Run(3.5f);	// the starter blaster's cooldown
+	}
+
+	void WalkTo(Vector3 world) {
+		Vector3 at = Camera.main.WorldToScreenPoint(world);
+		runner.Tap(at.x, at.y);
+		runner.Run(1.5f);
+	}
+
+	// J22
+	[Fact]
+	public void TheBossIsAnnouncedHitDownAndDropsItsModuleAndTheRoomClears() {
+		StartRun(5, 1);
+		WalkToTheLastRoom();
+		Assert.True(Floor.currRoom.boss);
+		Assert.NotNull(GameObject.Find("HUD/Alerts/Alert"));
+		Assert.Equal(400f, GameObject.Find(Bar).transform.localPosition.y, 1);
+		runner.Run(3f);
+		Assert.Equal("WRECKURSION", Label("HUD/Alerts/Boss Name"));
+		Assert.Equal("MANIACAL ROBOTIC GENERAL", Label("HUD/Alerts/Boss Subtitle"));
+		runner.Run(4f);
+		Assert.Equal(260f, GameObject.Find(Bar).transform.localPosition.y, 1);
+
+		WalkTo(new Vector3(12f, 0f, 8f));
+		Shoot(Body.gameObject);	// the first hit only brings the body to its stage floor
+		float before = Body.health;
+		Shoot(Body.gameObject);
+		Assert.True(Body.health < before);
+		Assert.Equal(Body.health / Body.maxHealth, GameObject.Find(Bar + "/Boss HP Bar").GetComponent<UISlider>().sliderValue, 3);
+
+		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
+		runner.Run(4f);
+		Assert.DoesNotContain(Floor.currRoom.gameRoom.combat.enemies, e => e.GetComponent<ArBossFist>() != null);	// the last stage
+		Assert.Contains(Body.gameObject, Floor.currRoom.gameRoom.combat.enemies);
+		Body.Damage(5000f, Color.white);
+		runner.Run(1f);
+		ArDroppedEquipment drop = Object.FindObjectsOfType<ArDroppedEquipment>().Single(d => d.transform.position.x == Body.transform.position.x);
+		Assert.NotNull(drop.equipment);
+		runner.Run(7f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(Floor.currRoom.complete);
+		Assert.True(Object.FindObjectOfType<ArEndOfTierTeleporter>().activated);
+	}
+}
