@@ -101,9 +101,11 @@ public class BossTests : GameTest {
 		Assert.Equal(260f, GameObject.Find(Bar).transform.localPosition.y, 1);
 
 		WalkTo(new Vector3(12f, 0f, 8f));
-		Shoot(Body.gameObject);	// the first hit only brings the body to its stage floor
+		ArWreckursionBody body = Body.GetComponent<ArWreckursionBody>();
+		// The first hit only brings the body to its stage floor (a fist may take a shot instead).
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
 		float before = Body.health;
-		Shoot(Body.gameObject);
+		for (int shots = 0; shots < 5 && Body.health == before; shots++) Shoot(Body.gameObject);
 		Assert.True(Body.health < before);
 		Assert.Equal(Body.health / Body.maxHealth, GameObject.Find(Bar + "/Boss HP Bar").GetComponent<UISlider>().sliderValue, 3);
 
@@ -111,9 +113,11 @@ public class BossTests : GameTest {
 		runner.Run(4f);
 		Assert.DoesNotContain(Floor.currRoom.gameRoom.combat.enemies, e => e.GetComponent<ArBossFist>() != null);	// the last stage
 		Assert.Contains(Body.gameObject, Floor.currRoom.gameRoom.combat.enemies);
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		ArDroppedEquipment[] drops = Object.FindObjectsOfType<ArDroppedEquipment>();
 		Body.Damage(5000f, Color.white);
 		runner.Run(1f);
-		ArDroppedEquipment drop = Object.FindObjectsOfType<ArDroppedEquipment>().Single(d => d.transform.position.x == Body.transform.position.x);
+		ArDroppedEquipment drop = Object.FindObjectsOfType<ArDroppedEquipment>().Except(drops).Single();
 		Assert.NotNull(drop.equipment);
 		runner.Run(7f);
 
