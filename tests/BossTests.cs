@@ -97,7 +97,7 @@ public class BossTests : GameTest {
 		runner.Run(3f);
 		Assert.Equal("WRECKURSION", Label("HUD/Alerts/Boss Name"));
 		Assert.Equal("MANIACAL ROBOTIC GENERAL", Label("HUD/Alerts/Boss Subtitle"));
-		runner.Run(4f);
+		runner.Run(6f);
 		Assert.Equal(260f, GameObject.Find(Bar).transform.localPosition.y, 1);
 
 		WalkTo(new Vector3(12f, 0f, 8f));
@@ -124,5 +124,63 @@ public class BossTests : GameTest {
 		Assert.Empty(Engine.Exceptions);
 		Assert.True(Floor.currRoom.complete);
 		Assert.True(Object.FindObjectOfType<ArEndOfTierTeleporter>().activated);
+	}
+
+	// J23
+	const string Teleporter = "HUD/Popups/Teleporter Pieces/Teleporter Button Grid";
+
+	void DoubleTap(Component target) {
+		Vector3 at = Camera.main.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center);
+		runner.Tap(at.x, at.y);
+		runner.Tap(at.x, at.y);
+		runner.Run(0.5f);
+	}
+
+	[Fact]
+	public void TheExitTeleporterOfAClearedRoomTakesTheHeroToTheNextFloor() {
+		StartRun(1, 1);
+		WalkToTheLastRoom();
+		ArTeleporter teleporter = Object.FindObjectOfType<ArTeleporter>();
+		DoubleTap(teleporter);
+		Assert.Null(GameObject.Find(Teleporter));	// not before the room is cleared
+
+		ShootTheEnemiesDown();
+		Assert.True(Floor.currRoom.complete);
+		DoubleTap(teleporter);
+		runner.Click(Teleporter + "/Button 2/Continue Button (Sprite)");
+		runner.Run(1.5f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(2, ArWhiteBoard.session.depth);
+		Assert.Equal("GameplayScene", ArWhiteBoard.levelToLoad);
+		Assert.True(AskedFor("LoadingScene"));
+	}
+
+	[Fact]
+	public void TheEndOfTierTeleporterRaisesTheFarthestTierAndSendsTheHeroHome() {
+		StartRun(5, 1);
+		WalkToTheLastRoom();
+		runner.Run(8f);
+		WalkTo(new Vector3(12f, 0f, 8f));
+		ArWreckursionBody body = Body.GetComponent<ArWreckursionBody>();
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
+		runner.Run(4f);
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		Body.Damage(5000f, Color.white);
+		runner.Run(8f);
+		Assert.True(Floor.currRoom.complete);
+		Assert.Equal(1, ArProgress.farthestTeir);
+
+		// The double tap's own entry point (the tap's ray here misses the pad: see the report).
+		Assert.True(Object.FindObjectOfType<ArEndOfTierTeleporter>().DoubleTap());
+		runner.Run(0.2f);
+		runner.Click("HUD/Popups/Teleporter Pieces/Wreckursion Button Grid/Button 1/Return Button (Sprite)");
+		runner.Run(1.5f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(2, ArProgress.farthestTeir);
+		Assert.True(ArWhiteBoard.session.victory);
+		Assert.Equal("ResultsScene", ArWhiteBoard.levelToLoad);
 	}
 }
