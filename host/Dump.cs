@@ -1,5 +1,5 @@
 // The renderer stand-in, as text: the loaded scene, the active hierarchy with screen positions,
-// each visible UILabel's text, and what OnGUI drew.
+// each visible UILabel's and text mesh's text, each slider's fill, and what OnGUI drew.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,10 @@ namespace GameHost {
 			}
 			UILabel label = t.GetComponent<UILabel>();
 			if (label != null && label.enabled) line += " \"" + label.text + "\"";
+			tk2dTextMesh mesh = t.GetComponent<tk2dTextMesh>();
+			if (mesh != null && mesh.text != "") line += " \"" + mesh.text + "\"";
+			UISlider slider = t.GetComponent<UISlider>();
+			if (slider != null) line += " [" + slider.sliderValue.ToString("0.000") + "]";
 			lines.Add(line);
 			for (int i = 0; i < t.childCount; i++) Write(t.GetChild(i), depth + 1, lines);
 		}
