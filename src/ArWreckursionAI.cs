@@ -1446,7 +1446,7 @@ public class ArWreckursionAI : MonoBehaviour
     /// <summary>
     /// Fires every 0.5 s with a 0.3 step. From 1 it goes 0.7, 0.4, 0.1; then -0.2 is clamped to 0
     /// and the sweep turns. The first shot comes from the right gun, because left is flipped before
-    /// each shot. Only the right-gun call passes 13.
+    /// each shot.
     /// </summary>
     IEnumerator ShotgunSequence(ArRoomMesh temp, float targetX, bool left)
     {
@@ -1484,7 +1484,7 @@ public class ArWreckursionAI : MonoBehaviour
                 if (!left)
                 {
                     //From the right gun
-                    _attacker.Attack(RIGHT_GUN_SOURCE, ArPlacer.DeterminePosition(temp, targetingX, ROOM_X_PERCENTAGE_MIN, MIN_RESULT), _shotgunWeapon, true, 13);
+                    _attacker.Attack(RIGHT_GUN_SOURCE, ArPlacer.DeterminePosition(temp, targetingX, ROOM_X_PERCENTAGE_MIN, MIN_RESULT), _shotgunWeapon, true);
                 }
                 else
                 {

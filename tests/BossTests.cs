@@ -183,4 +183,37 @@ public class BossTests : GameTest {
 		Assert.True(ArWhiteBoard.session.victory);
 		Assert.Equal("ResultsScene", ArWhiteBoard.levelToLoad);
 	}
+
+	[Fact]
+	public void ProbeGuns() {
+		StartRun(15, 10);
+		WalkToTheLastRoom();
+		var seen = new System.Collections.Generic.HashSet<int>();
+		int left = 0, right = 0;
+		for (int f = 0; f < 30 * 40; f++) {
+			runner.Step();
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			foreach (var d in Object.FindObjectsOfType<ArAttackDelivery>()) {
+				if (d.name != "enemyBulletPrefab(Clone)") continue;
+				if (!seen.Add(d.GetInstanceID() * 1000 + (int)(d.target.x * 10))) continue;
+				if (d.transform.position.x < 0) left++; else right++;
+			}
+		}
+		System.Console.WriteLine("GUNS left " + left + " right " + right);
+	}
+
+	[Theory]
+	[InlineData(10, 14)]
+	[InlineData(15, 10)]
+	public void Probe(int depth, int seed) {
+		StartRun(depth, seed);
+		WalkToTheLastRoom();
+		for (int i = 0; i < 60; i++) {
+			runner.Run(1f);
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			var ds = Object.FindObjectsOfType<ArAttackDelivery>().GroupBy(d => d.name + "/" + d.gameObject.layer).Select(g => g.Key + "x" + g.Count());
+			System.Console.WriteLine("PROBE " + i + " body " + Body.health + " enemies " + Floor.currRoom.gameRoom.combat.enemies.Count + " " + string.Join(" ", ds));
+		}
+		foreach (var e in Engine.Exceptions) System.Console.WriteLine("EXC " + e);
+	}
 }
