@@ -73,13 +73,13 @@ namespace GameHost {
 		}
 
 		/// A teleporter: an interactible pad with its on/off sprites and the two particle objects
-		/// lit when it activates; under a room it stands near the far edge.
+		/// lit when it activates; under a room it stands in the far right quarter.
 		public static T Teleporter<T>(string name, GameObject room) where T : ArTeleporter {
 			GameObject go = new GameObject(name);
 			go.layer = ArTypes.Layers.INTERACTIBLE;
 			if (room != null) {
 				go.transform.parent = room.transform;
-				go.transform.localPosition = new Vector3(0f, 0f, 8f);
+				go.transform.localPosition = new Vector3(12f, 0f, 6f);
 			}
 			go.AddComponent<ArPosition>();
 			BoxCollider box = go.AddComponent<BoxCollider>();

@@ -27,7 +27,6 @@ public class BossTests : GameTest {
 		for (int steps = 0; steps < 20 && Floor.currRoom != last; steps++) {
 			ShootTheEnemiesDown();
 			ArDirection dir = StepToward(Floor.currRoom, last);
-			System.Console.WriteLine("step " + dir + " from " + Floor.currRoom.floorX + "," + Floor.currRoom.floorY + " to " + last.floorX + "," + last.floorY + " doors " + string.Join(",", Floor.currRoom.doors.Select(d => d == null ? "-" : string.Join("/", d.rooms.Select(x => x == null ? "." : x.floorX + ":" + x.floorY)))));
 			Tap(Floor.doors[(int)dir].GetComponent<Collider>());
 			runner.Run(3f);
 		}
@@ -80,6 +79,10 @@ public class BossTests : GameTest {
 		runner.Run(3.5f);	// the starter blaster's cooldown
 	}
 
+	void RunUntil(System.Func<bool> done, float seconds) {
+		for (float t = 0f; t < seconds && !done(); t += 0.1f) runner.Run(0.1f);
+	}
+
 	void WalkTo(Vector3 world) {
 		Vector3 at = Camera.main.WorldToScreenPoint(world);
 		runner.Tap(at.x, at.y);
@@ -110,7 +113,7 @@ public class BossTests : GameTest {
 		Assert.Equal(Body.health / Body.maxHealth, GameObject.Find(Bar + "/Boss HP Bar").GetComponent<UISlider>().sliderValue, 3);
 
 		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
-		runner.Run(4f);
+		RunUntil(() => !Floor.currRoom.gameRoom.combat.enemies.Exists(e => e.GetComponent<ArBossFist>() != null), 10f);
 		Assert.DoesNotContain(Floor.currRoom.gameRoom.combat.enemies, e => e.GetComponent<ArBossFist>() != null);	// the last stage
 		Assert.Contains(Body.gameObject, Floor.currRoom.gameRoom.combat.enemies);
 		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
@@ -165,16 +168,14 @@ public class BossTests : GameTest {
 		ArWreckursionBody body = Body.GetComponent<ArWreckursionBody>();
 		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
 		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
-		runner.Run(4f);
+		RunUntil(() => !Floor.currRoom.gameRoom.combat.enemies.Exists(e => e.GetComponent<ArBossFist>() != null), 10f);
 		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
 		Body.Damage(5000f, Color.white);
 		runner.Run(8f);
 		Assert.True(Floor.currRoom.complete);
 		Assert.Equal(1, ArProgress.farthestTeir);
 
-		// The double tap's own entry point (the tap's ray here misses the pad: see the report).
-		Assert.True(Object.FindObjectOfType<ArEndOfTierTeleporter>().DoubleTap());
-		runner.Run(0.2f);
+		DoubleTap(Object.FindObjectOfType<ArEndOfTierTeleporter>());
 		runner.Click("HUD/Popups/Teleporter Pieces/Wreckursion Button Grid/Button 1/Return Button (Sprite)");
 		runner.Run(1.5f);
 
@@ -184,36 +185,24 @@ public class BossTests : GameTest {
 		Assert.Equal("ResultsScene", ArWhiteBoard.levelToLoad);
 	}
 
+	/// In the bullet volley of the last tier both guns fire shotgun pellets (the right one used a
+	/// layer the boss's attack never spawns on).
 	[Fact]
-	public void ProbeGuns() {
+	public void AtTheLastTierBothGunsFire() {
 		StartRun(15, 10);
 		WalkToTheLastRoom();
-		var seen = new System.Collections.Generic.HashSet<int>();
+		HashSet<ArAttackDelivery> seen = new HashSet<ArAttackDelivery>();
 		int left = 0, right = 0;
-		for (int f = 0; f < 30 * 40; f++) {
+		for (int frame = 0; frame < 30 * 60 && (left < 20 || right < 20); frame++) {
 			runner.Step();
 			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			foreach (var d in Object.FindObjectsOfType<ArAttackDelivery>()) {
-				if (d.name != "enemyBulletPrefab(Clone)") continue;
-				if (!seen.Add(d.GetInstanceID() * 1000 + (int)(d.target.x * 10))) continue;
-				if (d.transform.position.x < 0) left++; else right++;
+			foreach (ArAttackDelivery d in Object.FindObjectsOfType<ArAttackDelivery>()) {
+				if (d.module == null || d.module.moduleType != ArModule.Type.SHOTGUN || !seen.Add(d)) continue;
+				if (d.transform.position.x < 0f) left++; else right++;
 			}
+			seen.RemoveWhere(d => d == null || !d.gameObject.activeInHierarchy);
 		}
-		System.Console.WriteLine("GUNS left " + left + " right " + right);
-	}
-
-	[Theory]
-	[InlineData(10, 14)]
-	[InlineData(15, 10)]
-	public void Probe(int depth, int seed) {
-		StartRun(depth, seed);
-		WalkToTheLastRoom();
-		for (int i = 0; i < 60; i++) {
-			runner.Run(1f);
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			var ds = Object.FindObjectsOfType<ArAttackDelivery>().GroupBy(d => d.name + "/" + d.gameObject.layer).Select(g => g.Key + "x" + g.Count());
-			System.Console.WriteLine("PROBE " + i + " body " + Body.health + " enemies " + Floor.currRoom.gameRoom.combat.enemies.Count + " " + string.Join(" ", ds));
-		}
-		foreach (var e in Engine.Exceptions) System.Console.WriteLine("EXC " + e);
+		Assert.True(left >= 20 && right >= 20, "left " + left + ", right " + right);
 	}
 }
+
