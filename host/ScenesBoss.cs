@@ -1,6 +1,6 @@
 // GameplayScene's boss and teleporter pieces: the boss room with Wreckursion (its AI, fists and
 // body), the exit room's teleporter, the boss HP bar and the boss alert tweens, the unique drop
-// table and the module drop the boss leaves.
+// table.
 using System;
 using SmoothMoves;
 using UnityEngine;
@@ -65,11 +65,11 @@ namespace GameHost {
 			return room;
 		}
 
-		/// The teleporter for ArItemDropPrefabs, and (with the module drop when no one else has
-		/// built it) the drops the boss needs.
+		/// The teleporter for ArItemDropPrefabs, and the module drop the boss leaves when no one
+		/// else has built it.
 		public static void BossDrops(ArItemDropPrefabs drops) {
 			drops.teleporter = Engine.MakePrefab(Teleporter<ArTeleporter>("Teleporter", null).gameObject).GetComponent<ArTeleporter>();
-			if (drops.moduleDrop == null) drops.moduleDrop = ModuleDrop();
+			if (drops.moduleDrop == null) drops.moduleDrop = EquipmentDrop("Module Drop");
 		}
 
 		/// A teleporter: an interactible pad with its on/off sprites and the two particle objects
@@ -174,43 +174,6 @@ namespace GameHost {
 			BoxCollider box = t.gameObject.AddComponent<BoxCollider>();
 			box.size = size;
 			box.center = new Vector3(0f, height, 0f);
-		}
-
-		// ---------------------------------------------------------------- drops
-
-		/// An equipment icon with its icon group and the sprites it tints.
-		static T Icon<T>(string name, GameObject parent) where T : ArEquipmentIcon {
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			T icon = go.AddComponent<T>();
-			GameObject group = new GameObject("Icon Group");
-			group.transform.parent = go.transform;
-			icon.iconGroup = group.transform;
-			icon.backgroundSprite = Child<UIFilledSprite>(group, "Background");
-			icon.typeSprite = Child<UISlicedSprite>(group, "Type");
-			icon.overlaySprite = Child<UISlicedSprite>(group, "Overlay");
-			icon.borderSprite = Child<UISprite>(group, "Border");
-			return icon;
-		}
-
-		/// The least the boss's reward needs: a drop holding a standalone equipment holder with its
-		/// drag source and module icon.
-		public static ArDroppedEquipment ModuleDrop() {
-			GameObject go = Sprite("Module Drop");
-			go.AddComponent<ArPosition>();
-			GameObject holder = new GameObject("Holder");
-			holder.transform.parent = go.transform;
-			holder.AddComponent<ArPosition>();
-			ArEquipmentHolder h = holder.AddComponent<ArEquipmentHolder>();
-			h.source = ArEquipmentHolder.Source.STANDALONE;
-			h.dragSource = holder.AddComponent<ArDragSource>();
-			h.moduleIcon = Icon<ArModuleIcon>("ModuleIcon", holder);
-			h.pluginIcon = Icon<ArPluginIcon>("PluginIcon", holder);
-			ArDroppedEquipment drop = go.AddComponent<ArDroppedEquipment>();
-			drop.startingHolderScale = Vector3.one * 0.1f;
-			drop.scaleHolderTime = 0.5f;
-			Engine.MakePrefab(go);
-			return drop;
 		}
 	}
 }

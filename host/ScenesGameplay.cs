@@ -39,7 +39,7 @@ namespace GameHost {
 		/// The scene-wide managers and prefab holders, each registering itself in Awake.
 		public static GameObject Managers() {
 			GameObject go = new GameObject("Managers");
-			AttackPrefabs(go);
+			CombatDeliveries(AttackPrefabs(go));
 			CombatPrefabs(go);
 			ItemDropPrefabs(go);
 			go.AddComponent<ArGameplayText>().damageText = Pooled(TextMesh("DamageText"), typeof(ArDamageText)).GetComponent<tk2dTextMesh>();
@@ -108,7 +108,7 @@ namespace GameHost {
 		/// Enemy pools per floor and the difficulty budgets, 15 floors each.
 		public static ArCombatPrefabs CombatPrefabs(GameObject holder) {
 			ArCombatPrefabs p = holder.AddComponent<ArCombatPrefabs>();
-			GameObject[] enemies = EnemyPrefabs();
+			GameObject[] enemies = CombatEnemies();
 			foreach (FieldInfo f in typeof(ArCombatPrefabs).GetFields())
 				if (f.FieldType == typeof(GameObject[])) f.SetValue(p, enemies);
 			p.easyDifficultyPoints = Fill(15, 3);
@@ -190,6 +190,7 @@ namespace GameHost {
 
 			GameObject gameplayHud = Ui("Gameplay HUD", root);
 			GameObject hpBar = HpBar(gameplayHud);
+			ComboIndicator(gameplayHud);
 			GameObject floor = Ui("Floor Indicator", gameplayHud);
 			Ui("Floor Indicator (Label)", floor).AddComponent<UILabel>();
 			floor.AddComponent<ArFloorIndicator>();
