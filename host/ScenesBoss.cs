@@ -46,8 +46,8 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- rooms
 
-		/// The boss room: its doodad group places Wreckursion, and the end-of-tier teleporter
-		/// stands at the far end.
+		/// The boss room: its doodad group places Wreckursion (so a cleared room gets none), and
+		/// the end-of-tier teleporter stands in it.
 		public static ArGameRoom BossRoom() {
 			ArGameRoom room = RoomPrefab("Boss Room", true, "map_boss", false);
 			room.specialContents.contents = new[] { Wreckursion().transform };
