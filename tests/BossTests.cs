@@ -1,0 +1,220 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+public class BossTests : GameTest {
+	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
+	static ArCharacter Player { get { return GameObject.FindWithTag("Player").GetComponent<ArCharacter>(); } }
+
+	void StartRun(int depth, int seed) {
+		ArWhiteBoard.session = new Session();
+		ArWhiteBoard.session.depth = depth;
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArWhiteBoard.plugins = new ArPlugin[2];
+		runner = Runner.Start("GameplayScene", seed);
+		// the one-time popups (low health, overheat) pause the game: seen on an earlier run
+		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = true;
+		runner.Run(1f);
+		// The walk to the last room is not what these tests are about: the hero does not fall on it.
+		Player.isInvincible = true;
+	}
+
+	/// The loadout and the one-time popup flags are static: the next test starts without them.
+	public override void Dispose() {
+		base.Dispose();
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = false;
+	}
+
+	/// Walks room by room to the floor's last room (boss or exit), shooting each room clear.
+	void WalkToTheLastRoom() {
+		List<ArRoomData> rooms = new List<ArRoomData>();
+		Floor.floor.ApplyToRooms(rooms.Add);
+		ArRoomData last = rooms.Single(r => r.teleporter);
+		for (int steps = 0; steps < 20 && Floor.currRoom != last; steps++) {
+			ShootTheEnemiesDown();
+			ArDirection dir = StepToward(Floor.currRoom, last);
+			Tap(Floor.doors[(int)dir].GetComponent<Collider>());
+			runner.Run(3f);
+		}
+		Assert.Same(last, Floor.currRoom);
+	}
+
+	static ArDirection StepToward(ArRoomData from, ArRoomData to) {
+		Dictionary<ArRoomData, ArDirection> first = new Dictionary<ArRoomData, ArDirection>();
+		Queue<ArRoomData> queue = new Queue<ArRoomData>();
+		queue.Enqueue(from);
+		first[from] = ArDirection.NONE;
+		while (queue.Count > 0) {
+			ArRoomData r = queue.Dequeue();
+			if (r == to) return first[r];
+			for (int i = 0; i < 4; i++) {
+				if (r.doors[i] == null) continue;
+				ArRoomData next = r.doors[i].rooms[i];
+				if (next == null || first.ContainsKey(next)) continue;
+				first[next] = r == from ? (ArDirection)i : first[r];
+				queue.Enqueue(next);
+			}
+		}
+		return ArDirection.NONE;
+	}
+
+	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
+
+	void ShootTheEnemiesDown() {
+		for (int shots = 0; shots < 80 && !Floor.currRoom.complete; shots++) {
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			// an enemy on the ground (leapers fly with their collider off, hoppers bounce)
+			ArEnemyController enemy = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.transform.position.y < 0.5f);
+			if (enemy != null) Tap(enemy.GetComponent<Collider>());
+			runner.Run(0.7f);
+		}
+	}
+
+	void Tap(Collider target) {
+		Vector3 at = Dump.CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center);
+		runner.Tap(at.x, at.y);
+	}
+
+	static ArWreckursionAI Boss { get { return Object.FindObjectOfType<ArWreckursionAI>(); } }
+	static ArCharacter Body { get { return Object.FindObjectOfType<ArWreckursionBody>().GetComponent<ArCharacter>(); } }
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+	const string Bar = "HUD/Gameplay HUD/Boss HP Indicator/BOSS HPBAR";
+
+	/// A player bullet at a part of the boss (the first tap walks the hero clear of the fists).
+	void Shoot(GameObject part) {
+		Tap(part.GetComponentsInChildren<Collider>().Single());
+		runner.Run(3.5f);	// the starter blaster's cooldown
+	}
+
+	void RunUntil(System.Func<bool> done, float seconds) {
+		for (float t = 0f; t < seconds && !done(); t += 0.1f) runner.Run(0.1f);
+	}
+
+	void WalkTo(Vector3 world) {
+		Vector3 at = Camera.main.WorldToScreenPoint(world);
+		runner.Tap(at.x, at.y);
+		runner.Run(1.5f);
+	}
+
+	// J22
+	[Fact]
+	public void TheBossIsAnnouncedHitDownAndDropsItsModuleAndTheRoomClears() {
+		StartRun(5, 1);
+		WalkToTheLastRoom();
+		Assert.True(Floor.currRoom.boss);
+		Assert.NotNull(GameObject.Find("HUD/Alerts/Alert"));
+		Assert.Equal(400f, GameObject.Find(Bar).transform.localPosition.y, 1);
+		RunUntil(() => GameObject.Find("HUD/Alerts/Boss Name") != null, 8f);
+		Assert.Equal("WRECKURSION", Label("HUD/Alerts/Boss Name"));
+		Assert.Equal("MANIACAL ROBOTIC GENERAL", Label("HUD/Alerts/Boss Subtitle"));
+		RunUntil(() => GameObject.Find(Bar).transform.localPosition.y == 260f, 8f);
+		Assert.Equal(260f, GameObject.Find(Bar).transform.localPosition.y, 1);
+
+		WalkTo(new Vector3(12f, 0f, 8f));
+		ArWreckursionBody body = Body.GetComponent<ArWreckursionBody>();
+		// The first hit only brings the body to its stage floor (a fist may take a shot instead).
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		float before = Body.health;
+		for (int shots = 0; shots < 5 && Body.health == before; shots++) Shoot(Body.gameObject);
+		Assert.True(Body.health < before);
+		Assert.Equal(Body.health / Body.maxHealth, GameObject.Find(Bar + "/Boss HP Bar").GetComponent<UISlider>().sliderValue, 3);
+
+		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
+		RunUntil(() => !Floor.currRoom.gameRoom.combat.enemies.Exists(e => e.GetComponent<ArBossFist>() != null), 10f);
+		Assert.DoesNotContain(Floor.currRoom.gameRoom.combat.enemies, e => e.GetComponent<ArBossFist>() != null);	// the last stage
+		Assert.Contains(Body.gameObject, Floor.currRoom.gameRoom.combat.enemies);
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		ArDroppedEquipment[] drops = Object.FindObjectsOfType<ArDroppedEquipment>();
+		Body.Damage(5000f, Color.white);
+		runner.Run(1f);
+		ArDroppedEquipment drop = Object.FindObjectsOfType<ArDroppedEquipment>().Except(drops).Single();
+		Assert.NotNull(drop.equipment);
+		runner.Run(7f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(Floor.currRoom.complete);
+		Assert.True(Object.FindObjectOfType<ArEndOfTierTeleporter>().activated);
+	}
+
+	// J23
+	const string Teleporter = "HUD/Popups/Teleporter Pieces/Teleporter Button Grid";
+
+	void DoubleTap(Component target) {
+		Vector3 at = Camera.main.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center);
+		runner.Tap(at.x, at.y);
+		runner.Tap(at.x, at.y);
+		runner.Run(0.5f);
+	}
+
+	[Fact]
+	public void TheExitTeleporterOfAClearedRoomTakesTheHeroToTheNextFloor() {
+		StartRun(1, 1);
+		WalkToTheLastRoom();
+		ArTeleporter teleporter = Object.FindObjectOfType<ArTeleporter>();
+		DoubleTap(teleporter);
+		Assert.Null(GameObject.Find(Teleporter));	// not before the room is cleared
+
+		ShootTheEnemiesDown();
+		Assert.True(Floor.currRoom.complete);
+		DoubleTap(teleporter);
+		runner.Click(Teleporter + "/Button 2/Continue Button (Sprite)");
+		runner.Run(1.5f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(2, ArWhiteBoard.session.depth);
+		Assert.Equal("GameplayScene", ArWhiteBoard.levelToLoad);
+		Assert.True(AskedFor("LoadingScene"));
+	}
+
+	[Fact]
+	public void TheEndOfTierTeleporterRaisesTheFarthestTierAndSendsTheHeroHome() {
+		StartRun(5, 1);
+		WalkToTheLastRoom();
+		runner.Run(8f);
+		WalkTo(new Vector3(12f, 0f, 8f));
+		ArWreckursionBody body = Body.GetComponent<ArWreckursionBody>();
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
+		RunUntil(() => !Floor.currRoom.gameRoom.combat.enemies.Exists(e => e.GetComponent<ArBossFist>() != null), 10f);
+		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		Body.Damage(5000f, Color.white);
+		runner.Run(8f);
+		Assert.True(Floor.currRoom.complete);
+		Assert.Equal(1, ArProgress.farthestTeir);
+
+		DoubleTap(Object.FindObjectOfType<ArEndOfTierTeleporter>());
+		runner.Click("HUD/Popups/Teleporter Pieces/Wreckursion Button Grid/Button 1/Return Button (Sprite)");
+		runner.Run(1.5f);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(2, ArProgress.farthestTeir);
+		Assert.True(ArWhiteBoard.session.victory);
+		Assert.Equal("ResultsScene", ArWhiteBoard.levelToLoad);
+	}
+
+	/// In the bullet volley of the last tier both guns fire shotgun pellets (the right one used a
+	/// layer the boss's attack never spawns on).
+	[Fact]
+	public void AtTheLastTierBothGunsFire() {
+		StartRun(15, 10);
+		WalkToTheLastRoom();
+		Engine.Seed(10);	// the boss picks its attacks from Unity's Random: this seed brings a bullet volley
+		ArAttacker guns = Boss.GetComponent<ArAttacker>();
+		HashSet<ArAttackDelivery> seen = new HashSet<ArAttackDelivery>();
+		int left = 0, right = 0;
+		for (int frame = 0; frame < 30 * 120 && (left < 5 || right < 5); frame++) {
+			runner.Step();
+			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			foreach (ArAttackDelivery d in Object.FindObjectsOfType<ArAttackDelivery>()) {
+				if (d.attacker != guns || d.module.moduleType != ArModule.Type.SHOTGUN || !seen.Add(d)) continue;
+				if (d.transform.position.x < 0f) left++; else right++;
+			}
+			seen.RemoveWhere(d => d == null || !d.gameObject.activeInHierarchy);
+		}
+		Assert.True(left >= 5 && right >= 5, "left " + left + ", right " + right);
+	}
+}
+
