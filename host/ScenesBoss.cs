@@ -69,7 +69,7 @@ namespace GameHost {
 		/// else has built it.
 		public static void BossDrops(ArItemDropPrefabs drops) {
 			drops.teleporter = Engine.MakePrefab(Teleporter<ArTeleporter>("Teleporter", null).gameObject).GetComponent<ArTeleporter>();
-			if (drops.moduleDrop == null) drops.moduleDrop = EquipmentDrop("Module Drop");
+			if (drops.moduleDrop == null) drops.moduleDrop = DroppedEquipmentPrefab("Module Drop", ArEquipment.EquipmentType.MODULE);
 		}
 
 		/// A teleporter: an interactible pad with its on/off sprites and the two particle objects

@@ -122,7 +122,7 @@ namespace GameHost {
 			return go;
 		}
 
-		/// A body or legs rig (as EnemyPart): clips in ArTypes...Enemy order, the body's attack clip
+		/// A body or legs rig: clips in ArTypes...Enemy order, the body's attack clip
 		/// raising "AttackTag" (the suicide body's sprint clip raises none: its blast is timed),
 		/// hover legs with their thruster particles.
 		public static T CombatPart<T>(string name, bool body) where T : Component {

@@ -609,11 +609,6 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- enemies and pickups
 
-		/// The enemy pool every floor draws from: a gun turret (gun body on turret legs).
-		public static GameObject[] EnemyPrefabs() {
-			return new[] { EnemyPrefab("Gun Turret", EnemyPart<ArGunBody>("Gun Body", true), EnemyPart<ArTurretLegs>("Turret Legs", false)) };
-		}
-
 		/// An enemy: ArEnemyController with its body and legs prefabs, ArCharacter, ArShadow and
 		/// ArPopulatable, on the enemy layer.
 		public static GameObject EnemyPrefab(string name, ArEnemyBody body, ArEnemyLegs legs) {
@@ -637,38 +632,6 @@ namespace GameHost {
 			enemy.coolDown = 3f;
 			enemy.damage = 10f;
 			return Engine.MakePrefab(go);
-		}
-
-		/// An enemy body or legs rig: clips in ArTypes...Enemy order (the attack clip raises
-		/// "AttackTag"), the bones the code asks for.
-		public static T EnemyPart<T>(string name, bool body) where T : Component {
-			GameObject go = new GameObject(name);
-			go.layer = ArTypes.Layers.ENEMY;
-			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
-			capsule.radius = 1.5f;
-			capsule.height = 4f;
-			capsule.center = new Vector3(0f, 2f, 0f);
-			BoneAnimation rig = go.AddComponent<BoneAnimation>();
-			rig.AddClip("Idle", 1f, true);
-			rig.AddClip("Hurt", 0.3f, false);
-			rig.AddClip("Attack", 0.5f, false, (0.25f, ArTypes.SmoothMoves.TriggerTags.Enemy.ATTACK_TAG));
-			rig.AddClip("InAir", 0.5f, true);
-			rig.AddClip("Dead", 0.5f, false);
-			rig.AddClip("Reverse", 0.5f, false);
-			rig.AddClip("MoveUp", 0.5f, false);
-			if (body) {
-				rig.AddBone(ArTypes.SmoothMoves.Bones.Enemy.DELIVERY_ANCHOR).localPosition = new Vector3(0f, 2f, 0f);
-				rig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
-				go.AddComponent<ArAttacker>();
-			} else {
-				rig.AddBone(ArTypes.SmoothMoves.Bones.Enemy.BODY_ANCHOR).localPosition = new Vector3(0f, 1f, 0f);
-			}
-			go.AddComponent<ArBoneAnimation>();
-			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
-			T part = go.AddComponent<T>();
-			if (part is ArEnemyBody) ((ArEnemyBody)(object)part).supportedModules = new[] { ArModule.Type.BULLET };
-			Engine.MakePrefab(go);
-			return part;
 		}
 
 		public static ArHealthRing HealthRingPrefab() {

@@ -17,7 +17,6 @@ namespace GameHost {
 			StartingLoadout();
 			ArLoadout.Load();
 			GameObject managers = Managers();
-			CombatPieces(managers);
 			ArCombatPrefabs combat = managers.GetComponent<ArCombatPrefabs>();
 			// One kind in a fixed group size: CreateEnemies and GenerateMiniboss pick with an
 			// unseeded System.Random, so only a single choice keeps the waves the same run to run.
@@ -62,51 +61,6 @@ namespace GameHost {
 			return Engine.MakePrefab(go).GetComponent<ArRaidChest>();
 		}
 
-		// ---------------------------------------------------------------- combat pieces
-
-		/// The prefabs enemies need when they spawn, attack, are hit and die: one attack delivery
-		/// and one hit particle for every delivery and particle slot, the health ring and its
-		/// panel, the scrap, health and module drops. Only slots the gameplay builders left empty.
-		public static void CombatPieces(GameObject managers) {
-			ArAttackPrefabs attacks = managers.GetComponent<ArAttackPrefabs>();
-			ArAttackDelivery delivery = null;
-			foreach (FieldInfo f in typeof(ArAttackPrefabs).GetFields())
-				if (f.FieldType == typeof(ArAttackDelivery) && f.GetValue(attacks) == null)
-					f.SetValue(attacks, delivery = delivery ?? DeliveryPrefab("Delivery"));
-			Transform particles = null;
-			foreach (FieldInfo f in typeof(ArAttackPrefabs).GetFields())
-				if (f.FieldType == typeof(Transform) && f.GetValue(attacks) == null)
-					f.SetValue(attacks, particles = particles ?? Particles("Hit Particles").transform);
-			ArMiscPrefabs misc = managers.GetComponent<ArMiscPrefabs>();
-			if (misc.healthRingPrefab == null) {
-				if (GameObject.FindGameObjectWithTag("RingHealthPanel") == null) new GameObject("Ring Health Panel").tag = "RingHealthPanel";
-				GameObject ring = new GameObject("Health Ring");
-				ring.AddComponent<UIFilledSprite>();
-				ArHealthRing r = ring.AddComponent<ArHealthRing>();
-				r.colors = new[] { Color.red, Color.yellow, Color.green };
-				misc.healthRingPrefab = Pooled(ring).GetComponent<ArHealthRing>();
-			}
-			ArItemDropPrefabs items = managers.GetComponent<ArItemDropPrefabs>();
-			if (items.scrapDrop == null) {
-				GameObject scrap = Sprite("Scrap");
-				scrap.AddComponent<ArPosition>();
-				scrap.AddComponent<SphereCollider>().isTrigger = true;
-				scrap.AddComponent<ArBouncy>();
-				items.scrapDrop = scrap.AddComponent<ArScrap>();
-				items.scrapDrop.scrapPickupParticles = Particles("ScrapPickupParticles");
-				Pooled(scrap);
-			}
-			if (items.moduleDrop == null) items.moduleDrop = EquipmentDrop("Module Drop");
-			if (items.healthDrop == null) {
-				GameObject health = Sprite("Health");
-				health.AddComponent<ArPosition>();
-				health.AddComponent<SphereCollider>().isTrigger = true;
-				health.AddComponent<ArBouncy>();
-				items.healthDrop = health.AddComponent<ArHealthCollectible>();
-				items.healthDrop.healthPickupParticles = Particles("HealthPickupParticles");
-				Pooled(health);
-			}
-		}
 
 		// ---------------------------------------------------------------- drag and drop
 
@@ -159,27 +113,6 @@ namespace GameHost {
 			if (equip.GetComponent<ArModuleIconSpawner>() != null || equip.GetComponentsInChildren<ArModuleIcon>(true).Length > 0) return;
 			equip.AddComponent<ArModuleIconSpawner>().iconPrefab = ModuleIconPrefab().transform;
 			equip.AddComponent<ArPluginIconSpawner>().iconPrefab = PluginIconPrefab().transform;
-		}
-
-		/// A module or plugin lying in the room: the drop with its draggable holder, which the
-		/// game camera picks on the drag-drop layer.
-		public static ArDroppedEquipment EquipmentDrop(string name) {
-			// The holder sits on the drop itself, ahead of it, so its drag source is set when the
-			// drop's OnEnable subscribes to it.
-			GameObject go = new GameObject(name);
-			go.layer = DragDropLayer;
-			go.AddComponent<ArPosition>();
-			go.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
-			go.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable();
-			go.AddComponent<ArModuleIconSpawner>().iconPrefab = ModuleIconPrefab().transform;
-			go.AddComponent<ArPluginIconSpawner>().iconPrefab = PluginIconPrefab().transform;
-			ArEquipmentHolder holder = go.AddComponent<ArEquipmentHolder>();
-			holder.source = ArEquipmentHolder.Source.STANDALONE;
-			ArDroppedEquipment drop = go.AddComponent<ArDroppedEquipment>();
-			drop.startingHolderScale = Vector3.one * 0.1f;
-			drop.scaleHolderTime = 0.5f;
-			Pooled(go);
-			return drop;
 		}
 
 		/// What the finger carries: a collider and rigidbody with a module icon.

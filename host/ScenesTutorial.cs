@@ -11,7 +11,7 @@ namespace GameHost {
 		[Scene]
 		public static void TutorialScene() {
 			StartingLoadout();
-			CombatPieces(Managers());
+			Managers();
 			Cameras();
 			GameObject hudRoot = Hud();
 			ProgressionIcons(Popups(hudRoot));
