@@ -20,7 +20,7 @@ namespace GameHost {
 			ArCombatPrefabs combat = managers.GetComponent<ArCombatPrefabs>();
 			// One kind in a fixed group size: CreateEnemies and GenerateMiniboss pick with an
 			// unseeded System.Random, so only a single choice keeps the waves the same run to run.
-			GameObject[] pool = { EnemyPrefab("Gun Turret", typeof(ArGunBody), typeof(ArTurretLegs), ArModule.Type.BULLET) };
+			GameObject[] pool = { EnemyPrefab<ArGunBody, ArTurretLegs>("Gun Turret", ArModule.Type.BULLET) };
 			foreach (FieldInfo f in typeof(ArCombatPrefabs).GetFields())
 				if (f.Name.StartsWith("enemiesFloor")) f.SetValue(combat, pool);
 			Cameras();
@@ -186,7 +186,7 @@ namespace GameHost {
 		/// An enemy: the controller (ArCharacter, ArShadow, ArPopulatable) with its body and legs
 		/// prefabs. Body clips in ArTypes...Enemy order, the attack clip raising "AttackTag"; the
 		/// bones the code asks for (DeliveryAnchor, Status on the body, BodyAnchor on the legs).
-		public static GameObject EnemyPrefab(string name, Type bodyType, Type legsType, params ArModule.Type[] modules) {
+		public static GameObject EnemyPrefab<TBody, TLegs>(string name, params ArModule.Type[] modules) where TBody : ArEnemyBody where TLegs : ArEnemyLegs {
 			GameObject go = new GameObject(name);
 			go.layer = ArTypes.Layers.ENEMY;
 			go.AddComponent<ArPosition>().halfHeight = 2f;
@@ -207,39 +207,10 @@ namespace GameHost {
 			c.health = ArEnemyHealth.VERY_WEAK;
 			c.speed = 4f;
 			c.resultsName = name;
-			c.bodyPrefab = (ArEnemyBody)EnemyPart(name + " Body", bodyType, true).GetComponent(bodyType);
+			c.bodyPrefab = CombatPart<TBody>(name + " Body", true);
 			c.bodyPrefab.supportedModules = modules;
-			c.legsPrefab = (ArEnemyLegs)EnemyPart(name + " Legs", legsType, false).GetComponent(legsType);
+			c.legsPrefab = CombatPart<TLegs>(name + " Legs", false);
 			return Engine.MakePrefab(go);
-		}
-
-		static GameObject EnemyPart(string name, Type type, bool body) {
-			GameObject go = new GameObject(name);
-			go.layer = ArTypes.Layers.ENEMY;
-			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
-			capsule.radius = 1.5f;
-			capsule.height = 4f;
-			capsule.isTrigger = true;
-			BoneAnimation rig = go.AddComponent<BoneAnimation>();
-			rig.AddClip("Idle", 1f, true);
-			rig.AddClip("Hurt", 0.4f, false);
-			if (body) rig.AddClip("Attack", 0.6f, false, (0.3f, "AttackTag"));
-			else rig.AddClip("Move", 0.6f, true);
-			rig.AddClip("InAir", 0.5f, true);
-			rig.AddClip("Dead", 0.5f, false);
-			rig.AddClip("Reverse", 0.6f, true);
-			rig.AddClip("MoveUp", 0.6f, true);
-			if (body) {
-				rig.AddBone(ArTypes.SmoothMoves.Bones.Enemy.DELIVERY_ANCHOR).localPosition = new Vector3(0f, 2f, 0f);
-				rig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
-				go.AddComponent<ArAttacker>();
-			} else {
-				rig.AddBone(ArTypes.SmoothMoves.Bones.Enemy.BODY_ANCHOR).localPosition = new Vector3(0f, 1f, 0f);
-			}
-			go.AddComponent<ArBoneAnimation>();
-			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
-			go.AddComponent(type);
-			return Pooled(go);
 		}
 	}
 }

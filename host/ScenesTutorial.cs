@@ -43,10 +43,10 @@ namespace GameHost {
 			ArTutorialGenerator gen = go.AddComponent<ArTutorialGenerator>();
 			gen.floorManPrefab = FloorManagerPrefab();
 			gen.startingRoomPrefab = TutorialRoom<ArTutorialIntroRoom>("Tutorial Intro Room", "map_start", null);
-			GameObject turret = EnemyPrefab("Gun Turret", typeof(ArGunBody), typeof(ArTurretLegs), ArModule.Type.BULLET);
+			GameObject turret = EnemyPrefab<ArGunBody, ArTurretLegs>("Gun Turret", ArModule.Type.BULLET);
 			gen.gunTurretRoomPrefab = TutorialRoom<ArLearnBulletRoom>("Learn Bullet Room", "map_basic", r => r.bulletEnemyPrefab = turret);
 			gen.scuttleBladeRoomPrefab = TutorialRoom<ArLearnBladeRoom>("Learn Blade Room", "map_basic", r => {
-				r.bladeEnemyPrefab = EnemyPrefab("Scuttle Blade", typeof(ArBladeBody), typeof(ArScuttleLegs), ArModule.Type.SLASH);
+				r.bladeEnemyPrefab = EnemyPrefab<ArBladeBody, ArScuttleLegs>("Scuttle Blade", ArModule.Type.SLASH);
 				r.ambushEnemies = new[] { turret };
 			});
 			gen.teleporterRoomPrefab = TutorialRoom<ArTutorialTeleporterRoom>("Tutorial Teleporter Room", "map_exit", r => TutorialTeleporter(r.gameObject));
