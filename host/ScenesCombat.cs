@@ -65,6 +65,7 @@ namespace GameHost {
 			return p;
 		}
 
+		/// A delivery of kind T (see DeliveryPrefab).
 		public static T DeliveryPrefab<T>(string name, float speed, float lifeTime, float radius, bool destroyOnCollision) where T : ArAttackDelivery {
 			GameObject go = new GameObject(name);
 			go.AddComponent<ArPosition>();

@@ -83,27 +83,7 @@ namespace GameHost {
 		/// A delivery: trigger sphere with a kinematic body, its rig (clip 0 and the delivery
 		/// bones), moving at speed for lifeTime.
 		public static ArAttackDelivery DeliveryPrefab(string name, float speed, float lifeTime, float radius, bool destroyOnCollision) {
-			GameObject go = new GameObject(name);
-			go.AddComponent<ArPosition>();
-			SphereCollider sphere = go.AddComponent<SphereCollider>();
-			sphere.isTrigger = true;
-			sphere.radius = radius;
-			Rigidbody body = go.AddComponent<Rigidbody>();
-			body.isKinematic = true;
-			body.useGravity = false;
-			BoneAnimation rig = go.AddComponent<BoneAnimation>();
-			rig.AddClip("Delivery", lifeTime, false);
-			rig.AddBone(ArTypes.SmoothMoves.Bones.Attacks.DELIVERY_ANIMATION);
-			rig.AddBone(ArTypes.SmoothMoves.Bones.Attacks.DELIVERY_ANIMATION_B);
-			rig.AddBone(ArTypes.SmoothMoves.Bones.Attacks.PARTICLE_ANCHOR);
-			go.AddComponent<ArBoneAnimation>();
-			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
-			ArAttackDelivery d = go.AddComponent<ArAttackDelivery>();
-			d.speed = speed;
-			d.lifeTime = lifeTime;
-			d.destroyOnCollision = destroyOnCollision;
-			Engine.MakePrefab(go);
-			return d;
+			return DeliveryPrefab<ArAttackDelivery>(name, speed, lifeTime, radius, destroyOnCollision);
 		}
 
 		/// Enemy pools per floor and the difficulty budgets, 15 floors each.

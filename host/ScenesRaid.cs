@@ -1,7 +1,6 @@
 // RaidScene: one arena room (ArRaidManager, ArRaidRoom) fighting ArWhiteBoard.raidRounds rounds of
 // waves, with the HUD round counter, then the ArRaidChest reward. Also the enemy prefabs the raid
-// waves and the tutorial rooms spawn, and the combat prefabs their deaths and hits hand out, where
-// the gameplay builders leave a slot empty.
+// waves and the tutorial rooms spawn.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
