@@ -200,6 +200,7 @@ public class BossTests : GameTest {
 	[Fact]
 	public void AtTheLastTierBothGunsFire() {
 		StartRun(15, 10);
+		OneEnemyKind("Gun Turret");
 		WalkToTheLastRoom();
 		Engine.Seed(10);	// the boss picks its attacks from Unity's Random: this seed brings a bullet volley
 		ArAttacker guns = Boss.GetComponent<ArAttacker>();

@@ -28,9 +28,10 @@ public class CombatTests : GameTest {
 	static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
 	static ArEnemyController[] Enemies { get { return Object.FindObjectsOfType<ArEnemyController>(); } }
 
-	/// An enemy on the ground and on screen, to aim a gesture at.
+	/// An enemy on the ground and on screen, to aim a gesture at: the nearest, so that no other
+	/// enemy stands in the line of fire.
 	ArEnemyController Target() {
-		return Enemies.First(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
+		return Enemies.OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
 			&& new Rect(40f, 40f, 880f, 560f).Contains(ScreenOf(e)));
 	}
 
@@ -206,6 +207,7 @@ public class CombatTests : GameTest {
 	[Fact]
 	public void AStunningShotTakesItsDamageOffTheEnemyAndStunsIt() {
 		StartRun(1);
+		OneEnemyKind("Gun Turret");
 		ArWhiteBoard.loadout[0] = new ArModule(ArModule.Type.BULLET, 1, 30f, 3f, 6, "Stunner", new[] { new ArModifier(ArModifier.Type.STUN), null, null, null });
 		ArWhiteBoard.loadout[0].ResetUsesAndCooldown();
 		EnterCombatRoom();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -26,6 +27,22 @@ public abstract class GameTest : IDisposable {
 	/// The game asked for this scene: it was loaded, or its load was refused as unbuilt.
 	protected bool AskedFor(string scene) {
 		return log.Exists(l => l == "Loaded scene " + scene || (l.Contains("'" + scene + "'") && l.Contains("couldn't be loaded")));
+	}
+
+	/// The game draws room enemies, minibosses and ambushes with unseeded System.Randoms (kinds
+	/// and group sizes), so a test that needs a set outcome puts one kind (by prefab name) in
+	/// every slot of the enemy pools (all the ArCombatPrefabs arrays are one array in the host's
+	/// build) with a single group size, and has the floor's pools drawn again. Call it before
+	/// entering a fighting room.
+	protected static void OneEnemyKind(string name) {
+		ArCombatPrefabs pools = ArManagerReferences.combatPrefabs;
+		GameObject kind = pools.enemiesFloor1.First(e => e.name == name);
+		for (int i = 0; i < pools.enemiesFloor1.Length; i++) pools.enemiesFloor1[i] = kind;
+		// and one group size (the upper bound of the draw is exclusive)
+		ArPopulatable pop = kind.GetComponent<ArPopulatable>();
+		pop.maxSpawnNumber = pop.minSpawnNumber + 1;
+		Assert.Same(pools.enemiesFloor1, pools.wreckursionEnemies1);
+		if (pools.allEnemies.Count > 0) pools.SetFloor(ArWhiteBoard.session.depth);
 	}
 
 	public virtual void Dispose() {

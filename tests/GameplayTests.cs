@@ -150,6 +150,7 @@ public class GameplayTests : GameTest {
 	[Fact]
 	public void AClearedRoomKeepsItsDoodadsAndGetsNoNewOnes() {
 		StartRun(1, 8);	// one door, north
+		OneEnemyKind("Gun Turret");
 		WalkThrough(ArDirection.NORTH);
 		ArRoomData room = Floor.currRoom;
 		ArDoodadComponent crate = Object.FindObjectOfType<ArDoodadComponent>();

@@ -125,6 +125,7 @@ public class PickupsTests : GameTest {
 	[Fact]
 	public void KillingTheMinibossDropsItsModuleReadyToDrag() {
 		StartRun(6, 1);	// the miniboss room lies east
+		OneEnemyKind("Blade Scuttler");
 		WalkThrough(ArDirection.EAST);
 		ShootTheEnemiesDown();
 		runner.Run(1f);
@@ -288,6 +289,7 @@ public class PickupsTests : GameTest {
 	[Fact]
 	public void ComboFillsTheHyperMeterAndAClickStartsSlowMotionUntilItsTimeRunsOut() {
 		StartRun(6, 1);	// a miniboss room lies east
+		OneEnemyKind("Blade Scuttler");
 		EnterThrough(ArDirection.EAST);
 		FillTheHyperMeter();
 		Assert.NotNull(GameObject.Find(HyperMeter + "/Press Text"));
