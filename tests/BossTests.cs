@@ -19,6 +19,7 @@ public class BossTests : GameTest {
 		runner.Run(1f);
 		// The walk to the last room is not what these tests are about: the hero does not fall on it.
 		Player.isInvincible = true;
+		OneEnemyKind("Gun Turret");	// rooms and the boss's ambushes the same run to run
 	}
 
 	/// The loadout and the one-time popup flags are static: the next test starts without them.
@@ -200,7 +201,6 @@ public class BossTests : GameTest {
 	[Fact]
 	public void AtTheLastTierBothGunsFire() {
 		StartRun(15, 10);
-		OneEnemyKind("Gun Turret");
 		WalkToTheLastRoom();
 		Engine.Seed(10);	// the boss picks its attacks from Unity's Random: this seed brings a bullet volley
 		ArAttacker guns = Boss.GetComponent<ArAttacker>();
