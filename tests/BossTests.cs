@@ -64,20 +64,7 @@ public class BossTests : GameTest {
 
 	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
 
-	void ShootTheEnemiesDown() {
-		for (int shots = 0; shots < 80 && !Floor.currRoom.complete; shots++) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			// an enemy on the ground (leapers fly with their collider off, hoppers bounce)
-			ArEnemyController enemy = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.transform.position.y < 0.5f);
-			if (enemy != null) Tap(enemy.GetComponent<Collider>());
-			runner.Run(0.7f);
-		}
-	}
-
-	void Tap(Collider target) {
-		Vector3 at = Dump.CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center);
-		runner.Tap(at.x, at.y);
-	}
+	void ShootTheEnemiesDown() { ShootEnemiesUntil(() => Floor.currRoom.complete); }
 
 	static ArWreckursionAI Boss { get { return Object.FindObjectOfType<ArWreckursionAI>(); } }
 	static ArCharacter Body { get { return Object.FindObjectOfType<ArWreckursionBody>().GetComponent<ArCharacter>(); } }

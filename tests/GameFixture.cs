@@ -24,6 +24,23 @@ public abstract class GameTest : IDisposable {
 		runner = Runner.Start(scene, 7, obb);
 	}
 
+	/// Taps an enemy on the ground every 0.7 s (closing popups: low health, overheat) until done,
+	/// 80 shots at most; leapers fly with their collider off and hoppers bounce.
+	protected void ShootEnemiesUntil(Func<bool> done) {
+		const string buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
+		for (int shots = 0; shots < 80 && !done(); shots++) {
+			if (GameObject.Find(buttons) != null) runner.Click(buttons + "/Popup Button(Clone)");
+			ArEnemyController enemy = System.Linq.Enumerable.FirstOrDefault(UnityEngine.Object.FindObjectsOfType<ArEnemyController>(), e => e.GetComponent<Collider>().enabled && e.transform.position.y < 0.5f);
+			if (enemy != null) Tap(enemy.GetComponent<Collider>());
+			runner.Run(0.7f);
+		}
+	}
+
+	protected void Tap(Collider target) {
+		Vector3 at = Dump.CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center);
+		runner.Tap(at.x, at.y);
+	}
+
 	/// The game asked for this scene: it was loaded, or its load was refused as unbuilt.
 	protected bool AskedFor(string scene) {
 		return log.Exists(l => l == "Loaded scene " + scene || (l.Contains("'" + scene + "'") && l.Contains("couldn't be loaded")));

@@ -126,21 +126,7 @@ public class GameplayTests : GameTest {
 		Assert.All(doors, d => Assert.True(d.open));
 	}
 
-	/// EZ Kill Blaster: a tap on an enemy shoots it; popups (low health, overheat) are closed.
-	void ShootTheEnemiesDown() {
-		for (int shots = 0; shots < 80 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			// an enemy on the ground (leapers fly with their collider off, hoppers bounce)
-			ArEnemyController enemy = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.transform.position.y < 0.5f);
-			if (enemy != null) Tap(enemy.GetComponent<Collider>());
-			runner.Run(0.7f);
-		}
-	}
-
-	void Tap(Collider target) {
-		Vector3 at = Dump.CameraFor(target.gameObject).WorldToScreenPoint(target.bounds.center);
-		runner.Tap(at.x, at.y);
-	}
+	void ShootTheEnemiesDown() { ShootEnemiesUntil(() => Object.FindObjectsOfType<ArEnemyController>().Length == 0); }
 
 	void WalkThrough(ArDirection dir) {
 		Tap(Floor.doors[(int)dir].GetComponent<Collider>());
