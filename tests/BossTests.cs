@@ -5,14 +5,10 @@ using UnityEngine;
 using Xunit;
 
 public class BossTests : GameTest {
-	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 	static ArCharacter Player { get { return GameObject.FindWithTag("Player").GetComponent<ArCharacter>(); } }
 
 	void StartRun(int depth, int seed) {
-		ArWhiteBoard.session = new Session();
-		ArWhiteBoard.session.depth = depth;
-		ArWhiteBoard.loadout = new ArModule[4];
-		ArWhiteBoard.plugins = new ArPlugin[2];
+		NewSession(depth);
 		runner = Runner.Start("GameplayScene", seed);
 		// the one-time popups (low health, overheat) pause the game: seen on an earlier run
 		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = true;

@@ -6,10 +6,7 @@ using Xunit;
 public class CombatTests : GameTest {
 	/// A run as the menu starts it, with the given loadout (none: the starter modules).
 	void StartRun(int seed, params ArModule.Type[] loadout) {
-		ArWhiteBoard.session = new Session();
-		ArWhiteBoard.session.depth = 1;
-		ArWhiteBoard.loadout = new ArModule[4];
-		ArWhiteBoard.plugins = new ArPlugin[2];
+		NewSession(1);
 		if (loadout.Length > 0) Scenes.Loadout(loadout);
 		runner = Runner.Start("GameplayScene", seed);
 		// the one-time popups (low health, overheat) pause the game: seen on an earlier run
@@ -24,7 +21,6 @@ public class CombatTests : GameTest {
 		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = false;
 	}
 
-	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 	static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
 	static ArEnemyController[] Enemies { get { return Object.FindObjectsOfType<ArEnemyController>(); } }
 

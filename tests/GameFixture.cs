@@ -24,6 +24,17 @@ public abstract class GameTest : IDisposable {
 		runner = Runner.Start(scene, 7, obb);
 	}
 
+	protected static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
+
+	/// A run as the menu starts it: a fresh session at depth, empty module and plugin slots (the
+	/// gameplay scene fills them from the saved or starter loadout).
+	protected static void NewSession(int depth) {
+		ArWhiteBoard.session = new Session();
+		ArWhiteBoard.session.depth = depth;
+		ArWhiteBoard.loadout = new ArModule[4];
+		ArWhiteBoard.plugins = new ArPlugin[2];
+	}
+
 	/// Taps an enemy on the ground every 0.7 s (closing popups: low health, overheat) until done,
 	/// 80 shots at most; leapers fly with their collider off and hoppers bounce.
 	protected void ShootEnemiesUntil(Func<bool> done) {

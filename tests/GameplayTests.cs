@@ -6,15 +6,11 @@ using Xunit;
 public class GameplayTests : GameTest {
 	/// A run as the menu starts it: a fresh session at depth, the saved (here: starter) loadout.
 	void StartRun(int depth, int seed) {
-		ArWhiteBoard.session = new Session();
-		ArWhiteBoard.session.depth = depth;
-		ArWhiteBoard.loadout = new ArModule[4];
-		ArWhiteBoard.plugins = new ArPlugin[2];
+		NewSession(depth);
 		runner = Runner.Start("GameplayScene", seed);
 		runner.Run(1f);
 	}
 
-	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 
 	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 

@@ -4,15 +4,12 @@ using UnityEngine;
 using Xunit;
 
 public class PickupsTests : GameTest {
-	static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 
 	/// A run as the menu starts it: a fresh session at depth, the starter loadout.
 	void StartRun(int depth, int seed, int playerHealth = int.MaxValue, ArPlugin plugin = null) {
-		ArWhiteBoard.session = new Session();
-		ArWhiteBoard.session.depth = depth;
+		NewSession(depth);
 		ArWhiteBoard.session.playerHealth = playerHealth;
-		ArWhiteBoard.loadout = new ArModule[4];
-		ArWhiteBoard.plugins = new ArPlugin[] { plugin, null };
+		ArWhiteBoard.plugins[0] = plugin;
 		runner = Runner.Start("GameplayScene", seed);
 		runner.Run(1f);
 	}
