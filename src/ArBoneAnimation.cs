@@ -10,13 +10,24 @@ using SmoothMoves;
 public class ArBoneAnimation : MonoBehaviour {
 
     // Player clip indices (ArTypes.SmoothMoves.Animations.Player).
-    public const int IDLE = ArTypes.SmoothMoves.Animations.Player.IDLE, DEATH = ArTypes.SmoothMoves.Animations.Player.DEAD, RUN = ArTypes.SmoothMoves.Animations.Player.RUN;
-    public const int DAMAGE_DOWN = ArTypes.SmoothMoves.Animations.Player.HURT, DAMAGE_UP = ArTypes.SmoothMoves.Animations.Player.AIR, MELEE = ArTypes.SmoothMoves.Animations.Player.SLASH;
-    public const int DASH_INTRO = ArTypes.SmoothMoves.Animations.Player.DASH_INTRO, DASH_LOOP = ArTypes.SmoothMoves.Animations.Player.DASH, DASH_END = ArTypes.SmoothMoves.Animations.Player.DASH_OUTRO;
-    public const int SHOOT_NORTH = ArTypes.SmoothMoves.Animations.Player.BULLET, SHOOT_SOUTH = ArTypes.SmoothMoves.Animations.Player.BULLET_BACK;
-    public const int MELEE_UPPERCUT = ArTypes.SmoothMoves.Animations.Player.UPPERCUT, MELEE_DOWNSLAM = ArTypes.SmoothMoves.Animations.Player.DOWNSLAM;
-    public const int MELEE_EXPLODE = ArTypes.SmoothMoves.Animations.Player.CLOSEBURST, MELEE_METEOR = ArTypes.SmoothMoves.Animations.Player.MORTAR;
-    public const int TELEPORT_DOWN = ArTypes.SmoothMoves.Animations.Player.TELEIN, TELEPORT_UP = ArTypes.SmoothMoves.Animations.Player.TELEOUT, WOUNDED = ArTypes.SmoothMoves.Animations.Player.IDLELOW;
+    public const int IDLE = ArTypes.SmoothMoves.Animations.Player.IDLE;
+    public const int DEATH = ArTypes.SmoothMoves.Animations.Player.DEAD;
+    public const int RUN = ArTypes.SmoothMoves.Animations.Player.RUN;
+    public const int DAMAGE_DOWN = ArTypes.SmoothMoves.Animations.Player.HURT;
+    public const int DAMAGE_UP = ArTypes.SmoothMoves.Animations.Player.AIR;
+    public const int MELEE = ArTypes.SmoothMoves.Animations.Player.SLASH;
+    public const int DASH_INTRO = ArTypes.SmoothMoves.Animations.Player.DASH_INTRO;
+    public const int DASH_LOOP = ArTypes.SmoothMoves.Animations.Player.DASH;
+    public const int DASH_END = ArTypes.SmoothMoves.Animations.Player.DASH_OUTRO;
+    public const int SHOOT_NORTH = ArTypes.SmoothMoves.Animations.Player.BULLET;
+    public const int SHOOT_SOUTH = ArTypes.SmoothMoves.Animations.Player.BULLET_BACK;
+    public const int MELEE_UPPERCUT = ArTypes.SmoothMoves.Animations.Player.UPPERCUT;
+    public const int MELEE_DOWNSLAM = ArTypes.SmoothMoves.Animations.Player.DOWNSLAM;
+    public const int MELEE_EXPLODE = ArTypes.SmoothMoves.Animations.Player.CLOSEBURST;
+    public const int MELEE_METEOR = ArTypes.SmoothMoves.Animations.Player.MORTAR;
+    public const int TELEPORT_DOWN = ArTypes.SmoothMoves.Animations.Player.TELEIN;
+    public const int TELEPORT_UP = ArTypes.SmoothMoves.Animations.Player.TELEOUT;
+    public const int WOUNDED = ArTypes.SmoothMoves.Animations.Player.IDLELOW;
 
     protected BoneAnimation _boneAnimation;
     [HideInInspector] public bool animationLocked;

@@ -7,8 +7,10 @@ using System.Collections;
 public abstract class ArEnemyLegs : MonoBehaviour
 	{
 		// Leg clip indices (ArTypes.SmoothMoves.Animations.Enemy).
-		public const int IDLE = ArTypes.SmoothMoves.Animations.Enemy.IDLE, MOVE_REGULAR = ArTypes.SmoothMoves.Animations.Enemy.MOVE;
-		public const int MOVE_REVERSE = ArTypes.SmoothMoves.Animations.Enemy.REVERSE, MOVE_BACKWARDS = ArTypes.SmoothMoves.Animations.Enemy.REVERSE;
+		public const int IDLE = ArTypes.SmoothMoves.Animations.Enemy.IDLE;
+		public const int MOVE_REGULAR = ArTypes.SmoothMoves.Animations.Enemy.MOVE;
+		public const int MOVE_REVERSE = ArTypes.SmoothMoves.Animations.Enemy.REVERSE;
+		public const int MOVE_BACKWARDS = ArTypes.SmoothMoves.Animations.Enemy.REVERSE;
 		public const float CLOSE_ENOUGH = 1f;
 		/// <summary>
 		/// This is a squared distance, so repulsion reaches 5 ground units.

@@ -70,7 +70,7 @@ public class ArSuicideBody : ArEnemyBody {
 		}
 
 		// The body always finishes itself off, whether or not the blast ran. The tint comes from
-		// its first modifier, or BURST if it has none.
+		// its first modifier, or AREADAMAGE if it has none.
 		parentChar.Damage (parentChar.health, tint);
 	}
 }

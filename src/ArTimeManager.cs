@@ -44,7 +44,7 @@ public class ArTimeManager : MonoBehaviour {
 	/// </summary>
 	public void SetTimescale(float scale, float duration, float fadeIn, float fadeOut) {
 		if (_timescaleLerp != null) StopCoroutine(_timescaleLerp);
-		_timescaleLerp = StartCoroutine(Lerp(SetGameTimescale, 1f, scale, duration, fadeIn, fadeOut, 0f));
+		_timescaleLerp = StartCoroutine(Lerp(SetGameTimescale, 1f, scale, duration, fadeIn, fadeOut, 0f, true));
 	}
 
 	/// <summary>
@@ -57,14 +57,15 @@ public class ArTimeManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// After delay, moves a value from start to target over fadeIn, holds it for duration, then
-	/// moves it back to start over fadeOut, calling setter each frame (real time).
+	/// After delay, moves a value from start to target over fadeIn and holds it until duration has
+	/// passed since the fade began, calling setter each frame (real time); with a fadeOut it then
+	/// moves back to start over fadeOut, else it ends at target.
 	/// </summary>
-	public void LerpOverTime(Action<float> setter, float start, float target, float duration, float fadeIn, float fadeOut, float delay) {
-		StartCoroutine(Lerp(setter, start, target, duration, fadeIn, fadeOut, delay));
+	public void LerpOverTime(Action<float> setter, float start, float target, float fadeIn, float duration, float fadeOut, float delay) {
+		StartCoroutine(Lerp(setter, start, target, duration - fadeIn, fadeIn, fadeOut, delay, fadeOut > 0f));
 	}
 
-	private IEnumerator Lerp(Action<float> setter, float start, float target, float duration, float fadeIn, float fadeOut, float delay) {
+	private IEnumerator Lerp(Action<float> setter, float start, float target, float duration, float fadeIn, float fadeOut, float delay, bool back) {
 		for (float t = 0; t < delay; t += PlayingDelta()) yield return null;
 		for (float t = 0; t < fadeIn; t += PlayingDelta()) {
 			setter(Mathf.Lerp(start, target, t / fadeIn));
@@ -72,6 +73,7 @@ public class ArTimeManager : MonoBehaviour {
 		}
 		setter(target);
 		for (float t = 0; t < duration; t += PlayingDelta()) yield return null;
+		if (!back) yield break;
 		for (float t = 0; t < fadeOut; t += PlayingDelta()) {
 			setter(Mathf.Lerp(target, start, t / fadeOut));
 			yield return null;

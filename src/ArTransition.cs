@@ -6,15 +6,11 @@ public class ArTransition
     public ArState targetState;
     public Func<ArPromise> updateActions;
 
-    public ArTransition(ArCondition condition, ArState targetState, Func<ArPromise> updateActions)
+    public ArTransition(ArCondition condition, ArState targetState, Func<ArPromise> updateActions = null)
     {
         this.condition = condition;
         this.targetState = targetState;
         this.updateActions = updateActions;
-    }
-
-    public ArTransition(ArCondition condition, ArState targetState) : this(condition, targetState, null)
-    {
     }
 
     /// <summary>
