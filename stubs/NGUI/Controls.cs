@@ -143,9 +143,13 @@ public class UIPopupList : MonoBehaviour {
 public class UIInput : MonoBehaviour {
 	public UILabel label;
 
+	// The field typed into: a click on its collider selects it, Return or disabling ends it.
+	static UIInput sSelected;
 	string mText = "";
 	string mDefaultText;
 	bool mDoInit = true;
+	// Just selected: its whole text is selected, so the first key typed replaces it.
+	bool mAllSelected;
 
 	public string text {
 		get { if (mDoInit) Init(); return mText; }
@@ -155,6 +159,29 @@ public class UIInput : MonoBehaviour {
 	protected void Init() {
 		mDoInit = false;
 		if (label != null) mDefaultText = label.text;
+	}
+
+	void OnClick() {
+		if (!enabled) return;
+		sSelected = this;
+		mAllSelected = true;
+	}
+
+	void OnDisable() { if (sSelected == this) sSelected = null; }
+
+	// Each frame the selected field takes the characters typed (Input.inputString): Backspace
+	// removes the last one, Return ends the selection. A change goes to the label through UpdateLabel.
+	void Update() {
+		if (sSelected != this) return;
+		string before = text;
+		foreach (char c in Input.inputString) {
+			if (c == '\n' || c == '\r') { sSelected = null; break; }
+			if (mAllSelected) mText = "";
+			mAllSelected = false;
+			if (c == '\b') { if (mText.Length > 0) mText = mText.Substring(0, mText.Length - 1); }
+			else if (c >= ' ') mText += c;
+		}
+		if (mText != before) UpdateLabel();
 	}
 
 	// Shows the text on the label, or the label's first text while empty.

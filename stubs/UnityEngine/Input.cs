@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input, Touch, TouchPhase, KeyCode and Screen (Unity is not available here): touches, mouse and keys fed by the host through HostInput.
+// Stand-in for UnityEngine's Input, Touch, TouchPhase, KeyCode and Screen (Unity is not available here): touches, mouse, keys and typed text fed by the host through HostInput.
 using System;
 using System.Collections.Generic;
 
@@ -52,6 +52,7 @@ public static class Input {
 	static float lastTapTime = -10f; static Vector2 lastTapPos; static int lastTapCount;
 	static Vector2 mousePos; static bool mouseHeld, mouseDown, mouseUp;
 	internal static Vector2 mouseDownPos;
+	static string typed = "", typedNow = "";
 
 	public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 	public static int touchCount { get { return current.Length; } }
@@ -66,11 +67,14 @@ public static class Input {
 	public static bool GetKey(KeyCode key) { return held.Contains(key); }
 	public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !prevHeld.Contains(key); }
 	public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && prevHeld.Contains(key); }
+	// The characters typed since the last frame; Backspace shows as '\b', Return as '\n'.
+	public static string inputString { get { return typedNow; } }
 
 	internal static void ResetInternal() {
 		fingers.Clear(); current = new Touch[0];
 		held.Clear(); prevHeld.Clear(); hostHeld.Clear(); pressQueue.Clear(); releaseNext.Clear();
 		lastTapTime = -10f; lastTapCount = 0; mouseHeld = mouseDown = mouseUp = false;
+		typed = typedNow = "";
 		GUI.ResetInternal();
 	}
 
@@ -125,7 +129,11 @@ public static class Input {
 			if (prevHeld.Contains(k) || held.Contains(k)) { pressQueue.Add(k); continue; }	// still down: press again after a frame up
 			held.Add(k);
 			if (!hostHeld.Contains(k)) releaseNext.Add(k);
+			if (k == KeyCode.Backspace) typed += "\b";
+			else if (k == KeyCode.Return) typed += "\n";
 		}
+		typedNow = typed;
+		typed = "";
 		GUI.BeginFrameInternal();
 	}
 
@@ -141,6 +149,7 @@ public static class Input {
 	internal static void FingerUp(int id) { Finger f = FindFinger(id); if (f != null) f.upRequested = true; }
 	internal static void KeyPress(KeyCode k) { pressQueue.Add(k); }
 	internal static void KeyHold(KeyCode k, bool down) { if (down) hostHeld.Add(k); else hostHeld.Remove(k); }
+	internal static void Type(string text) { typed += text; }
 }
 
 // How the host and tests feed input and screen size; takes effect at the start of the next frame.
@@ -155,6 +164,8 @@ public static class HostInput {
 	// Key down for exactly one frame, then up.
 	public static void PressKey(KeyCode key) { Input.KeyPress(key); }
 	public static void HoldKey(KeyCode key, bool down) { Input.KeyHold(key, down); }
+	// Characters typed, all in Input.inputString of the next frame.
+	public static void Type(string text) { Input.Type(text); }
 	// Clears every finger, key and the GUI record (tests).
 	public static void Reset() { Input.ResetInternal(); }
 }
