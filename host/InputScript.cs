@@ -77,6 +77,7 @@ namespace GameHost {
 					}
 					break;
 				case "key": HostInput.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[0], true)); break;
+				case "type": HostInput.Type(string.Join(" ", a)); break;
 				case "pause": Engine.Pause(true); break;
 				case "resume": Engine.Pause(false); break;
 				case "quit": Engine.Quit(); break;

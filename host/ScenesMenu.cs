@@ -345,6 +345,7 @@ namespace GameHost {
 			Obj("Anchor (Buttons)", generic.transform, new Vector3(-510f, -60f, -0.5f));
 			GameObject text = Label(generic.transform, "Popup Text", new Vector3(0f, 80f, 0f), "");
 			text.AddComponent<UIInputSaved>().label = text.GetComponent<UILabel>();
+			Box(text, 1000f, 100f);
 
 			GameObject teleporter = Obj("Teleporter Pieces", go.transform, Vector3.zero);
 			foreach (string grid in new[] { "Teleporter", "Wreckursion" }) {
