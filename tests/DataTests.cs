@@ -189,11 +189,24 @@ public class DataTests : GameTest, IDisposable {
 
 		runner.Click("DEBUG/Module Type");
 		runner.Click("DEBUG/Modifier List 1");
+		runner.Click("DEBUG/Damage Value");
+		HostInput.Type("250");
+		runner.Step();
+		runner.Click("DEBUG/Cooldown Value");
+		HostInput.Type("1.");
+		runner.Step();
+		HostInput.Type("5");
+		runner.Step();
+		// letters revert to the last valid value
+		runner.Click("DEBUG/Damage Value");
+		HostInput.Type("2x");
+		runner.Step();
+		Assert.Equal("250", GameObject.Find("DEBUG/Damage Value").GetComponent<UILabel>().text);
 		runner.Click("DEBUG/Slot 2");
 		ArModule built = ArWhiteBoard.loadout[1];
 		Assert.Equal(ArModule.Type.BULLET, built.moduleType);
 		Assert.Equal(ArModifier.Type.KNOCKBACK, built.modifiers[0].type);
-		Assert.Equal(new[] { 100f, 3f, 3f }, new[] { built.damage, built.cooldown, built.uses });
+		Assert.Equal(new[] { 250f, 1.5f, 3f }, new[] { built.damage, built.cooldown, built.uses });
 		runner.Click("DEBUG/PLUGINS/Plugin Type");
 		runner.Click("DEBUG/PLUGINS/Plugin Slot 1");
 		Assert.Equal(ArPlugin.Type.DEFENSIVE, ArWhiteBoard.plugins[0].pluginType);

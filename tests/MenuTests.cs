@@ -573,15 +573,27 @@ public class MenuTests : GameTest, IDisposable {
 	}
 
 	[Fact]
-	public void TheTweetButtonLogsInThenTweets() {
+	public void TheTweetAndWallPostButtonsPostWhatIsTyped() {
 		ToMainMenu();
 		Choose(3);
 		runner.Click(Options + "Twitter (Button)");
 		Assert.Equal("Log in, then tap here to type your tweet", PopupText());
 		ClickPopup("Log In");
 		Assert.True(Prime31.TwitterAndroid.isLoggedIn());
+		runner.Click(Cam + "Popup Manager/Generic Pieces/Popup Text");
+		HostInput.Type("Boss down!");
+		runner.Step();
 		ClickPopup("Tweet");
-		Assert.Contains("Log in, then tap here to type your tweet", Assert.Single(Posts()));
+		Assert.EndsWith("\tBoss down!", Assert.Single(Posts()));
+
+		ClickPopup("Return");
+		runner.Click(Options + "Facebook (Login)");
+		runner.Click(Options + "Facebook (Button)");
+		runner.Click(Cam + "Popup Manager/Generic Pieces/Popup Text");
+		HostInput.Type("Tier one cleared");
+		runner.Step();
+		ClickPopup("Post to Wall");
+		Assert.EndsWith("\tTier one cleared", Posts()[1]);
 		NoExceptions();
 	}
 }
