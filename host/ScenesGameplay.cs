@@ -13,7 +13,7 @@ namespace GameHost {
 		[Scene]
 		public static void GameplayScene() {
 			StartingLoadout();
-			Managers();
+			Managers().AddComponent<ArCheckpoint>();
 			Cameras();
 			GameObject hudRoot = Hud();
 			Popups(hudRoot);
@@ -51,7 +51,6 @@ namespace GameHost {
 			go.AddComponent<ArPauseManager>();
 			go.AddComponent<ArLoadout>();
 			go.AddComponent<ArCombatManager>();
-			go.AddComponent<ArCheckpoint>();
 			go.AddComponent<ArMetrics>();
 			return go;
 		}

@@ -241,4 +241,17 @@ public class GameplayTests : GameTest {
 		Assert.True(ArCheckpoint.Load());
 		Assert.Equal(3, ArWhiteBoard.session.depth);
 	}
+
+	// only a campaign floor holds the checkpoint: the next boot resumes no tutorial or raid
+	[Theory]
+	[InlineData("TutorialScene")]
+	[InlineData("RaidScene")]
+	public void QuittingTheTutorialOrARaidSavesNoCheckpoint(string scene) {
+		runner = Runner.Start(scene, 1);
+		runner.Run(1f);
+
+		Engine.Quit();
+
+		Assert.False(ArCheckpoint.Load());
+	}
 }
