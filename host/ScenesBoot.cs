@@ -98,7 +98,7 @@ namespace GameHost {
 			cutscene.tapToSkipWarning = Fade(warning, 0f, 1f);
 
 			GameObject music = new GameObject("Music");
-			music.AddComponent<AudioSource>();
+			music.AddComponent<AudioSource>().clip = AudioClip.Create("Cutscene Theme", 44100 * 60, 2, 44100, false, true);
 			music.AddComponent<ArCutsceneMusic>();
 		}
 

@@ -108,12 +108,18 @@ public class BootTests : GameTest {
 		Assert.Equal("IntroCutscene", Application.loadedLevelName);
 	}
 
-	// J3: each scene ends on its trigger, the transition changes scene, then the loading screen
+	// J3: each scene ends on its trigger, the transition changes scene, then the loading screen; the
+	// music plays at the options' volume
 	[Fact]
 	public void IntroPlaysItsScenesThenLoadsTheTutorial() {
+		ArOptions.musicVolume = 0.4f;
 		Start("IntroCutscene");
 		runner.Run(1f);
 		Assert.NotNull(GameObject.Find("Scene 1"));
+		AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();
+		Assert.True(music.isPlaying);
+		Assert.Equal(0.4f, music.volume);
+		ArOptions.musicVolume = 1f;
 		runner.Run(4.5f);
 		Assert.NotNull(GameObject.Find("Scene 2"));
 		Assert.Null(GameObject.Find("Scene 1"));
