@@ -12,7 +12,6 @@ namespace GameHost {
 		/// J13, J14, J24, J25: a floor at ArWhiteBoard.session.depth.
 		[Scene]
 		public static void GameplayScene() {
-			StartingLoadout();
 			Managers().AddComponent<ArCheckpoint>();
 			Cameras();
 			GameObject hudRoot = Hud();
@@ -21,18 +20,6 @@ namespace GameHost {
 			Player();
 			FloorGenerator();
 			Pickups(hudRoot);
-		}
-
-		// ---------------------------------------------------------------- run set-up
-
-		/// The menu starts a run with the saved loadout; the first boot saves the two starter
-		/// modules (ArResumeChecker.GiveStartingWeapons). Started here without either, they are
-		/// saved as that boot would have, and ArLoadout.Start loads them (uses and cooldown reset).
-		public static void StartingLoadout() {
-			if (ArLoadout.GetModuleCount() > 0 || PlayerPrefs.HasKey(ArLoadout.LOADOUT_KEY)) return;
-			MethodInfo give = typeof(ArResumeChecker).GetMethod("GiveStartingWeapons", BindingFlags.NonPublic | BindingFlags.Instance);
-			give.Invoke(System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ArResumeChecker)), null);
-			Array.Clear(ArWhiteBoard.loadout, 0, ArWhiteBoard.loadout.Length);
 		}
 
 		// ---------------------------------------------------------------- managers

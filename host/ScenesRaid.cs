@@ -12,9 +12,6 @@ namespace GameHost {
 		/// J27: the raid arena, loaded from the menu's raid setup.
 		[Scene]
 		public static void RaidScene() {
-			// The raid starts from the menu, which holds the saved loadout.
-			StartingLoadout();
-			ArLoadout.Load();
 			GameObject managers = Managers();
 			ArCombatPrefabs combat = managers.GetComponent<ArCombatPrefabs>();
 			// One kind in a fixed group size: CreateEnemies and GenerateMiniboss pick with an

@@ -10,7 +10,6 @@ namespace GameHost {
 		/// J26: the tutorial floor, entered from the intro cutscene.
 		[Scene]
 		public static void TutorialScene() {
-			StartingLoadout();
 			Managers();
 			Cameras();
 			GameObject hudRoot = Hud();

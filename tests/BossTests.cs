@@ -70,7 +70,7 @@ public class BossTests : GameTest {
 	/// A player bullet at a part of the boss (the first tap walks the hero clear of the fists).
 	void Shoot(GameObject part) {
 		Tap(part.GetComponentsInChildren<Collider>().Single());
-		runner.Run(3.5f);	// the starter blaster's cooldown
+		runner.Run(3.5f);	// the blaster's cooldown
 	}
 
 	void RunUntil(System.Func<bool> done, float seconds) {

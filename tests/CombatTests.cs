@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 public class CombatTests : GameTest {
-	/// A run as the menu starts it, with the given loadout (none: the starter modules).
+	/// A run as the menu starts it, with the given loadout (none: a blaster and a slasher).
 	void StartRun(int seed, params ArModule.Type[] loadout) {
 		NewSession(1);
 		if (loadout.Length > 0) Scenes.Loadout(loadout);

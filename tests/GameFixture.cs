@@ -26,12 +26,13 @@ public abstract class GameTest : IDisposable {
 
 	protected static ArFloorManager Floor { get { return ArManagerReferences.floorManager; } }
 
-	/// A run as the menu starts it: a fresh session at depth, empty module and plugin slots (the
-	/// gameplay scene fills them from the saved or starter loadout).
+	/// A run as the menu starts it: a fresh session at depth, a blaster and a slasher handed on
+	/// (as --loadout BULLET,SLASH does) and empty plugin slots.
 	protected static void NewSession(int depth) {
 		ArWhiteBoard.session = new Session();
 		ArWhiteBoard.session.depth = depth;
 		ArWhiteBoard.loadout = new ArModule[4];
+		Scenes.Loadout(ArModule.Type.BULLET, ArModule.Type.SLASH);
 		ArWhiteBoard.plugins = new ArPlugin[2];
 	}
 

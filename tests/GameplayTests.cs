@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 public class GameplayTests : GameTest {
-	/// A run as the menu starts it: a fresh session at depth, the saved (here: starter) loadout.
+	/// A run as the menu starts it: a fresh session at depth, a blaster and a slasher.
 	void StartRun(int depth, int seed) {
 		NewSession(depth);
 		runner = Runner.Start("GameplayScene", seed);
@@ -225,7 +225,7 @@ public class GameplayTests : GameTest {
 
 		Assert.Equal(6, ArWhiteBoard.session.depth);
 		Assert.Equal(42, ArWhiteBoard.session.currentScrap);
-		Assert.Equal("EZ Kill Blaster", ArWhiteBoard.loadout[0].name);
+		Assert.Equal("Test BULLET", ArWhiteBoard.loadout[0].name);
 		Assert.Equal("GameplayScene", ArWhiteBoard.levelToLoad);
 		Assert.True(AskedFor("LoadingScene"));
 		Assert.False(ArCheckpoint.Load());

@@ -5,7 +5,7 @@ using Xunit;
 
 public class PickupsTests : GameTest {
 
-	/// A run as the menu starts it: a fresh session at depth, the starter loadout.
+	/// A run as the menu starts it: a fresh session at depth, a blaster and a slasher.
 	void StartRun(int depth, int seed, int playerHealth = int.MaxValue, ArPlugin plugin = null) {
 		NewSession(depth);
 		ArWhiteBoard.session.playerHealth = playerHealth;
