@@ -1,9 +1,8 @@
 // RaidScene: one arena room (ArRaidManager, ArRaidRoom) fighting ArWhiteBoard.raidRounds rounds of
-// waves, with the HUD round counter, then the ArRaidChest reward. Also the enemy prefabs the raid
-// waves and the tutorial rooms spawn.
+// waves drawn from the gameplay floors' enemy pools, with the HUD round counter, then the ArRaidChest
+// reward. Also the enemy prefabs the tutorial rooms spawn.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using SmoothMoves;
 using UnityEngine;
 
@@ -12,13 +11,7 @@ namespace GameHost {
 		/// J27: the raid arena, loaded from the menu's raid setup.
 		[Scene]
 		public static void RaidScene() {
-			GameObject managers = Managers();
-			ArCombatPrefabs combat = managers.GetComponent<ArCombatPrefabs>();
-			// One kind in a fixed group size: CreateEnemies and GenerateMiniboss pick with an
-			// unseeded System.Random, so only a single choice keeps the waves the same run to run.
-			GameObject[] pool = { EnemyPrefab<ArGunBody, ArTurretLegs>("Gun Turret", ArModule.Type.BULLET) };
-			foreach (FieldInfo f in typeof(ArCombatPrefabs).GetFields())
-				if (f.Name.StartsWith("enemiesFloor")) f.SetValue(combat, pool);
+			Managers();
 			Cameras();
 			GameObject hudRoot = Hud();
 			Popups(hudRoot);
