@@ -167,7 +167,7 @@ namespace GameHost {
 		public static GameObject Hud() {
 			GameObject root = Ui("HUD", null);
 			root.AddComponent<UIRoot>().manualHeight = 640;
-			root.transform.localScale = Vector3.one / 320f;
+			root.transform.localScale = Vector3.one * HudPixel;
 
 			GameObject gameplayHud = Ui("Gameplay HUD", root);
 			GameObject hpBar = HpBar(gameplayHud);
@@ -385,7 +385,7 @@ namespace GameHost {
 			UiPath(go, "Left Border/Left Border (Sprite)").AddComponent<UISprite>();
 			UiPath(go, "Right Border/Right Border (Sprite)").AddComponent<UISprite>();
 			go.AddComponent<ArRarityIndicator>();
-			EquipmentIconSpawners(go);
+			IconSpawners(go);
 		}
 
 		// ---------------------------------------------------------------- player

@@ -7,9 +7,10 @@ using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		/// The layers of the menu: NGUI widgets, drag sources and drop spots (ArDragDropControls
-		/// raycasts layer 30), and the share render that the menu camera does not draw.
-		public const int MenuUILayer = ArTypes.Layers.HUD, MenuDragLayer = ArTypes.Layers.DRAGGABLE, ShareLayer = 29;
+		/// The layers of the menu's NGUI widgets, of every scene's drag sources, drop spots and
+		/// draggables (ArDragDropControls raycasts layer 30), and of the share render that the menu
+		/// camera does not draw.
+		public const int MenuUILayer = ArTypes.Layers.HUD, DragLayer = ArTypes.Layers.DRAGGABLE, ShareLayer = 29;
 
 		[Scene]
 		public static void MainMenuScene() {
@@ -19,13 +20,13 @@ namespace GameHost {
 			menu.AddComponent<ArInventory>();
 
 			// the menu camera, which NGUI and the drag and drop both go through
-			Camera cam = MakeCamera("Menu Camera", true, true, (1 << MenuUILayer) | (1 << MenuDragLayer));
+			Camera cam = MakeCamera("Menu Camera", true, true, (1 << MenuUILayer) | (1 << DragLayer));
 			cam.transform.parent = menu.transform;
 			cam.transform.localPosition = Vector3.zero;
 			cam.orthographicSize = Settings.ScreenHeight / 2f;
 			cam.gameObject.layer = MenuUILayer;
 			UICamera ui = cam.gameObject.AddComponent<UICamera>();
-			ui.eventReceiverMask = (1 << MenuUILayer) | (1 << MenuDragLayer);
+			ui.eventReceiverMask = (1 << MenuUILayer) | (1 << DragLayer);
 			state.menuCamera = ui;
 			Transform camT = cam.transform;
 
@@ -137,8 +138,12 @@ namespace GameHost {
 			GameObject hud = Obj("OVERHEAD TWEEN", overhead.transform, new Vector3(0f, 850f, 0f));
 			Tween<TweenPosition>(hud, new Vector3(0f, 850f, 0f), new Vector3(0f, 700f, 0f), 0.5f);
 			GameObject loadout = Obj("Loadout", hud.transform, Vector3.zero);
-			for (int i = 0; i < 4; i++) LoadoutSlot(loadout.transform, "Module Slot " + (i + 1), new Vector3(-330f + 100f * i, 0f, 0f), ArEquipment.EquipmentType.MODULE, i, prefabs);
-			for (int i = 0; i < 2; i++) LoadoutSlot(loadout.transform, "Plugin Slot " + (i + 1), new Vector3(70f + 100f * i, 0f, 0f), ArEquipment.EquipmentType.PLUGIN, i, prefabs);
+			for (int i = 0; i < 4; i++) {
+				GameObject slot = LoadoutSlot(loadout, "Module Slot " + (i + 1), new Vector3(-330f + 100f * i, 0f, 0f), ArEquipment.EquipmentType.MODULE, i, prefabs.moduleDrag, false);
+				slot.AddComponent<ArEquipmentButton>();
+				RarityBorders(slot);
+			}
+			for (int i = 0; i < 2; i++) LoadoutSlot(loadout, "Plugin Slot " + (i + 1), new Vector3(70f + 100f * i, 0f, 0f), ArEquipment.EquipmentType.PLUGIN, i, prefabs.pluginDrag, false).AddComponent<ArPluginButton>();
 
 			GameObject scrap = Label(hud.transform, "Scrap (Label)", new Vector3(300f, 0f, 0f), "0");
 			scrap.AddComponent<ArScrapIndicator>().gameplay = false;
@@ -146,36 +151,6 @@ namespace GameHost {
 			GameObject anchor = Obj("Anchor (Help Button)", overhead.transform, new Vector3(440f, 730f, 0f));
 			GameObject help = HelpButton(anchor.transform, "Help Button (Menu)", Vector3.zero, ArHelpButton.HelpType.MENU);
 			Fade(help, 0f, 1f, 0.3f);
-		}
-
-		static void LoadoutSlot(Transform parent, string name, Vector3 pos, ArEquipment.EquipmentType type, int slot, MenuPrefabs prefabs) {
-			GameObject go = Obj(name, parent, pos, MenuDragLayer);
-			Box(go, 90f, 70f);
-			ArEquipmentHolder holder = go.AddComponent<ArEquipmentHolder>();
-			holder.source = ArEquipmentHolder.Source.LOADOUT;
-			holder.type = type;
-			holder.slotId = slot;
-			holder.droppable = true;
-			go.AddComponent<ArDropSpot>();
-			bool module = type == ArEquipment.EquipmentType.MODULE;
-			go.AddComponent<ArDragSource>().dragObjectPrefab = module ? prefabs.moduleDrag : prefabs.pluginDrag;
-			IconSpawners(go, prefabs, module ? ArEquipment.EquipmentType.MODULE : ArEquipment.EquipmentType.PLUGIN, false);
-			if (module) {
-				go.AddComponent<ArEquipmentButton>();
-				RarityBorders(go);
-			} else {
-				go.AddComponent<ArPluginButton>();
-			}
-		}
-
-		/// The module and plugin icon spawners (the one for the other type starts hidden).
-		static void IconSpawners(GameObject go, MenuPrefabs prefabs, ArEquipment.EquipmentType type, bool border) {
-			ArModuleIconSpawner m = go.AddComponent<ArModuleIconSpawner>();
-			m.iconPrefab = prefabs.moduleIcon.transform;
-			m.showBorder = border;
-			ArPluginIconSpawner p = go.AddComponent<ArPluginIconSpawner>();
-			p.iconPrefab = prefabs.pluginIcon.transform;
-			p.showBorder = border;
 		}
 
 		/// The children ArRarityIndicator finds.
@@ -231,13 +206,13 @@ namespace GameHost {
 			for (int i = 0; i < 4; i++) {
 				bool module = i < 3;
 				Vector3 pos = new Vector3(-300f + 150f * i, 80f, 0f);
-				GameObject item = Obj("Item " + (i + 1), itemGrid.transform, pos, MenuDragLayer);
+				GameObject item = Obj("Item " + (i + 1), itemGrid.transform, pos, DragLayer);
 				Box(item, 100f, 80f);
 				ArEquipmentHolder holder = item.AddComponent<ArEquipmentHolder>();
 				holder.source = ArEquipmentHolder.Source.STANDALONE;
 				holder.type = module ? ArEquipment.EquipmentType.MODULE : ArEquipment.EquipmentType.PLUGIN;
 				item.AddComponent<ArDragSource>().dragObjectPrefab = module ? prefabs.storeModuleDrag : prefabs.storePluginDrag;
-				IconSpawners(item, prefabs, holder.type, true);
+				IconSpawners(item);
 				item.AddComponent<ArHolderButton>();
 				Label(priceGrid.transform, "Price " + (i + 1), pos + new Vector3(0f, -70f, 0f), "");
 			}
@@ -278,7 +253,7 @@ namespace GameHost {
 			ArInventoryAccess access = tab.AddComponent<ArInventoryAccess>();
 			access._inventoryTween = slide;
 			access.tapToOpenLabel = openText.GetComponent<UILabel>();
-			GameObject trash = Obj("Trash Can", tab.transform, new Vector3(0f, 0f, -2f), MenuDragLayer);
+			GameObject trash = Obj("Trash Can", tab.transform, new Vector3(0f, 0f, -2f), DragLayer);
 			Box(trash, 160f, 40f);
 			trash.AddComponent<ArTrashDropSpot>();
 			trash.SetActive(false);
@@ -306,7 +281,7 @@ namespace GameHost {
 			Obj("Tooltip Anchor (Inventory)", panel.transform, new Vector3(0f, -450f, -3f));
 
 			// the manager's collider is the drop spot for loadout items, on only while one is dragged
-			GameObject managerObj = Obj("Inventory Manager", panel.transform, new Vector3(0f, 0f, -3f), MenuDragLayer);
+			GameObject managerObj = Obj("Inventory Manager", panel.transform, new Vector3(0f, 0f, -3f), DragLayer);
 			Box(managerObj, 900f, 460f).enabled = false;
 			ArInventoryManager manager = managerObj.AddComponent<ArInventoryManager>();
 			manager.inventoryModulePrefab = prefabs.inventoryHolder;
@@ -366,7 +341,7 @@ namespace GameHost {
 			ArEquipmentHolder holder = equip.AddComponent<ArEquipmentHolder>();
 			holder.source = ArEquipmentHolder.Source.STANDALONE;
 			holder.draggable = false;
-			IconSpawners(equip, prefabs, ArEquipment.EquipmentType.MODULE, false);
+			IconSpawners(equip, false);
 			RarityBorders(equip);
 			GameObject ok = Button(progression.transform, "Progression Button", new Vector3(0f, -100f, 0f), "OK");
 			ok.AddComponent<ArPopupButtons>().buttonType = ArPopupButtons.ButtonType.PROGRESSION;
@@ -420,27 +395,25 @@ namespace GameHost {
 			share.tooltipManager = tooltips;
 		}
 
-		// ---- prefabs: icons, draggables, the inventory holder, the popup button, the tooltip
+		// ---- prefabs: draggables, the inventory holder, the popup button, the tooltip
 		class MenuPrefabs {
-			public GameObject moduleIcon, pluginIcon, inventoryHolder, popupButton;
+			public GameObject inventoryHolder, popupButton;
 			public ArDraggable moduleDrag, pluginDrag, storeModuleDrag, storePluginDrag;
 			public ArTooltip tooltip;
 
 			public MenuPrefabs() {
-				moduleIcon = Engine.MakePrefab(Icon<ArModuleIcon>("ModuleIcon"));
-				pluginIcon = Engine.MakePrefab(Icon<ArPluginIcon>("PluginIcon"));
-				moduleDrag = Draggable<ArEquipmentDraggable>("Module Draggable", ArEquipment.EquipmentType.MODULE);
-				pluginDrag = Draggable<ArEquipmentDraggable>("Plugin Draggable", ArEquipment.EquipmentType.PLUGIN);
-				storeModuleDrag = Draggable<ArStoreDraggable>("Store Module Draggable", ArEquipment.EquipmentType.MODULE);
-				storePluginDrag = Draggable<ArStoreDraggable>("Store Plugin Draggable", ArEquipment.EquipmentType.PLUGIN);
+				moduleDrag = EquipmentDraggable<ArEquipmentDraggable>("Module Draggable", ArEquipment.EquipmentType.MODULE);
+				pluginDrag = EquipmentDraggable<ArEquipmentDraggable>("Plugin Draggable", ArEquipment.EquipmentType.PLUGIN);
+				storeModuleDrag = EquipmentDraggable<ArStoreDraggable>("Store Module Draggable", ArEquipment.EquipmentType.MODULE);
+				storePluginDrag = EquipmentDraggable<ArStoreDraggable>("Store Plugin Draggable", ArEquipment.EquipmentType.PLUGIN);
 
 				GameObject holderObj = new GameObject("Inventory Holder");
-				holderObj.layer = MenuDragLayer;
+				holderObj.layer = DragLayer;
 				Box(holderObj, 90f, 80f);
 				ArEquipmentHolder holder = holderObj.AddComponent<ArEquipmentHolder>();
 				holder.source = ArEquipmentHolder.Source.INVENTORY;
 				holderObj.AddComponent<ArDragSource>();
-				IconSpawners(holderObj, this, ArEquipment.EquipmentType.MODULE, true);
+				IconSpawners(holderObj);
 				holderObj.AddComponent<ArHolderButton>();
 				inventoryHolder = Engine.MakePrefab(holderObj);
 
@@ -455,42 +428,6 @@ namespace GameHost {
 				popupButton = Engine.MakePrefab(button);
 
 				tooltip = Tooltip();
-			}
-
-			/// An icon with the pieces ArEquipmentIcon and ArEquipmentButton reach.
-			static GameObject Icon<T>(string name) where T : ArEquipmentIcon {
-				GameObject go = new GameObject(name);
-				go.layer = MenuDragLayer;
-				GameObject group = Obj("Icon Group", go.transform, Vector3.zero, MenuDragLayer);
-				T icon = go.AddComponent<T>();
-				icon.iconGroup = group.transform;
-				icon.backgroundSprite = Obj("Background (Sprite)", group.transform, Vector3.zero, MenuDragLayer).AddComponent<UIFilledSprite>();
-				icon.typeSprite = Obj("Type (Sprite)", group.transform, Vector3.zero, MenuDragLayer).AddComponent<UISlicedSprite>();
-				icon.overlaySprite = Obj("Overlay (Sprite)", group.transform, Vector3.zero, MenuDragLayer).AddComponent<UISlicedSprite>();
-				icon.borderSprite = Obj("Border (Sprite)", group.transform, Vector3.zero, MenuDragLayer).AddComponent<UISprite>();
-				Obj("weapon_compare+", go.transform, new Vector3(30f, 20f, -1f), MenuDragLayer);
-				Obj("weapon_compare-", go.transform, new Vector3(30f, 20f, -1f), MenuDragLayer);
-				go.transform.Find("weapon_compare+").gameObject.SetActive(false);
-				go.transform.Find("weapon_compare-").gameObject.SetActive(false);
-				ArModuleIcon moduleIcon = icon as ArModuleIcon;
-				if (moduleIcon != null) {
-					moduleIcon.cooldownInt = Label(group.transform, "Cooldown Int", new Vector3(-10f, 0f, -1f), "").GetComponent<UILabel>();
-					moduleIcon.cooldownDec = Label(group.transform, "Cooldown Dec", new Vector3(10f, 0f, -1f), "").GetComponent<UILabel>();
-				}
-				return go;
-			}
-
-			ArDraggable Draggable<T>(string name, ArEquipment.EquipmentType type) where T : ArEquipmentDraggable {
-				GameObject go = new GameObject(name);
-				go.layer = MenuDragLayer;
-				Box(go, 90f, 70f);
-				go.AddComponent<Rigidbody>().isKinematic = true;
-				T drag = go.AddComponent<T>();
-				drag.flyBackRate = 1500f;
-				ArModuleIconSpawner spawner = type == ArEquipment.EquipmentType.MODULE ? go.AddComponent<ArModuleIconSpawner>() : go.AddComponent<ArPluginIconSpawner>();
-				spawner.iconPrefab = (type == ArEquipment.EquipmentType.MODULE ? moduleIcon : pluginIcon).transform;
-				Engine.MakePrefab(go);
-				return drag;
 			}
 
 			/// The tooltip with every path ArTooltip finds, the share and help buttons on it.
@@ -514,7 +451,7 @@ namespace GameHost {
 				GameObject gesture = Obj("Gesture Sprite (Animated)", modules, new Vector3(200f, -100f, -0.1f));
 				gesture.AddComponent<UISprite>();
 				gesture.AddComponent<UISpriteAnimation>();
-				Path(modules, "Module/Module Icon", new Vector3(-220f, 100f, -0.1f)).AddComponent<ArModuleIconSpawner>().iconPrefab = moduleIcon.transform;
+				Path(modules, "Module/Module Icon", new Vector3(-220f, 100f, -0.1f)).AddComponent<ArModuleIconSpawner>().iconPrefab = EquipmentIcon<ArModuleIcon>().transform;
 				Button(modules, "Share Facebook (Button)", new Vector3(-150f, -150f, -1f), "FACEBOOK").AddComponent<ArShareButton>().target = ArShare.Target.FACEBOOK;
 				Button(modules, "Share Twitter (Button)", new Vector3(150f, -150f, -1f), "TWITTER").AddComponent<ArShareButton>().target = ArShare.Target.TWITTER;
 				HelpButton(modules, "Help Button (Module)", new Vector3(260f, 170f, -1f), ArHelpButton.HelpType.TOOLTIP_MODULE);
@@ -529,7 +466,7 @@ namespace GameHost {
 					Path(plugins, p + "Passive Name (Label)", new Vector3(100f, 150f - 50f * i, -0.1f)).AddComponent<UILabel>();
 					Path(plugins, p + "Passive Explain (Label)", new Vector3(100f, 130f - 50f * i, -0.1f)).AddComponent<UILabel>();
 				}
-				Path(plugins, "Plugin/Plugin Icon (Anchor)", new Vector3(-220f, 100f, -0.1f)).AddComponent<ArPluginIconSpawner>().iconPrefab = pluginIcon.transform;
+				Path(plugins, "Plugin/Plugin Icon (Anchor)", new Vector3(-220f, 100f, -0.1f)).AddComponent<ArPluginIconSpawner>().iconPrefab = EquipmentIcon<ArPluginIcon>().transform;
 				HelpButton(plugins, "Help Button (Plugin)", new Vector3(260f, 170f, -1f), ArHelpButton.HelpType.TOOLTIP_PLUGIN);
 
 				ArTooltip tooltip = go.AddComponent<ArTooltip>();

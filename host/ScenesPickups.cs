@@ -39,7 +39,7 @@ namespace GameHost {
 		/// as ArDroppedEquipment.OnEnable reads its drag source.
 		public static ArDroppedEquipment DroppedEquipmentPrefab(string name, ArEquipment.EquipmentType type) {
 			GameObject go = new GameObject(name);
-			go.layer = ArTypes.Layers.DRAGGABLE;
+			go.layer = DragLayer;
 			go.AddComponent<ArPosition>();
 			BoxCollider box = go.AddComponent<BoxCollider>();
 			box.size = new Vector3(4f, 4f, 4f);
@@ -47,8 +47,8 @@ namespace GameHost {
 			ArEquipmentHolder holder = go.AddComponent<ArEquipmentHolder>();
 			holder.source = ArEquipmentHolder.Source.STANDALONE;
 			holder.type = type;
-			go.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable(type);
-			EquipmentIconSpawners(go);
+			go.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable<ArEquipmentDraggable>(name + " Draggable", type, HudPixel);
+			IconSpawners(go);
 			GameObject color = new GameObject("ColorSprite");
 			color.transform.parent = go.transform;
 			color.AddComponent<tk2dSprite>();
@@ -60,84 +60,82 @@ namespace GameHost {
 		}
 
 		/// The module and plugin icon spawners of a holder (the other type's icon starts hidden).
-		static void EquipmentIconSpawners(GameObject go) {
-			go.AddComponent<ArModuleIconSpawner>().iconPrefab = EquipmentIcon<ArModuleIcon>("Module Icon", go.layer).transform;
-			go.AddComponent<ArPluginIconSpawner>().iconPrefab = EquipmentIcon<ArPluginIcon>("Plugin Icon", go.layer).transform;
+		static void IconSpawners(GameObject go, bool border = true) {
+			ArModuleIconSpawner module = go.AddComponent<ArModuleIconSpawner>(), plugin = go.AddComponent<ArPluginIconSpawner>();
+			module.iconPrefab = EquipmentIcon<ArModuleIcon>().transform;
+			plugin.iconPrefab = EquipmentIcon<ArPluginIcon>().transform;
+			module.showBorder = plugin.showBorder = border;
 		}
 
-		/// An icon with the sprites ArEquipmentIcon, ArEquipmentButton and ArWeaponButton reach.
-		static GameObject EquipmentIcon<T>(string name, int layer) where T : ArEquipmentIcon {
-			GameObject go = new GameObject(name);
-			go.layer = layer;
-			GameObject group = LayerChild("Icon Group", go);
+		/// An icon prefab, named as the tooltip finds its clone ("ModuleIcon"), with the sprites
+		/// ArEquipmentIcon draws, the arrows ArEquipmentButton finds and a module's cooldown labels;
+		/// on the widget layer (no collider: the holder's catches the finger).
+		static GameObject EquipmentIcon<T>() where T : ArEquipmentIcon {
+			GameObject go = Ui(typeof(T).Name.Substring(2), null);
+			GameObject group = Ui("Icon Group", go);
 			T icon = go.AddComponent<T>();
 			icon.iconGroup = group.transform;
-			icon.backgroundSprite = LayerChild("Background (Sprite)", group).AddComponent<UIFilledSprite>();
-			icon.typeSprite = LayerChild("Type (Sprite)", group).AddComponent<UISlicedSprite>();
-			icon.overlaySprite = LayerChild("Overlay (Sprite)", group).AddComponent<UISlicedSprite>();
-			icon.borderSprite = LayerChild("Border (Sprite)", group).AddComponent<UISprite>();
-			LayerChild("weapon_compare+", go).AddComponent<UISprite>();
-			LayerChild("weapon_compare-", go).AddComponent<UISprite>();
-			go.transform.Find("weapon_compare+").gameObject.SetActive(false);
-			go.transform.Find("weapon_compare-").gameObject.SetActive(false);
+			icon.backgroundSprite = Ui("Background (Sprite)", group).AddComponent<UIFilledSprite>();
+			icon.typeSprite = Ui("Type (Sprite)", group).AddComponent<UISlicedSprite>();
+			icon.overlaySprite = Ui("Overlay (Sprite)", group).AddComponent<UISlicedSprite>();
+			icon.borderSprite = Ui("Border (Sprite)", group).AddComponent<UISprite>();
+			Ui("weapon_compare+", go).SetActive(false);
+			Ui("weapon_compare-", go).SetActive(false);
 			ArModuleIcon moduleIcon = icon as ArModuleIcon;
 			if (moduleIcon != null) {
-				moduleIcon.cooldownInt = LayerChild("Cooldown Int", group).AddComponent<UILabel>();
-				moduleIcon.cooldownDec = LayerChild("Cooldown Dec", group).AddComponent<UILabel>();
+				moduleIcon.cooldownInt = Ui("Cooldown Int", group).AddComponent<UILabel>();
+				moduleIcon.cooldownDec = Ui("Cooldown Dec", group).AddComponent<UILabel>();
 			}
 			return Engine.MakePrefab(go);
 		}
 
-		static GameObject LayerChild(string name, GameObject parent) {
-			GameObject go = new GameObject(name);
-			go.layer = parent.layer;
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = Vector3.zero;
-			go.transform.localScale = Vector3.one;
-			return go;
-		}
+		/// World units to a HUD pixel (the HUD camera shows the 640 pixels in 2 units).
+		public const float HudPixel = 1f / 320f;
 
-		/// What the finger carries: ArEquipmentDraggable with a trigger box and kinematic body on
-		/// the drag layer, and the icon of its type.
-		static ArEquipmentDraggable EquipmentDraggable(ArEquipment.EquipmentType type) {
-			GameObject go = new GameObject(type == ArEquipment.EquipmentType.MODULE ? "Module Draggable" : "Plugin Draggable");
-			go.layer = ArTypes.Layers.DRAGGABLE;
-			go.AddComponent<BoxCollider>().size = new Vector3(90f, 70f, 1f);
+		/// What the finger carries: a box and kinematic body on the drag layer with the icon of its
+		/// type, sized for a scene of px world units to the pixel.
+		static T EquipmentDraggable<T>(string name, ArEquipment.EquipmentType type, float px = 1f) where T : ArEquipmentDraggable {
+			GameObject go = new GameObject(name);
+			go.layer = DragLayer;
+			go.AddComponent<BoxCollider>().size = new Vector3(90f * px, 70f * px, 1f);
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			body.useGravity = false;
-			ArEquipmentDraggable drag = go.AddComponent<ArEquipmentDraggable>();
-			drag.flyBackRate = 1500f;
-			ArModuleIconSpawner spawner = type == ArEquipment.EquipmentType.MODULE ? go.AddComponent<ArModuleIconSpawner>() : go.AddComponent<ArPluginIconSpawner>();
-			spawner.iconPrefab = (type == ArEquipment.EquipmentType.MODULE ? EquipmentIcon<ArModuleIcon>("Module Icon", go.layer) : EquipmentIcon<ArPluginIcon>("Plugin Icon", go.layer)).transform;
+			if (type == ArEquipment.EquipmentType.MODULE) go.AddComponent<ArModuleIconSpawner>().iconPrefab = EquipmentIcon<ArModuleIcon>().transform;
+			else go.AddComponent<ArPluginIconSpawner>().iconPrefab = EquipmentIcon<ArPluginIcon>().transform;
+			T drag = go.AddComponent<T>();
+			drag.flyBackRate = 1500f * px;
 			Engine.MakePrefab(go);
 			return drag;
 		}
 
-		/// The loadout along the bottom of the gameplay HUD: four weapon buttons and two plugin
-		/// buttons, each a drop spot and drag source on the drag layer.
-		public static void GameplayLoadout(GameObject gameplayHud) {
-			GameObject loadout = Ui("Loadout", gameplayHud);
-			loadout.transform.localPosition = new Vector3(0f, -270f, 0f);
-			for (int i = 0; i < 4; i++) HudLoadoutSlot(loadout, "Weapon Button " + i, new Vector3(-330f + 110f * i, 0f, 0f), ArEquipment.EquipmentType.MODULE, i);
-			for (int i = 0; i < 2; i++) HudLoadoutSlot(loadout, "Plugin Button " + i, new Vector3(200f + 120f * i, 0f, 0f), ArEquipment.EquipmentType.PLUGIN, i);
-		}
-
-		static void HudLoadoutSlot(GameObject parent, string name, Vector3 localPosition, ArEquipment.EquipmentType type, int slot) {
+		/// A loadout slot: a drop spot and drag source on the drag layer for the equipment of its
+		/// type in its slot.
+		static GameObject LoadoutSlot(GameObject parent, string name, Vector3 localPosition, ArEquipment.EquipmentType type, int slot, ArDraggable drag, bool border = true) {
 			GameObject go = Ui(name, parent);
-			go.layer = ArTypes.Layers.DRAGGABLE;
+			go.layer = DragLayer;
 			go.transform.localPosition = localPosition;
-			go.AddComponent<BoxCollider>().size = new Vector3(100f, 80f, 1f);
+			go.AddComponent<BoxCollider>().size = new Vector3(90f, 70f, 1f);
 			ArEquipmentHolder holder = go.AddComponent<ArEquipmentHolder>();
 			holder.source = ArEquipmentHolder.Source.LOADOUT;
 			holder.type = type;
 			holder.slotId = slot;
 			holder.droppable = true;
 			go.AddComponent<ArDropSpot>();
-			go.AddComponent<ArDragSource>().dragObjectPrefab = EquipmentDraggable(type);
-			EquipmentIconSpawners(go);
-			if (type == ArEquipment.EquipmentType.MODULE) go.AddComponent<ArWeaponButton>();
-			else go.AddComponent<ArPluginButton>();
+			go.AddComponent<ArDragSource>().dragObjectPrefab = drag;
+			IconSpawners(go, border);
+			return go;
+		}
+
+		/// The loadout along the bottom of the gameplay HUD: four weapon buttons and two plugin
+		/// buttons.
+		public static void GameplayLoadout(GameObject gameplayHud) {
+			GameObject loadout = Ui("Loadout", gameplayHud);
+			loadout.transform.localPosition = new Vector3(0f, -270f, 0f);
+			ArDraggable module = EquipmentDraggable<ArEquipmentDraggable>("Module Draggable", ArEquipment.EquipmentType.MODULE, HudPixel);
+			ArDraggable plugin = EquipmentDraggable<ArEquipmentDraggable>("Plugin Draggable", ArEquipment.EquipmentType.PLUGIN, HudPixel);
+			for (int i = 0; i < 4; i++) LoadoutSlot(loadout, "Weapon Button " + i, new Vector3(-330f + 110f * i, 0f, 0f), ArEquipment.EquipmentType.MODULE, i, module).AddComponent<ArWeaponButton>();
+			for (int i = 0; i < 2; i++) LoadoutSlot(loadout, "Plugin Button " + i, new Vector3(200f + 120f * i, 0f, 0f), ArEquipment.EquipmentType.PLUGIN, i, plugin).AddComponent<ArPluginButton>();
 		}
 
 		/// Drags start from the game camera (dropped equipment) or the HUD (loadout) and are carried
@@ -146,7 +144,7 @@ namespace GameHost {
 			ArDragDropControls c = hudRoot.AddComponent<ArDragDropControls>();
 			Camera hud = GameObject.FindGameObjectWithTag("HudCamera").GetComponent<Camera>();
 			// the HUD camera draws the loadout slots and the carried item on the drag layer
-			hud.cullingMask |= ArTypes.Layers.GetBitmask(ArTypes.Layers.DRAGGABLE);
+			hud.cullingMask |= ArTypes.Layers.GetBitmask(DragLayer);
 			c.sourceCameras = new List<Camera> { Camera.main, hud };
 			c.dragDropCamera = hud;
 			return c;

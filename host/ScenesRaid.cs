@@ -63,7 +63,6 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- drag and drop
 
-		public const int DragDropLayer = 30;
 		public static readonly Vector3 HudOffset = new Vector3(0f, 1000f, 0f);
 
 		/// ArDragDropControls picking drag sources through the game and HUD cameras and dragging
@@ -86,68 +85,10 @@ namespace GameHost {
 				if (h.source == ArEquipmentHolder.Source.LOADOUT) hasLoadout = true;
 			if (!hasLoadout) {
 				GameObject loadout = Ui("Loadout", hudRoot);
-				ArDraggable draggable = EquipmentDraggable();
-				for (int i = 0; i < 4; i++) {
-					GameObject slot = Ui("Module Slot " + i, loadout);
-					slot.layer = DragDropLayer;
-					slot.transform.localPosition = new Vector3(-330f + 110f * i, 270f, 0f);
-					slot.AddComponent<BoxCollider>().size = new Vector3(90f, 70f, 1f);
-					slot.AddComponent<ArDropSpot>();
-					slot.AddComponent<ArDragSource>().dragObjectPrefab = draggable;
-					slot.AddComponent<ArModuleIconSpawner>().iconPrefab = ModuleIconPrefab().transform;
-					ArEquipmentHolder holder = slot.AddComponent<ArEquipmentHolder>();
-					holder.source = ArEquipmentHolder.Source.LOADOUT;
-					holder.type = ArEquipment.EquipmentType.MODULE;
-					holder.slotId = i;
-					holder.droppable = true;
-				}
+				ArDraggable draggable = EquipmentDraggable<ArEquipmentDraggable>("Module Draggable", ArEquipment.EquipmentType.MODULE, HudPixel);
+				for (int i = 0; i < 4; i++) LoadoutSlot(loadout, "Module Slot " + i, new Vector3(-330f + 110f * i, 270f, 0f), ArEquipment.EquipmentType.MODULE, i, draggable);
 			}
 			return dd;
-		}
-
-		/// The icons of the progression popup's equipment holder (a new module type equipped shows
-		/// it), when the popup builder has not given it any.
-		public static void ProgressionIcons(ArPopupManager popups) {
-			GameObject equip = popups.progressionPieces.transform.Find("Progression Equip").gameObject;
-			if (equip.GetComponent<ArModuleIconSpawner>() != null || equip.GetComponentsInChildren<ArModuleIcon>(true).Length > 0) return;
-			equip.AddComponent<ArModuleIconSpawner>().iconPrefab = ModuleIconPrefab().transform;
-			equip.AddComponent<ArPluginIconSpawner>().iconPrefab = PluginIconPrefab().transform;
-		}
-
-		/// What the finger carries: a collider and rigidbody with a module icon.
-		public static ArDraggable EquipmentDraggable() {
-			GameObject go = new GameObject("Equipment Draggable");
-			go.layer = DragDropLayer;
-			go.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
-			Rigidbody body = go.AddComponent<Rigidbody>();
-			body.isKinematic = true;
-			body.useGravity = false;
-			EquipmentIcon<ArModuleIcon>("ModuleIcon", go);
-			ArEquipmentDraggable d = go.AddComponent<ArEquipmentDraggable>();
-			Engine.MakePrefab(go);
-			return d;
-		}
-
-		public static GameObject ModuleIconPrefab() { return Engine.MakePrefab(EquipmentIcon<ArModuleIcon>("ModuleIcon", null)); }
-
-		public static GameObject PluginIconPrefab() { return Engine.MakePrefab(EquipmentIcon<ArPluginIcon>("PluginIcon", null)); }
-
-		/// An equipment icon: its icon group of background, type, overlay and border sprites.
-		static GameObject EquipmentIcon<T>(string name, GameObject parent) where T : ArEquipmentIcon {
-			GameObject go = Ui(name, parent);
-			GameObject group = Ui("Icon Group", go);
-			T icon = go.AddComponent<T>();
-			icon.iconGroup = group.transform;
-			icon.backgroundSprite = Ui("Background", group).AddComponent<UIFilledSprite>();
-			icon.typeSprite = Ui("Type", group).AddComponent<UISlicedSprite>();
-			icon.overlaySprite = Ui("Overlay", group).AddComponent<UISlicedSprite>();
-			icon.borderSprite = Ui("Border", go).AddComponent<UISprite>();
-			ArModuleIcon module = icon as ArModuleIcon;
-			if (module != null) {
-				module.cooldownInt = Ui("Cooldown Int", group).AddComponent<UILabel>();
-				module.cooldownDec = Ui("Cooldown Dec", group).AddComponent<UILabel>();
-			}
-			return go;
 		}
 
 		/// The player, with the combo tracker its hits report to when the gameplay builder has

@@ -14,7 +14,7 @@ namespace GameHost {
 			Managers();
 			Cameras();
 			GameObject hudRoot = Hud();
-			ProgressionIcons(Popups(hudRoot));
+			Popups(hudRoot);
 			DragDrop(hudRoot);
 			TutorialManagers(hudRoot);
 			CombatPlayer();
