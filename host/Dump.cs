@@ -10,7 +10,7 @@ namespace GameHost {
 		public static void Print() { Engine.Log(Text()); }
 
 		public static string Text() {
-			List<string> lines = new List<string> { "== dump: scene " + Application.loadedLevelName + " at " + Time.realtimeSinceStartup.ToString("0.00") + " s" };
+			List<string> lines = new List<string> { "== dump: scene " + Application.loadedLevelName + " at " + Time.realtimeSinceStartup.ToString("0.00") + " s, timeScale " + Time.timeScale };
 			IEnumerable<Transform> roots = UnityEngine.Object.FindObjectsOfType<Transform>()
 				.Where(t => t.parent == null).OrderBy(t => t.GetInstanceID());
 			foreach (Transform root in roots) Write(root, 0, lines);

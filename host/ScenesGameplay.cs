@@ -145,7 +145,8 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- cameras
 
-		/// The game camera (main, oblique) and the NGUI HUD camera tagged "HudCamera".
+		/// The game camera (main, oblique) and the NGUI HUD camera tagged "HudCamera", whose events
+		/// also reach the loadout buttons on the drag layer.
 		public static void Cameras() {
 			Camera game = MakeCamera("Game Camera", true, true, ~ArTypes.Layers.GetBitmask(ArTypes.Layers.HUD));
 			game.orthographicSize = 20f;
@@ -156,7 +157,7 @@ namespace GameHost {
 			hud.gameObject.tag = "HudCamera";
 			hud.orthographicSize = 1f;
 			hud.depth = 1f;
-			hud.gameObject.AddComponent<UICamera>().eventReceiverMask = ArTypes.Layers.GetBitmask(ArTypes.Layers.HUD);
+			hud.gameObject.AddComponent<UICamera>().eventReceiverMask = ArTypes.Layers.GetBitmask(ArTypes.Layers.HUD) | ArTypes.Layers.GetBitmask(DragLayer);
 		}
 
 		// ---------------------------------------------------------------- HUD
@@ -281,11 +282,13 @@ namespace GameHost {
 			return a;
 		}
 
-		/// The tooltip drop-down (also the map's slide) and the tooltip prefab.
+		/// The tooltip drop-down (also the map's slide), from above the screen to its middle, and
+		/// the tooltip prefab.
 		public static ArTooltipManager TooltipManager(GameObject hudRoot, GameObject mapHud, GameObject gameplayHud, GameObject maximapPieces) {
 			GameObject go = Ui("Tooltip Manager", hudRoot);
 			GameObject dropDown = Ui("Drop Down Anchor", go);
-			Tween<TweenPosition>(dropDown).to = new Vector3(0f, -400f, 0f);
+			dropDown.transform.localPosition = new Vector3(0f, 700f, 0f);
+			Tween<TweenPosition>(dropDown, dropDown.transform.localPosition, Vector3.zero, 0.3f);
 			Ui("Tooltip Unsaved Divot", dropDown);
 			GameObject inventoryAnchor = Ui("Inventory Anchor", go);
 			GameObject inventoryGrid = Ui("Inventory Grid", go);
@@ -300,7 +303,8 @@ namespace GameHost {
 			return t;
 		}
 
-		/// The tooltip with every label, sprite and icon ArTooltip finds by path.
+		/// The tooltip with every label and sprite ArTooltip finds by path, and the spawners of the
+		/// icons it finds.
 		public static ArTooltip TooltipPrefab() {
 			GameObject go = Ui("Tooltip", null);
 			GameObject module = Ui("Module Pieces", go);
@@ -308,16 +312,16 @@ namespace GameHost {
 			foreach (FieldInfo f in typeof(ArTooltip).GetFields(BindingFlags.NonPublic | BindingFlags.Static)) {
 				if (!f.IsLiteral || !f.Name.StartsWith("FIND_")) continue;
 				string path = (string)f.GetRawConstantValue();
-				if (f.Name == "FIND_UNSAVED_DIVOT" || f.Name == "FIND_GESTURE_SPRITE") continue;
+				if (f.Name == "FIND_UNSAVED_DIVOT" || f.Name == "FIND_GESTURE_SPRITE" || path.EndsWith("(Clone)")) continue;
 				GameObject parent = f.Name.StartsWith("FIND_PLUGIN") ? plugin : module;
 				GameObject leaf = UiPath(parent, path);
-				if (leaf.GetComponent<UIWidget>() != null || leaf.GetComponent<ArModuleIcon>() != null || leaf.GetComponent<ArPluginIcon>() != null) continue;
-				if (path.EndsWith("ModuleIcon(Clone)")) leaf.AddComponent<ArModuleIcon>();
-				else if (path.EndsWith("PluginIcon(Clone)")) leaf.AddComponent<ArPluginIcon>();
-				else if (path.Contains("Background")) leaf.AddComponent<UISlicedSprite>();
+				if (leaf.GetComponent<UIWidget>() != null) continue;
+				if (path.Contains("Background")) leaf.AddComponent<UISlicedSprite>();
 				else if (path.Contains("(Sprite)")) leaf.AddComponent<UISprite>();
 				else leaf.AddComponent<UILabel>();
 			}
+			UiPath(module, "Module/Module Icon").AddComponent<ArModuleIconSpawner>().iconPrefab = EquipmentIcon<ArModuleIcon>().transform;
+			UiPath(plugin, "Plugin/Plugin Icon (Anchor)").AddComponent<ArPluginIconSpawner>().iconPrefab = EquipmentIcon<ArPluginIcon>().transform;
 			go.AddComponent<BoxCollider>().size = new Vector3(600f, 400f, 1f);
 			ArTooltip t = go.AddComponent<ArTooltip>();
 			t.modulePieces = module;

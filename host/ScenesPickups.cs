@@ -128,10 +128,13 @@ namespace GameHost {
 		}
 
 		/// The loadout along the bottom of the gameplay HUD: four weapon buttons and two plugin
-		/// buttons.
+		/// buttons, before a bar on the HUD layer, so that a touch on them is not one on the floor.
 		public static void GameplayLoadout(GameObject gameplayHud) {
 			GameObject loadout = Ui("Loadout", gameplayHud);
 			loadout.transform.localPosition = new Vector3(0f, -270f, 0f);
+			BoxCollider bar = loadout.AddComponent<BoxCollider>();
+			bar.size = new Vector3(760f, 90f, 1f);
+			bar.center = new Vector3(0f, 0f, 1f);
 			ArDraggable module = EquipmentDraggable<ArEquipmentDraggable>("Module Draggable", ArEquipment.EquipmentType.MODULE, HudPixel);
 			ArDraggable plugin = EquipmentDraggable<ArEquipmentDraggable>("Plugin Draggable", ArEquipment.EquipmentType.PLUGIN, HudPixel);
 			for (int i = 0; i < 4; i++) LoadoutSlot(loadout, "Weapon Button " + i, new Vector3(-330f + 110f * i, 0f, 0f), ArEquipment.EquipmentType.MODULE, i, module).AddComponent<ArWeaponButton>();
