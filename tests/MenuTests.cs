@@ -412,6 +412,34 @@ public class MenuTests : GameTest, IDisposable {
 		runner.Click(DropDown.TrimEnd('/'));
 		runner.Run(0.5f);
 		Assert.Null(GameObject.Find(DropDown + "Module Pieces"));
+
+		// in a run the HUD loadout opens it too, and play waits while it is open
+		Choose(1);
+		Choose(1);
+		runner.Run(1f);
+		runner.Tap(480, 320);	// through the loading screen
+		runner.Run(2f);
+		const string Pieces = "HUD/Tooltip Manager/Drop Down Anchor/Tooltip(Clone)/Module Pieces";
+		runner.Click("HUD/Gameplay HUD/Loadout/Weapon Button 0");
+		runner.Run(0.5f);
+		Assert.Equal("EZ KILL BLASTER", Text(Pieces + "/Module/Module Name (Label)"));
+		Assert.Equal("70", Text(Pieces + "/Points/Stats Grid/Stat 1/Damage Value (Label)"));
+		Assert.Equal(0f, Time.timeScale);
+		Transform hero = GameObject.FindGameObjectWithTag("Player").transform;
+		Vector3 at = hero.position;
+		runner.Tap(850, 300);
+		runner.Run(0.5f);
+		Assert.Equal(at, hero.position);
+
+		runner.Click("HUD/Tooltip Manager/Drop Down Anchor/Tooltip(Clone)");
+		runner.Run(0.5f);
+		Assert.Null(GameObject.Find(Pieces));
+		runner.Tap(850, 300);
+		runner.Run(0.5f);
+		Assert.NotEqual(at, hero.position);
+		runner.Click("HUD/Gameplay HUD/Loadout/Weapon Button 3");	// empty
+		runner.Run(0.5f);
+		Assert.Null(GameObject.Find(Pieces));
 		NoExceptions();
 	}
 
