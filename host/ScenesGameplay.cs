@@ -155,6 +155,7 @@ namespace GameHost {
 
 			Camera hud = MakeCamera("HUD Camera", false, true, ArTypes.Layers.GetBitmask(ArTypes.Layers.HUD));
 			hud.gameObject.tag = "HudCamera";
+			hud.transform.position += HudOffset;
 			hud.orthographicSize = 1f;
 			hud.depth = 1f;
 			hud.gameObject.AddComponent<UICamera>().eventReceiverMask = ArTypes.Layers.GetBitmask(ArTypes.Layers.HUD) | ArTypes.Layers.GetBitmask(DragLayer);
@@ -162,11 +163,17 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- HUD
 
+		/// Where the HUD and its camera stand: away from the world, as the game and HUD cameras
+		/// pick drag sources and drop spots on one layer, so a ray through the HUD meets only HUD
+		/// colliders.
+		public static readonly Vector3 HudOffset = new Vector3(0f, 1000f, 0f);
+
 		/// The HUD root: gameplay HUD (HP bar, floor label, minimap, map button), the map HUD
 		/// (maximap, resume and return-to-ship buttons), the room-change transition, the cursor,
 		/// alert and tooltip managers. Returns the UIRoot object.
 		public static GameObject Hud() {
 			GameObject root = Ui("HUD", null);
+			root.transform.position = HudOffset;
 			root.AddComponent<UIRoot>().manualHeight = 640;
 			root.transform.localScale = Vector3.one * HudPixel;
 

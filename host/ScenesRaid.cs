@@ -63,19 +63,11 @@ namespace GameHost {
 
 		// ---------------------------------------------------------------- drag and drop
 
-		public static readonly Vector3 HudOffset = new Vector3(0f, 1000f, 0f);
-
 		/// ArDragDropControls picking drag sources through the game and HUD cameras and dragging
 		/// on the HUD camera, and the four loadout module slots it drops onto (when the HUD has
 		/// no loadout holders of its own).
 		public static ArDragDropControls DragDrop(GameObject hudRoot) {
 			Camera hud = GameObject.FindGameObjectWithTag("HudCamera").GetComponent<Camera>();
-			// Both cameras pick drag sources and drop spots on one layer: the HUD and its camera
-			// stand away from the world, so a ray through the HUD meets only HUD colliders.
-			if (hudRoot.transform.position == Vector3.zero) {
-				hudRoot.transform.position += HudOffset;
-				hud.transform.position += HudOffset;
-			}
 			GameObject go = new GameObject("Drag Drop Controls");
 			ArDragDropControls dd = go.AddComponent<ArDragDropControls>();
 			dd.sourceCameras = new List<Camera> { Camera.main, hud };
