@@ -13,7 +13,7 @@ namespace GameHost {
 			Managers();
 			Cameras();
 			GameObject hudRoot = Hud();
-			ProgressionIcons(Popups(hudRoot));
+			Popups(hudRoot);
 			DragDrop(hudRoot);
 			TutorialManagers(hudRoot);
 			CombatPlayer();
