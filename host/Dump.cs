@@ -1,5 +1,6 @@
 // The renderer stand-in, as text: the loaded scene, the active hierarchy with screen positions,
-// each visible UILabel's, GUIText's and text mesh's text, each slider's fill, and what OnGUI drew.
+// each visible UILabel's, GUIText's and text mesh's text, each slider's fill, how each object is
+// drawn where that is not the default (Drawn), and what OnGUI drew.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,9 +35,34 @@ namespace GameHost {
 			if (mesh != null && mesh.text != "") line += " \"" + mesh.text + "\"";
 			UISlider slider = t.GetComponent<UISlider>();
 			if (slider != null) line += " [" + slider.sliderValue.ToString("0.000") + "]";
-			lines.Add(line);
+			lines.Add(line + Drawn(t));
 			for (int i = 0; i < t.childCount; i++) Write(t.GetChild(i), depth + 1, lines);
 		}
+
+		/// How it is drawn, where that is not the default: scale and turn, sprite name, texture
+		/// queue and tint, bone tint, a quad's texture window, particles.
+		static string Drawn(Transform t) {
+			string s = "";
+			if (t.localScale != Vector3.one) s += " x" + V(t.localScale);
+			if (t.localEulerAngles != Vector3.zero) s += " rot" + V(t.localEulerAngles);
+			UISprite sprite = t.GetComponent<UISprite>();
+			if (sprite != null && sprite.spriteName != "") s += " <" + sprite.spriteName + ">";
+			UITexture texture = t.GetComponent<UITexture>();
+			if (texture != null) s += " queue " + texture.material.renderQueue + " tint" + V(texture.material.GetVector("_TintColor"));
+			SmoothMoves.BoneAnimation rig = t.GetComponent<SmoothMoves.BoneAnimation>();
+			Transform tinted = rig == null ? null : t.Cast<Transform>().FirstOrDefault(b => rig.GetBoneColor(b.name) != Color.white);
+			if (tinted != null) s += " tint" + V((Vector4)rig.GetBoneColor(tinted.name));
+			MeshFilter mesh = t.GetComponent<MeshFilter>();
+			Vector2[] uv = mesh != null && mesh.sharedMesh != null ? mesh.sharedMesh.uv : new Vector2[0];
+			if (uv.Length == 4) s += " quad" + V(mesh.sharedMesh.bounds.size) + " uv" + V(uv[0]) + "-" + V(uv[2]);
+			ParticleSystem particles = t.GetComponent<ParticleSystem>();
+			if (particles != null && particles.particleCount > 0) s += " " + particles.particleCount + " particles" + V((Vector4)particles.startColor) + " size " + particles.startSize + " speed " + particles.startSpeed;
+			return s;
+		}
+
+		static string V(Vector4 v) { return "(" + v.x.ToString("0.###") + "," + v.y.ToString("0.###") + "," + v.z.ToString("0.###") + "," + v.w.ToString("0.###") + ")"; }
+		static string V(Vector3 v) { return "(" + v.x.ToString("0.###") + "," + v.y.ToString("0.###") + "," + v.z.ToString("0.###") + ")"; }
+		static string V(Vector2 v) { return "(" + v.x.ToString("0.###") + "," + v.y.ToString("0.###") + ")"; }
 
 		/// The camera that draws this object's layer (the deepest one, as it is drawn on top).
 		public static Camera CameraFor(GameObject go) {
