@@ -151,7 +151,8 @@ namespace GameHost {
 				if (typeof(T) == typeof(ArHoverLegs)) Child<ParticleSystem>(go, "Thruster");
 			}
 			go.AddComponent<ArBoneAnimation>();
-			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			// the part's armour bone, tinted orange, or by its weapon on a miniboss
+			go.AddComponent<ArTintableEnemyBones>().tintBoneNames = new[] { rig.AddBone(body ? "Body" : "Legs").name };
 			T part = go.AddComponent<T>();
 			if (part is ArEnemyBody) ((ArEnemyBody)(object)part).supportedModules = new[] { ArModule.Type.BULLET };
 			Engine.MakePrefab(go);

@@ -486,7 +486,7 @@ namespace GameHost {
 			bodyRig.AddBone("DeliveryAnchor").localPosition = new Vector3(0f, 1f, 0f);
 			bodyRig.AddBone(ArTypes.SmoothMoves.Bones.Status.STATUS_ANCHOR).localPosition = new Vector3(0f, 2f, 0f);
 			body.AddComponent<ArBoneAnimation>();
-			body.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			body.AddComponent<ArTintableDroneBones>().tintBoneNames = new[] { bodyRig.AddBone("Body").name };
 			drone.bodyPrefab = body.AddComponent<ArDroneBody>();
 			Engine.MakePrefab(body);
 
@@ -497,7 +497,7 @@ namespace GameHost {
 			legsRig.AddClip("Move", 0.5f, false);
 			legsRig.AddBone("BodyAnchor").localPosition = new Vector3(0f, 2f, 0f);
 			legs.AddComponent<ArBoneAnimation>();
-			legs.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			legs.AddComponent<ArTintableDroneBones>().tintBoneNames = new[] { legsRig.AddBone("Legs").name };
 			drone.legsPrefab = legs.AddComponent<ArDroneLegs>();
 			Engine.MakePrefab(legs);
 

@@ -285,6 +285,8 @@ public class CombatTests : GameTest {
 		for (int i = 0; i < kinds.Length; i++) {
 			Assert.True(moved[i] == !(spawned[i].enemyLegs is ArTurretLegs), kinds[i].name + " moved: " + moved[i]);
 			Assert.True(struck[i], kinds[i].name + " struck");
+			// a plain enemy's parts are tinted orange (minibosses by their weapon)
+			if (spawned[i] != null) Assert.Equal(new Color(1f, 0.5f, 0f), spawned[i].enemyBody.GetComponent<SmoothMoves.BoneAnimation>().GetBoneColor("Body"));
 		}
 		Assert.Empty(Engine.Exceptions);
 	}
