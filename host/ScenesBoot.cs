@@ -62,6 +62,7 @@ namespace GameHost {
 			run.AddClip("Run", 0.6f, false);
 			runner.AddComponent<ArBoneAnimation>();
 			runner.AddComponent<ArLoadingRun>();
+			StaticBackground();
 		}
 
 		// ArCutsceneManager with its scene animations (clip 0 ends on "SceneEndTag"), the transition

@@ -62,6 +62,7 @@ namespace GameHost {
 			p.shockwaveDeliveryPrefab = DeliveryPrefab<ArAttackDelivery>("shockwaveDeliveryPrefab", 30f, 0.6f, 3f, false);
 			foreach (FieldInfo f in typeof(ArAttackPrefabs).GetFields())
 				if (f.FieldType == typeof(ArAttackDelivery)) ((ArAttackDelivery)f.GetValue(p)).module = new ArModule(false);
+			p.enemyBulletPrefab.gameObject.AddComponent<BulletMove>();	// the enemies' bullets zigzag
 			return p;
 		}
 

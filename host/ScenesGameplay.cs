@@ -21,6 +21,7 @@ namespace GameHost {
 			Player();
 			FloorGenerator();
 			Pickups(hudRoot);
+			GameplayArt();
 		}
 
 		// ---------------------------------------------------------------- run set-up
@@ -172,6 +173,7 @@ namespace GameHost {
 			GameObject gameplayHud = Ui("Gameplay HUD", root);
 			GameObject hpBar = HpBar(gameplayHud);
 			ComboIndicator(gameplayHud);
+			HudForeground(gameplayHud);
 			GameObject floor = Ui("Floor Indicator", gameplayHud);
 			Ui("Floor Indicator (Label)", floor).AddComponent<UILabel>();
 			floor.AddComponent<ArFloorIndicator>();
@@ -214,6 +216,9 @@ namespace GameHost {
 			Ui("mask", bar);
 			Ui("bar", bar).AddComponent<UITexture>().material = Mat("HPBar");
 			Ui("blink", bar).AddComponent<UITexture>().material = Mat("HPBlink");
+			// both textures draw in the health bar's render queue
+			foreach (string texture in new[] { "bar", "blink" })
+				Inspected<UITextureQueue>(bar.transform.Find(texture).gameObject, q => q.queue = (int)ArRenderQueue.RenderQueue.HEALTH_BAR);
 			bar.AddComponent<ArHPBar>().barColors = new[] { Color.red, Color.yellow, Color.green, Color.green };
 			return bar;
 		}
@@ -228,6 +233,7 @@ namespace GameHost {
 			rig.AddClip("FadeOut", 0.5f, false);
 			foreach (string dir in new[] { "North", "South", "East", "West" })
 				rig.AddClip("Transition" + dir, 1f, false, (0.5f, ArTypes.SmoothMoves.TriggerTags.Transition.ROOM_CHANGE_TAG));
+			go.AddComponent<ArLetterboxer>();	// drawn for 4:3, grown to a wider screen
 			return go.AddComponent<ArBoneAnimation>();
 		}
 

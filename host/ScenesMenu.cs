@@ -45,6 +45,7 @@ namespace GameHost {
 
 			Transform cheats = Obj("!DEBUG Panel", camT, new Vector3(0f, 0f, 10f)).transform;
 			Obj("Anchor (Unlocks)", cheats, Vector3.zero).SetActive(false);
+			MenuArt(menu, background);
 		}
 
 		static void MenuManagers(Transform root, Camera cam) {

@@ -28,6 +28,7 @@ namespace GameHost {
 			CombatPlayer();
 			UnityEngine.Object.Instantiate(FloorManagerPrefab());
 			RaidRoom();
+			RoomBackground(Camera.main);
 		}
 
 		/// The arena: ArGameRoom with ArRaidRoom (its Start must run before the manager's, which

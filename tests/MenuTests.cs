@@ -146,6 +146,14 @@ public class MenuTests : GameTest, IDisposable {
 	}
 
 	[Fact]
+	public void EscapeQuitsTheGame() {
+		ToMainMenu();
+		HostInput.PressKey(KeyCode.Escape);
+		runner.Step();
+		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
 	public void TutorialLoadsTheIntroCutscene() {
 		ToMainMenu();
 		Choose(4);

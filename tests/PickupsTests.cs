@@ -177,7 +177,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ScrapFliesToThePlayerAndHealthIsPickedUpByWalkingOverIt() {
-		StartRun(6, 95, 40);	// the terminal room, with a scrap pile and health spawner, lies north
+		StartRun(6, 372, 40);	// the terminal room, with a scrap pile and health spawner, lies north
 		WalkThrough(ArDirection.NORTH);
 		runner.Run(3f);
 		Assert.Equal(10, ArWhiteBoard.session.currentScrap);
