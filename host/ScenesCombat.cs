@@ -62,6 +62,7 @@ namespace GameHost {
 			p.shockwaveDeliveryPrefab = DeliveryPrefab<ArAttackDelivery>("shockwaveDeliveryPrefab", 30f, 0.6f, 3f, false);
 			foreach (FieldInfo f in typeof(ArAttackPrefabs).GetFields())
 				if (f.FieldType == typeof(ArAttackDelivery)) ((ArAttackDelivery)f.GetValue(p)).module = new ArModule(false);
+			p.enemyBulletPrefab.gameObject.AddComponent<BulletMove>();	// the enemies' bullets zigzag
 			return p;
 		}
 
@@ -151,7 +152,8 @@ namespace GameHost {
 				if (typeof(T) == typeof(ArHoverLegs)) Child<ParticleSystem>(go, "Thruster");
 			}
 			go.AddComponent<ArBoneAnimation>();
-			go.AddComponent<ArTintableBones>().tintBoneNames = new string[0];
+			// the part's armour bone, tinted orange, or by its weapon on a miniboss
+			go.AddComponent<ArTintableEnemyBones>().tintBoneNames = new[] { rig.AddBone(body ? "Body" : "Legs").name };
 			T part = go.AddComponent<T>();
 			if (part is ArEnemyBody) ((ArEnemyBody)(object)part).supportedModules = new[] { ArModule.Type.BULLET };
 			Engine.MakePrefab(go);
