@@ -3,8 +3,6 @@ public class BetterList<T> {
 	public T[] buffer = new T[0];
 	public int size = 0;
 
-	public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
-
 	public void Add(T item) {
 		if (size == buffer.Length) System.Array.Resize(ref buffer, size == 0 ? 32 : size * 2);
 		buffer[size++] = item;

@@ -105,25 +105,6 @@ public abstract class UITweener : MonoBehaviour {
 		mFactor = amountPerDelta < 0f ? 1f : 0f;
 		Sample(mFactor, false);
 	}
-
-	public void Toggle() {
-		if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-		else mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		enabled = true;
-	}
-
-	// Puts a tween of type T on go, going from the current value, and starts it.
-	public static T Begin<T>(GameObject go, float duration) where T : UITweener {
-		T comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
-		comp.mStarted = false;
-		comp.duration = duration;
-		comp.mFactor = 0f;
-		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-		comp.style = Style.Once;
-		comp.enabled = true;
-		return comp;
-	}
 }
 
 // Fades the widget on this object, else its panel, else the first widget below it, else its renderer's material.
@@ -155,14 +136,6 @@ public class TweenAlpha : UITweener {
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { alpha = Mathf.Lerp(from, to, factor); }
-
-	public static TweenAlpha Begin(GameObject go, float duration, float alpha) {
-		TweenAlpha comp = UITweener.Begin<TweenAlpha>(go, duration);
-		comp.from = comp.alpha;
-		comp.to = alpha;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }
 
 public class TweenPosition : UITweener {
@@ -172,14 +145,6 @@ public class TweenPosition : UITweener {
 	public Vector3 position { get { return transform.localPosition; } set { transform.localPosition = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { position = from * (1f - factor) + to * factor; }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) {
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.from = comp.position;
-		comp.to = pos;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }
 
 public class TweenScale : UITweener {
@@ -189,14 +154,6 @@ public class TweenScale : UITweener {
 	public Vector3 scale { get { return transform.localScale; } set { transform.localScale = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { scale = from * (1f - factor) + to * factor; }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale) {
-		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
-		comp.from = comp.scale;
-		comp.to = scale;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }
 
 // Tints the widget on this object (else the first below it), else its renderer's material.
@@ -225,12 +182,4 @@ public class TweenColor : UITweener {
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { color = Color.Lerp(from, to, factor); }
-
-	public static TweenColor Begin(GameObject go, float duration, Color color) {
-		TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
-		comp.from = comp.color;
-		comp.to = color;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }

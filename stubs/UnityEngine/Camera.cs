@@ -9,7 +9,6 @@ public class Camera : Behaviour {
 	public float orthographicSize = 5f;
 	public float depth;
 	public int cullingMask = -1;
-	public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 	public Rect rect = new Rect(0f, 0f, 1f, 1f);
 	public RenderTexture targetTexture;
 	float m_Aspect = -1f;
@@ -24,7 +23,6 @@ public class Camera : Behaviour {
 		get { if (m_Aspect > 0f) return m_Aspect; Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; }
 		set { m_Aspect = value; }
 	}
-	public void ResetAspect() { m_Aspect = -1f; }
 
 	public Rect pixelRect {
 		get {
@@ -33,8 +31,6 @@ public class Camera : Behaviour {
 			return new Rect(x0 * w, y0 * h, (x1 - x0) * w, (y1 - y0) * h);
 		}
 	}
-	public float pixelWidth { get { return pixelRect.width; } }
-	public float pixelHeight { get { return pixelRect.height; } }
 
 	// Camera space is right-handed: the camera looks down -z there, down +z of its transform in the world.
 	public Matrix4x4 worldToCameraMatrix {
@@ -45,8 +41,6 @@ public class Camera : Behaviour {
 		}
 		set { m_View = value; m_CustomView = true; }
 	}
-	public void ResetWorldToCameraMatrix() { m_CustomView = false; }
-	public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 	// OpenGL-style clip space (x, y, z in -1..1), computed from the fields unless the game assigned one.
 	public Matrix4x4 projectionMatrix {
@@ -107,20 +101,6 @@ public class Camera : Behaviour {
 		Vector3 b = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
 		return new Ray(a, b - a);
 	}
-
-	public Vector3 ScreenToViewportPoint(Vector3 position) {
-		Rect r = pixelRect;
-		return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
-	}
-	public Vector3 ViewportToScreenPoint(Vector3 position) {
-		Rect r = pixelRect;
-		return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
-	}
-	public Vector3 WorldToViewportPoint(Vector3 position) { return ScreenToViewportPoint(WorldToScreenPoint(position)); }
-	public Vector3 ViewportToWorldPoint(Vector3 position) { return ScreenToWorldPoint(ViewportToScreenPoint(position)); }
-	public Ray ViewportPointToRay(Vector3 position) { return ScreenPointToRay(ViewportToScreenPoint(position)); }
-
-	public void Render() { }
 
 	// The first enabled camera on an active GameObject tagged "MainCamera".
 	public static Camera main {

@@ -122,8 +122,6 @@ namespace UnityEngine {
 			return byName[name] = list.ToArray();
 		}
 
-		internal static bool Has(Object target, string name) { return Find(target.GetType(), name).Length > 0; }
-
 		static MethodInfo Pick(MethodInfo[] ms, object arg, out object[] args) {
 			MethodInfo none = null, one = null;
 			foreach (MethodInfo m in ms) {

@@ -20,9 +20,6 @@ namespace UnityEngine {
 			components.Add(trans);
 			Engine.Register(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) {
-			foreach (Type t in components) AddComponent(t);
-		}
 		// used by Instantiate: a bare object whose components the cloner fills in
 		internal GameObject(Transform clonedTransform) {
 			trans = clonedTransform;
@@ -44,11 +41,6 @@ namespace UnityEngine {
 		}
 		internal bool IsPrefab { get { return trans.root.go.isPrefab; } }
 		public bool activeInHierarchy { get { return !destroyed && ActiveChain && !IsPrefab; } }
-		public bool active {
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value) {
 			if (destroyed || selfActive == value) return;
@@ -67,29 +59,12 @@ namespace UnityEngine {
 				if (child.go.selfActive && !child.go.destroyed) child.go.Propagate(now);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		// components
 		public Component GetComponent(Type type) {
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) {
-			foreach (Component c in components)
-				if (!c.destroyed && NameMatches(c.GetType(), type)) return c;
-			return null;
-		}
-		static bool NameMatches(Type t, string name) {
-			for (; t != null; t = t.BaseType) if (t.Name == name || t.FullName == name) return true;
-			return false;
-		}
-		public Component[] GetComponents(Type type) {
-			List<Component> res = new List<Component>();
-			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) res.Add(c);
-			return res.ToArray();
-		}
-		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
 		internal static T[] Cast<T>(Component[] list) {
 			T[] res = new T[list.Length];
 			for (int i = 0; i < list.Length; i++) res[i] = (T)(object)list[i];
@@ -121,22 +96,8 @@ namespace UnityEngine {
 			if (!includeInactive && !ActiveChain) return new T[0];
 			return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
 		}
-		public Component GetComponentInParent(Type type) {
-			for (Transform t = trans; t != null; t = t.parentT) {
-				if (!t.go.activeInHierarchy) continue;
-				Component c = t.go.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) {
-			Type t = Engine.FindType(className);
-			if (t == null) { Debug.LogError("AddComponent: no component type named " + className); return null; }
-			return AddComponent(t);
-		}
 		public Component AddComponent(Type type) {
 			if (destroyed) return null;
 			if (type == typeof(Transform)) return trans;
@@ -152,8 +113,6 @@ namespace UnityEngine {
 		}
 
 		// messages
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			if (!Send(methodName, value) && options == SendMessageOptions.RequireReceiver)
@@ -167,29 +126,6 @@ namespace UnityEngine {
 				if (mb == null || c.destroyed) continue;
 				if (Messages.Call(mb, methodName, value)) any = true;
 			}
-			return any;
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) {
-			bool any = false;
-			for (Transform t = trans; t != null; t = t.parentT)
-				if (!t.go.destroyed && t.go.Send(methodName, value)) any = true;
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
-			if (!Broadcast(methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver! (" + name + ")");
-		}
-		bool Broadcast(string methodName, object value) {
-			if (destroyed || !activeInHierarchy) return false;
-			bool any = Send(methodName, value);
-			foreach (Transform child in trans.children.ToArray()) if (child.go.Broadcast(methodName, value)) any = true;
 			return any;
 		}
 

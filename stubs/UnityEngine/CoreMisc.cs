@@ -12,19 +12,14 @@ namespace UnityEngine {
 		internal static int frames;
 		internal static bool inFixed;
 		public static float deltaTime { get { return inFixed ? fixedStep : dt; } }
-		public static float smoothDeltaTime { get { return dt; } }
-		public static float unscaledDeltaTime { get { return unscaledDt; } }
 		public static float timeScale {
 			get { return scale; }
 			set { scale = value < 0f ? 0f : value; }
 		}
 		internal static double Now { get { return inFixed ? fixedGameTime : gameTime; } }
 		public static float time { get { return (float)(inFixed ? fixedGameTime : gameTime); } }
-		public static float timeSinceLevelLoad { get { return (float)(gameTime - levelLoadTime); } }
-		public static float unscaledTime { get { return (float)realTime; } }
 		public static float realtimeSinceStartup { get { return (float)realTime; } }
 		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value > 0.0001f ? value : 0.0001f; } }
-		public static float fixedTime { get { return (float)fixedGameTime; } }
 		public static int frameCount { get { return frames; } }
 	}
 
@@ -60,32 +55,15 @@ namespace UnityEngine {
 				}
 			}
 		}
-		public static Vector2 insideUnitCircle {
-			get {
-				while (true) {
-					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
 	public static class Application {
 		internal static string levelName = "";
 		internal static int levelIndex = -1;
 		public static string loadedLevelName { get { return levelName; } }
-		public static int loadedLevel { get { return levelIndex; } }
-		public static int levelCount { get { return Engine.SceneCount; } }
-		public static bool isLoadingLevel { get { return Engine.LoadPending; } }
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		// the game writes dataPath + "/../Builds/...": both folders live in the data folder
 		public static string dataPath {
 			get {
@@ -95,26 +73,19 @@ namespace UnityEngine {
 				return p;
 			}
 		}
-		public static string persistentDataPath {
-			get { Directory.CreateDirectory(Engine.DataFolder); return Engine.DataFolder; }
-		}
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, null); }
-		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index), null); }
 		public static AsyncOperation LoadLevelAsync(string name) {
 			AsyncOperation op = new AsyncOperation();
 			Engine.RequestLoad(name, op);
 			return op;
 		}
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.SceneName(index)); }
 		public static void Quit() { Engine.Quit(); }
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	public class AsyncOperation : YieldInstruction {
 		internal float prog;
 		internal bool done;
 		public bool allowSceneActivation = true;
-		public int priority;
 		public bool isDone { get { return done; } }
 		public float progress { get { return prog; } }
 	}
@@ -158,15 +129,10 @@ namespace UnityEngine {
 		}
 		static void Set(string key, object value) { Prefs[key] = value; Save(); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) {
 			object v; return Prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) {
-			object v; return Prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
 		}
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) {
@@ -178,23 +144,10 @@ namespace UnityEngine {
 	}
 
 	public static class Debug {
-		public static bool isDebugBuild { get { return true; } }
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 		public static void Log(object message) { Engine.Log(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.Log("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.Log("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { Engine.Log("Exception: " + exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 	}
 
 	public static class Resources {
@@ -209,7 +162,6 @@ namespace UnityEngine {
 			Messages.Call(so, "OnEnable", null);
 			return so;
 		}
-		public static ScriptableObject CreateInstance(string className) { return CreateInstance(Engine.FindType(className)); }
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
@@ -219,12 +171,10 @@ namespace UnityEngine {
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute {
 		public AddComponentMenu(string menuName) { }
-		public AddComponentMenu(string menuName, int order) { }
 	}
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }

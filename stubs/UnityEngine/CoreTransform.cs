@@ -34,24 +34,11 @@ namespace UnityEngine {
 			get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); }
 		}
 
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-
-		public Matrix4x4 localToWorldMatrix {
-			get {
-				Matrix4x4 m = Matrix4x4.TRS(localPos, localRot, localScl);
-				return parentT == null ? m : parentT.localToWorldMatrix * m;
-			}
-		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
-
 		// hierarchy
 		public Transform parent {
 			get { return parentT; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if (p == parentT) return;
 			for (Transform t = p; t != null; t = t.parentT)
@@ -79,10 +66,6 @@ namespace UnityEngine {
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public bool IsChildOf(Transform p) {
-			for (Transform t = this; t != null; t = t.parentT) if (t == p) return true;
-			return false;
-		}
 		public void DetachChildren() {
 			foreach (Transform c in children.ToArray()) c.parent = null;
 		}
@@ -98,59 +81,35 @@ namespace UnityEngine {
 			return t;
 		}
 		public Transform FindChild(string path) { return Find(path); }
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-		public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-		public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
 
 		// space conversion
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 v = localRot * Vector3.Scale(localScl, p) + localPos;
 			return parentT == null ? v : parentT.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			if (parentT != null) p = parentT.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(localRot) * (p - localPos);
 			return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
 
-		// movement
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) {
 			if (relativeTo == Space.World) position += translation;
 			else position += TransformDirection(translation);
 		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Transform relativeTo) {
-			if (relativeTo == null) position += translation;
-			else position += relativeTo.TransformDirection(translation);
-		}
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo) {
 			Quaternion q = Quaternion.Euler(eulerAngles);
 			if (relativeTo == Space.Self) localRot = localRot * q;
 			else rotation = q * rotation;
 		}
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
 			if (relativeTo == Space.Self) localRot = localRot * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			Vector3 dir = worldPosition - position;

@@ -27,8 +27,6 @@ namespace UnityEngine {
 		static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
 		static List<Coroutine> routines = new List<Coroutine>();
-		class Invocation { public MonoBehaviour target; public string method; public double time; public float repeat; }
-		static List<Invocation> invokes = new List<Invocation>();
 		class PendingDestroy { public Object obj; public double time; }
 		static List<PendingDestroy> destroys = new List<PendingDestroy>();
 		static int deferDepth;
@@ -45,9 +43,6 @@ namespace UnityEngine {
 			if (!scenes.ContainsKey(name)) sceneOrder.Add(name);
 			scenes[name] = build;
 		}
-		internal static int SceneCount { get { return sceneOrder.Count; } }
-		internal static string SceneName(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : "#" + index; }
-		internal static bool LoadPending { get { return loadRequested; } }
 
 		internal static void RequestLoad(string name, AsyncOperation op) {
 			if (name == null || !scenes.ContainsKey(name)) {
@@ -132,7 +127,7 @@ namespace UnityEngine {
 			}
 			foreach (Coroutine c in routines) c.done = true;
 			objects.Clear(); behaviours.Clear(); startQueue.Clear(); routines.Clear();
-			invokes.Clear(); destroys.Clear(); deferred.Clear(); deferDepth = 0;
+			destroys.Clear(); deferred.Clear(); deferDepth = 0;
 			loadRequested = false; loadName = null; loadOp = null;
 			Application.levelName = ""; Application.levelIndex = -1;
 			Time.scale = 1f; Time.dt = Time.unscaledDt = 0f; Time.gameTime = Time.fixedGameTime = Time.realTime = Time.levelLoadTime = 0;
@@ -171,7 +166,6 @@ namespace UnityEngine {
 
 			RunStarts();
 			CallAll("Update", true);
-			RunInvokes();
 			RunRoutines(WaitKind.Frame);
 			CallAll("LateUpdate", true);
 			CallAll("OnGUI", true);
@@ -206,25 +200,6 @@ namespace UnityEngine {
 			routines.RemoveAll(c => c.done);
 		}
 		internal static void AddRoutine(Coroutine c) { routines.Add(c); }
-
-		// Invoke family
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) {
-			invokes.Add(new Invocation { target = mb, method = method, time = Time.Now + time, repeat = repeat });
-		}
-		internal static void CancelInvokes(MonoBehaviour mb, string method) {
-			invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method) {
-			return invokes.Exists(i => i.target == (object)mb && (method == null || i.method == method));
-		}
-		static void RunInvokes() {
-			foreach (Invocation i in invokes.ToArray()) {
-				if (i.target.destroyed) { invokes.Remove(i); continue; }
-				if (Time.Now + 1e-6 < i.time || !invokes.Contains(i)) continue;
-				if (i.repeat > 0f) i.time += i.repeat; else invokes.Remove(i);
-				if (i.target.go.activeInHierarchy) Messages.Call(i.target, i.method, null);
-			}
-		}
 
 		// deferred Destroy
 		internal static void ScheduleDestroy(Object obj, float delay) {
@@ -265,22 +240,6 @@ namespace UnityEngine {
 				if (go.IsPrefab || !(includeInactive || go.activeInHierarchy)) continue;
 				foreach (Component c in go.components.ToArray()) if (!c.destroyed) yield return c;
 			}
-		}
-
-		static Dictionary<string, Type> typesByName;
-		internal static Type FindType(string name) {
-			if (typesByName == null) {
-				typesByName = new Dictionary<string, Type>();
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-					Type[] ts;
-					try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types; }
-					foreach (Type t in ts)
-						if (t != null && (typeof(Component).IsAssignableFrom(t) || typeof(ScriptableObject).IsAssignableFrom(t)) && !typesByName.ContainsKey(t.Name))
-							typesByName[t.Name] = t;
-				}
-			}
-			Type found;
-			return typesByName.TryGetValue(name, out found) ? found : null;
 		}
 
 		internal static void Report(Exception e) {

@@ -7,7 +7,6 @@ public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, Mid
 
 public class GUIStyleState {
 	public Color textColor = Color.white;
-	public Texture2D background;
 }
 
 public class GUIStyle {
@@ -20,7 +19,6 @@ public class GUIStyle {
 public class GUISkin : ScriptableObject {
 	public GUIStyle label = new GUIStyle { wordWrap = true };
 	public GUIStyle button = new GUIStyle { alignment = TextAnchor.MiddleCenter };
-	public GUIStyle box = new GUIStyle { alignment = TextAnchor.UpperCenter };
 }
 
 public static class GUI {
@@ -33,8 +31,6 @@ public static class GUI {
 	}
 	static string R(Rect r) { return "(" + r.x + "," + r.y + " " + r.width + "x" + r.height + ")"; }
 	public static void Label(Rect position, string text) { DrawnThisFrame.Add("Label " + R(position) + " " + text); }
-	public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
-	public static void Box(Rect position, string text) { DrawnThisFrame.Add("Box " + R(position) + " " + text); }
 	public static void DrawTexture(Rect position, Texture image) { DrawnThisFrame.Add("Texture " + R(position) + " " + (image == null ? "null" : image.name)); }
 	// True in the frame the host's click or tap is released inside the rect, having also started there.
 	public static bool Button(Rect position, string text) {

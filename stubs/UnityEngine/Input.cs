@@ -14,8 +14,6 @@ public struct Touch {
 	public int fingerId { get { return m_FingerId; } }
 	public Vector2 position { get { return m_Position; } }
 	public Vector2 deltaPosition { get { return m_DeltaPosition; } }
-	public float deltaTime { get { return m_DeltaTime; } }
-	public int tapCount { get { return m_TapCount; } }
 	public TouchPhase phase { get { return m_Phase; } }
 }
 
@@ -34,7 +32,6 @@ public static class Screen {
 	internal static int s_Width = 960, s_Height = 640;
 	public static int width { get { return s_Width; } }
 	public static int height { get { return s_Height; } }
-	public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; }
 }
 
 public static class Input {
@@ -56,17 +53,12 @@ public static class Input {
 
 	public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 	public static int touchCount { get { return current.Length; } }
-	public static Touch GetTouch(int index) {
-		if (index < 0 || index >= current.Length) throw new ArgumentException("Index out of bounds.");
-		return current[index];
-	}
 	public static Vector3 mousePosition { get { return new Vector3(mousePos.x, mousePos.y, 0f); } }
 	public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 	public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 	public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 	public static bool GetKey(KeyCode key) { return held.Contains(key); }
 	public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !prevHeld.Contains(key); }
-	public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && prevHeld.Contains(key); }
 	// The characters typed since the last frame; Backspace shows as '\b', Return as '\n'.
 	public static string inputString { get { return typedNow; } }
 
@@ -148,7 +140,6 @@ public static class Input {
 	internal static void FingerMove(int id, Vector2 pos) { Finger f = FindFinger(id); if (f != null) f.pos = pos; }
 	internal static void FingerUp(int id) { Finger f = FindFinger(id); if (f != null) f.upRequested = true; }
 	internal static void KeyPress(KeyCode k) { pressQueue.Add(k); }
-	internal static void KeyHold(KeyCode k, bool down) { if (down) hostHeld.Add(k); else hostHeld.Remove(k); }
 	internal static void Type(string text) { typed += text; }
 }
 
@@ -159,14 +150,9 @@ public static class HostInput {
 	public static void Down(int fingerId, float x, float y) { Input.FingerDown(fingerId, new Vector2(x, y)); }
 	public static void Move(int fingerId, float x, float y) { Input.FingerMove(fingerId, new Vector2(x, y)); }
 	public static void Up(int fingerId) { Input.FingerUp(fingerId); }
-	// Fingers currently down (not yet lifted), so a host can pick a free id.
-	public static int FingersDown { get { int n = 0; foreach (var f in Input.fingers) if (!f.upRequested) n++; return n; } }
 	// Key down for exactly one frame, then up.
 	public static void PressKey(KeyCode key) { Input.KeyPress(key); }
-	public static void HoldKey(KeyCode key, bool down) { Input.KeyHold(key, down); }
 	// Characters typed, all in Input.inputString of the next frame.
 	public static void Type(string text) { Input.Type(text); }
-	// Clears every finger, key and the GUI record (tests).
-	public static void Reset() { Input.ResetInternal(); }
 }
 }

@@ -10,11 +10,6 @@ public struct Color {
 	public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 
-	public float this[int index] {
-		get { switch (index) { case 0: return r; case 1: return g; case 2: return b; case 3: return a; default: throw new IndexOutOfRangeException("Invalid Color index!"); } }
-		set { switch (index) { case 0: r = value; break; case 1: g = value; break; case 2: b = value; break; case 3: a = value; break; default: throw new IndexOutOfRangeException("Invalid Color index!"); } }
-	}
-
 	public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 	public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 	public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
@@ -22,12 +17,7 @@ public struct Color {
 	public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 	public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
 	public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-	public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-	public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 	public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-	public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-	public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
 
 	public static Color Lerp(Color a, Color b, float t) {
 		t = Mathf.Clamp01(t);
@@ -35,11 +25,8 @@ public struct Color {
 	}
 
 	public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-	public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
 	public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
 	public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-	public static Color operator *(float d, Color a) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-	public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
 	public static bool operator ==(Color a, Color b) { return (Vector4)a == (Vector4)b; }
 	public static bool operator !=(Color a, Color b) { return !(a == b); }
 
@@ -65,12 +52,6 @@ public struct Color32 {
 		return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
 	}
 	static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-	public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-	public static Color32 Lerp(Color32 a, Color32 b, float t) {
-		t = Mathf.Clamp01(t);
-		return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-	}
 
 	public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 }

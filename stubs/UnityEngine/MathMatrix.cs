@@ -40,12 +40,7 @@ public struct Matrix4x4 {
 	public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 	public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; } }
 
-	public bool isIdentity { get { return this == identity; } }
-
 	public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-	public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-	public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-	public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
 	public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
 		Matrix4x4 r = new Matrix4x4();
@@ -55,59 +50,14 @@ public struct Matrix4x4 {
 		return r;
 	}
 
-	public static Vector4 operator *(Matrix4x4 m, Vector4 v) {
-		return new Vector4(
-			m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-			m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-			m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-			m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-	}
-
 	public static bool operator ==(Matrix4x4 a, Matrix4x4 b) {
 		for (int i = 0; i < 4; i++) if (a.GetColumn(i) != b.GetColumn(i)) return false;
 		return true;
 	}
 	public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !(a == b); }
 
-	// Full transform with the perspective divide.
-	public Vector3 MultiplyPoint(Vector3 p) {
-		float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-		float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-		float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-		float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-		w = 1f / w;
-		return new Vector3(x * w, y * w, z * w);
-	}
-
-	// Affine transform only (the bottom row is taken as 0 0 0 1).
-	public Vector3 MultiplyPoint3x4(Vector3 p) {
-		return new Vector3(
-			m00 * p.x + m01 * p.y + m02 * p.z + m03,
-			m10 * p.x + m11 * p.y + m12 * p.z + m13,
-			m20 * p.x + m21 * p.y + m22 * p.z + m23);
-	}
-
-	public Vector3 MultiplyVector(Vector3 v) {
-		return new Vector3(
-			m00 * v.x + m01 * v.y + m02 * v.z,
-			m10 * v.x + m11 * v.y + m12 * v.z,
-			m20 * v.x + m21 * v.y + m22 * v.z);
-	}
-
-	public Matrix4x4 transpose {
-		get {
-			Matrix4x4 r = new Matrix4x4();
-			for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i];
-			return r;
-		}
-	}
-
-	public float determinant { get { float det; Invert(this, out det); return det; } }
-
 	// Zero matrix when singular.
 	public Matrix4x4 inverse { get { float det; return Invert(this, out det); } }
-	public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-	public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
 
 	static Matrix4x4 Invert(Matrix4x4 m, out float determinant) {
 		double[] a = new double[16];
@@ -143,8 +93,6 @@ public struct Matrix4x4 {
 		return res;
 	}
 
-	public static Matrix4x4 Scale(Vector3 s) { return new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1f }; }
-
 	internal static Matrix4x4 Rotate(Quaternion q) {
 		float x = q.x, y = q.y, z = q.z, w = q.w;
 		Matrix4x4 m = new Matrix4x4();
@@ -162,27 +110,6 @@ public struct Matrix4x4 {
 		m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
 		m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
 		m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
-		return m;
-	}
-	public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-	// OpenGL-style projections (view space looks down -z, clip z in -1..1), as Unity builds them.
-	public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar) {
-		Matrix4x4 m = identity;
-		m.m00 = 2f / (right - left); m.m03 = -(right + left) / (right - left);
-		m.m11 = 2f / (top - bottom); m.m13 = -(top + bottom) / (top - bottom);
-		m.m22 = -2f / (zFar - zNear); m.m23 = -(zFar + zNear) / (zFar - zNear);
-		return m;
-	}
-
-	public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar) {
-		float cot = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-		Matrix4x4 m = new Matrix4x4();
-		m.m00 = cot / aspect;
-		m.m11 = cot;
-		m.m22 = (zFar + zNear) / (zNear - zFar);
-		m.m23 = 2f * zFar * zNear / (zNear - zFar);
-		m.m32 = -1f;
 		return m;
 	}
 

@@ -10,13 +10,6 @@ public struct Quaternion {
 
 	public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-	public float this[int index] {
-		get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-		set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-	}
-
-	public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
-
 	public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
 	public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
@@ -27,14 +20,6 @@ public struct Quaternion {
 		double h = angle * Mathf.Deg2Rad * 0.5;
 		float s = (float)Math.Sin(h);
 		return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-	}
-
-	public void ToAngleAxis(out float angle, out Vector3 axis) {
-		Quaternion q = Normalized(this);
-		if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-		angle = 2f * (float)Math.Acos(Math.Min(1f, q.w)) * Mathf.Rad2Deg;
-		float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-		axis = s > 1e-6f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
 	}
 
 	// Rotates z degrees around z, then x around x, then y around y.
@@ -85,7 +70,6 @@ public struct Quaternion {
 		return Normalized(new Quaternion(c.x, c.y, c.z, 1f + d));
 	}
 
-	public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 	public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
 		Vector3 f = forward.normalized;
 		if (f.sqrMagnitude == 0f) return identity;
@@ -129,34 +113,6 @@ public struct Quaternion {
 		float m = (float)Math.Sqrt(Dot(q, q));
 		if (m < Mathf.Epsilon) return identity;
 		return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-	}
-
-	public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
-		t = Mathf.Clamp01(t);
-		if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-		return Normalized(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-	}
-
-	public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-		t = Mathf.Clamp01(t);
-		float d = Dot(a, b);
-		if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-		if (d > 0.9995f) return Lerp(a, b, t);
-		double th = Math.Acos(d), s = Math.Sin(th);
-		float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-		return Normalized(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-	}
-
-	public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-		float angle = Angle(from, to);
-		if (angle == 0f) return to;
-		return Slerp(from, to, Math.Min(1f, maxDegreesDelta / angle));
-	}
-
-	// Angle in degrees between two rotations, 0..180.
-	public static float Angle(Quaternion a, Quaternion b) {
-		float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-		return d > 1f - kEpsilon ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
 	}
 
 	public static Quaternion operator *(Quaternion a, Quaternion b) {

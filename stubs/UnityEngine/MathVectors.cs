@@ -10,19 +10,7 @@ public struct Vector2 {
 
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-	public float this[int index] {
-		get { switch (index) { case 0: return x; case 1: return y; default: throw new IndexOutOfRangeException("Invalid Vector2 index!"); } }
-		set { switch (index) { case 0: x = value; break; case 1: y = value; break; default: throw new IndexOutOfRangeException("Invalid Vector2 index!"); } }
-	}
-
-	public void Set(float newX, float newY) { x = newX; y = newY; }
-
 	public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-	public static Vector2 one { get { return new Vector2(1f, 1f); } }
-	public static Vector2 up { get { return new Vector2(0f, 1f); } }
-	public static Vector2 down { get { return new Vector2(0f, -1f); } }
-	public static Vector2 right { get { return new Vector2(1f, 0f); } }
-	public static Vector2 left { get { return new Vector2(-1f, 0f); } }
 
 	public float sqrMagnitude { get { return x * x + y * y; } }
 	public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
@@ -33,28 +21,14 @@ public struct Vector2 {
 		if (m > kEpsilon) this = this / m; else this = zero;
 	}
 
-	public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 	public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 	public static float SqrMagnitude(Vector2 a) { return a.x * a.x + a.y * a.y; }
 	public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
-	public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-	public void Scale(Vector2 s) { x *= s.x; y *= s.y; }
-	public static Vector2 Min(Vector2 a, Vector2 b) { return new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y)); }
-	public static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y)); }
-	public static float Angle(Vector2 from, Vector2 to) { return (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg; }
-	public static Vector2 ClampMagnitude(Vector2 v, float maxLength) { return v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v; }
-	public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) {
-		Vector2 d = target - current;
-		float m = d.magnitude;
-		if (m <= maxDistanceDelta || m == 0f) return target;
-		return current + d / m * maxDistanceDelta;
-	}
 
 	public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 	public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 	public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 	public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-	public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 	public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 	public static bool operator ==(Vector2 a, Vector2 b) { return SqrMagnitude(a - b) < kEpsilon * kEpsilon; }
 	public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
@@ -75,13 +49,6 @@ public struct Vector3 {
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 	public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
-	public float this[int index] {
-		get { switch (index) { case 0: return x; case 1: return y; case 2: return z; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-		set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-	}
-
-	public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-
 	public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 	public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 	public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
@@ -89,7 +56,6 @@ public struct Vector3 {
 	public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 	public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 	public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-	public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
 	public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 	public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -111,21 +77,6 @@ public struct Vector3 {
 	public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 	public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 	public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
-
-	public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
-		Vector3 d = target - current;
-		float m = d.magnitude;
-		if (m <= maxDistanceDelta || m == 0f) return target;
-		return current + d / m * maxDistanceDelta;
-	}
-
-	public static Vector3 Project(Vector3 vector, Vector3 onNormal) {
-		float sq = Dot(onNormal, onNormal);
-		if (sq < Mathf.Epsilon) return zero;
-		return onNormal * (Dot(vector, onNormal) / sq);
-	}
-
-	public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) { return -2f * Dot(inNormal, inDirection) * inNormal + inDirection; }
 
 	public static Vector3 ClampMagnitude(Vector3 v, float maxLength) { return v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v; }
 
@@ -155,54 +106,13 @@ public struct Vector4 {
 	public float x, y, z, w;
 
 	public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-	public Vector4(float x, float y, float z) { this.x = x; this.y = y; this.z = z; w = 0f; }
-	public Vector4(float x, float y) { this.x = x; this.y = y; z = 0f; w = 0f; }
-
-	public float this[int index] {
-		get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Vector4 index!"); } }
-		set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Vector4 index!"); } }
-	}
-
-	public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
-
-	public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-	public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
-
-	public float sqrMagnitude { get { return Dot(this, this); } }
-	public float magnitude { get { return (float)Math.Sqrt(Dot(this, this)); } }
-	public Vector4 normalized { get { return Normalize(this); } }
-	public void Normalize() { this = Normalize(this); }
-	public static Vector4 Normalize(Vector4 v) { float m = v.magnitude; return m > kEpsilon ? v / m : zero; }
 
 	public static float Dot(Vector4 a, Vector4 b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-	public static float Distance(Vector4 a, Vector4 b) { return (a - b).magnitude; }
-	public static float Magnitude(Vector4 a) { return a.magnitude; }
 	public static float SqrMagnitude(Vector4 a) { return Dot(a, a); }
-	public static Vector4 Lerp(Vector4 a, Vector4 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-	public static Vector4 Scale(Vector4 a, Vector4 b) { return new Vector4(a.x * b.x, a.y * b.y, a.z * b.z, a.w * b.w); }
-	public static Vector4 Project(Vector4 a, Vector4 b) { return b * (Dot(a, b) / Dot(b, b)); }
-	public static Vector4 Min(Vector4 a, Vector4 b) { return new Vector4(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z), Math.Min(a.w, b.w)); }
-	public static Vector4 Max(Vector4 a, Vector4 b) { return new Vector4(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z), Math.Max(a.w, b.w)); }
-	public static Vector4 MoveTowards(Vector4 current, Vector4 target, float maxDistanceDelta) {
-		Vector4 d = target - current;
-		float m = d.magnitude;
-		if (m <= maxDistanceDelta || m == 0f) return target;
-		return current + d / m * maxDistanceDelta;
-	}
 
-	public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w); }
 	public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
-	public static Vector4 operator -(Vector4 a) { return new Vector4(-a.x, -a.y, -a.z, -a.w); }
-	public static Vector4 operator *(Vector4 a, float d) { return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d); }
-	public static Vector4 operator *(float d, Vector4 a) { return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d); }
-	public static Vector4 operator /(Vector4 a, float d) { return new Vector4(a.x / d, a.y / d, a.z / d, a.w / d); }
 	public static bool operator ==(Vector4 a, Vector4 b) { return SqrMagnitude(a - b) < kEpsilon * kEpsilon; }
 	public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
-
-	public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
-	public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
-	public static implicit operator Vector4(Vector2 v) { return new Vector4(v.x, v.y, 0f, 0f); }
-	public static implicit operator Vector2(Vector4 v) { return new Vector2(v.x, v.y); }
 
 	public override bool Equals(object other) { return other is Vector4 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w); }
 	public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }

@@ -5,7 +5,6 @@ using System.Text;
 namespace UnityEngine {
 	public class GUIText : Behaviour {
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class TextAsset : Object {
@@ -13,7 +12,6 @@ namespace UnityEngine {
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); name = ""; }
 		public string text { get { return Encoding.UTF8.GetString(_bytes); } }
-		public byte[] bytes { get { return (byte[])_bytes.Clone(); } }
 		public override string ToString() { return text; }
 	}
 

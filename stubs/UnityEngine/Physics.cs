@@ -19,19 +19,10 @@ public struct RaycastHit {
 	internal float m_Distance;
 	internal Collider m_Collider;
 	public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-	public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-	public float distance { get { return m_Distance; } set { m_Distance = value; } }
 	public Collider collider { get { return m_Collider; } }
-	public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-	public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 }
 
 public class Collision {
-	public Collider collider;
-	public Vector3 relativeVelocity;
-	public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-	public Transform transform { get { return collider != null ? collider.transform : null; } }
-	public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 }
 
 // A collider's shape in world space: a solid box (centre + three orthogonal half-axes) or a
@@ -73,13 +64,6 @@ public class Collider : Component {
 		get { Shape s = GetShape(); Bounds b = new Bounds(); b.SetMinMax(s.min, s.max); return b; }
 	}
 	public Vector3 ClosestPointOnBounds(Vector3 position) { Shape s = GetShape(); return Vector3.Max(s.min, Vector3.Min(s.max, position)); }
-	public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) {
-		hitInfo = new RaycastHit();
-		float t; Vector3 n;
-		if (!Physics.RayShape(GetShape(), ray.origin, ray.direction, out t, out n) || t > distance) return false;
-		hitInfo = new RaycastHit { m_Point = ray.origin + ray.direction * t, m_Normal = n, m_Distance = t, m_Collider = this };
-		return true;
-	}
 
 	internal virtual Shape GetShape() { Vector3 p = transform.position; return Physics.Round(p, p, 0f); }
 	// Length of a local direction once the transform has scaled it.
@@ -130,8 +114,6 @@ public class Rigidbody : Component {
 	public float mass = 1f, drag = 0f, angularDrag = 0.05f;
 	public bool useGravity = true, isKinematic;
 
-	public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-	public void AddForce(Vector3 force, ForceMode mode) { velocity += Change(force, mode); }
 	public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) {
 		velocity += Change(force, mode);
 		angularVelocity += Change(Vector3.Cross(position - transform.position, force), mode);
@@ -178,7 +160,6 @@ public class Rigidbody : Component {
 public static class Physics {
 	public const int IgnoreRaycastLayer = 1 << 2;
 	public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-	public const int AllLayers = ~0;
 	static readonly int[] ignoreMatrix = new int[32];
 	internal static float Step { get { return Time.fixedDeltaTime; } }
 
@@ -195,16 +176,10 @@ public static class Physics {
 	public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
 		return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
 	}
-	public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-		RaycastHit h; return Raycast(origin, direction, out h, distance, layerMask);
-	}
 	public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
 		RaycastHit[] hits = RaycastAll(origin, direction, distance, layerMask);
 		hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
 		return hits.Length > 0;
-	}
-	public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-		return RaycastAll(ray.origin, ray.direction, distance, layerMask);
 	}
 	// Every hit, nearest first (Unity leaves the order open; nearest first is one of its orders).
 	public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {

@@ -63,8 +63,6 @@ namespace UnityEngine {
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public void SetColor(string n, Color c) { colors[n] = c; vectors.Remove(n); }
 		public Color GetColor(string n) {
@@ -78,15 +76,9 @@ namespace UnityEngine {
 			Color c = GetColor(n); return new Vector4(c.r, c.g, c.b, c.a);
 		}
 		public void SetFloat(string n, float f) { floats[n] = f; }
-		public float GetFloat(string n) { float f; return floats.TryGetValue(n, out f) ? f : 0f; }
 		public void SetMatrix(string n, Matrix4x4 m) { matrices[n] = m; }
-		public Matrix4x4 GetMatrix(string n) { Matrix4x4 m; return matrices.TryGetValue(n, out m) ? m : Matrix4x4.identity; }
 		public void SetTexture(string n, Texture t) { textures[n] = t; }
 		public Texture GetTexture(string n) { Texture t; return textures.TryGetValue(n, out t) ? t : null; }
-		public void SetTextureOffset(string n, Vector2 v) { offsets[n] = v; }
-		public Vector2 GetTextureOffset(string n) { Vector2 v; return offsets.TryGetValue(n, out v) ? v : Vector2.zero; }
-		public void SetTextureScale(string n, Vector2 v) { scales[n] = v; }
-		public Vector2 GetTextureScale(string n) { Vector2 v; return scales.TryGetValue(n, out v) ? v : Vector2.one; }
 	}
 
 	public class Renderer : Component {
@@ -120,8 +112,6 @@ namespace UnityEngine {
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class ParticleSystemRenderer : Renderer { }
-
 	public class LineRenderer : Renderer {
 		Vector3[] _positions = new Vector3[2];
 		int? _self;	// instance id of the owner: a memberwise copy made by Instantiate sees another id
@@ -156,8 +146,6 @@ namespace UnityEngine {
 
 		public Mesh() { name = ""; }
 
-		public int vertexCount { get { return _vertices.Length; } }
-
 		// Unity keeps the mesh unchanged and logs an error when a per-vertex array has the wrong
 		// length or a triangle index is out of range; the stand-in does the same.
 		bool Fits(int length, string what) {
@@ -179,9 +167,7 @@ namespace UnityEngine {
 				RecalculateBounds();
 			}
 		}
-		public Vector3[] normals { get { return (Vector3[])_normals.Clone(); } set { Vector3[] v = value ?? new Vector3[0]; if (Fits(v.Length, "normals")) _normals = (Vector3[])v.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { Vector2[] v = value ?? new Vector2[0]; if (Fits(v.Length, "uv")) _uv = (Vector2[])v.Clone(); } }
-		public Color[] colors { get { return (Color[])_colors.Clone(); } set { Color[] v = value ?? new Color[0]; if (Fits(v.Length, "colors")) _colors = (Color[])v.Clone(); } }
 		public int[] triangles {
 			get { return (int[])_triangles.Clone(); }
 			set {
@@ -192,11 +178,6 @@ namespace UnityEngine {
 			}
 		}
 		public Bounds bounds { get { return _bounds; } set { _bounds = value; } }
-
-		public void Clear() {
-			_vertices = new Vector3[0]; _normals = new Vector3[0]; _uv = new Vector2[0]; _colors = new Color[0]; _triangles = new int[0];
-			_bounds = new Bounds();
-		}
 
 		public void RecalculateBounds() {
 			if (_vertices.Length == 0) { _bounds = new Bounds(); return; }
@@ -221,7 +202,6 @@ namespace UnityEngine {
 	public static class Graphics {
 		// Copies the source pixels into the destination texture (null means the screen: nothing).
 		public static void Blit(Texture source, RenderTexture dest) { Copy(source, dest); }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { Copy(source, dest); }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { Copy(source, dest); }
 		static void Copy(Texture source, RenderTexture dest) {
 			if (source == null || dest == null || ReferenceEquals(source, dest)) return;

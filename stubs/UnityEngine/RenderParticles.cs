@@ -87,7 +87,6 @@ namespace UnityEngine {
 			_particles.Add(p);
 		}
 
-		public bool isPlaying { get { Catch(); return Playing && !_paused; } }
 		public int particleCount { get { Catch(); return _particles.Count; } }
 
 		IEnumerable<ParticleSystem> Systems(bool withChildren) {
@@ -103,7 +102,6 @@ namespace UnityEngine {
 				if (!s.Playing || s._paused) { if (!s._paused) { s._playTime = 0; s._emitCarry = 0; } s.Playing = true; s._paused = false; }
 			}
 		}
-		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) {
 			foreach (ParticleSystem s in Systems(withChildren)) { s.Catch(); s.Playing = false; s._paused = false; s._playTime = 0; }
 		}
@@ -123,7 +121,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public void Emit(int count) { Catch(); EmitN(count); }
 		// Particles live in the system's local space, moving along its forward axis.
 		void EmitN(int count) {
 			for (int i = 0; i < count; i++) EmitOne(Vector3.zero, Vector3.forward * startSpeed, startSize, startLifetime, startColor);

@@ -6,12 +6,10 @@ using System.IO.Compression;
 namespace UnityEngine {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Texture : Object {
 		internal int w, h;
 		internal Color[] pixels = new Color[0];
-		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 
 		public int width { get { return w; } }
 		public int height { get { return h; } }
@@ -44,8 +42,6 @@ namespace UnityEngine {
 			for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
 		}
 
-		public TextureFormat format { get { return _format; } }
-
 		Color Store(Color c) {
 			c = new Color(Mathf.Clamp01(c.r), Mathf.Clamp01(c.g), Mathf.Clamp01(c.b), Mathf.Clamp01(c.a));
 			if (!HasAlpha(_format)) c.a = 1f;
@@ -54,37 +50,12 @@ namespace UnityEngine {
 		}
 		static bool HasAlpha(TextureFormat f) { return f != TextureFormat.RGB24 && f != TextureFormat.RGB565 && f != TextureFormat.DXT1; }
 
-		// Pixel (0,0) is the bottom-left corner, as in Unity; reads outside clamp or repeat by wrapMode.
-		public Color GetPixel(int x, int y) {
-			if (w == 0 || h == 0) return Color.clear;
-			if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, w - 1); y = Mathf.Clamp(y, 0, h - 1); }
-			else { x = ((x % w) + w) % w; y = ((y % h) + h) % h; }
-			return pixels[y * w + x];
-		}
 		public void SetPixel(int x, int y, Color color) {
 			if (x < 0 || y < 0 || x >= w || y >= h) return;
 			pixels[y * w + x] = Store(color);
 		}
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) {
-			Color[] r = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
-			return r;
-		}
-		public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) {
-			if (colors == null || colors.Length < blockWidth * blockHeight) { Debug.LogError("SetPixels: array size does not match the block size"); return; }
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-		public bool Resize(int width, int height) { Allocate(width, height); return true; }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { _format = format; _mipmap = hasMipMap; Allocate(width, height); return true; }
 
 		// Copies the rectangle of the active RenderTexture (the screen when none: blank) to (destX, destY).
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -157,9 +128,5 @@ namespace UnityEngine {
 			_depth = depth; _format = format; name = "";
 			Allocate(width, height);
 		}
-
-		public int depth { get { return _depth; } set { _depth = value; } }
-		public RenderTextureFormat format { get { return _format; } set { _format = value; } }
-		public void Release() { pixels = new Color[w * h]; }
 	}
 }

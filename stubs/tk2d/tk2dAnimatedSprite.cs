@@ -3,7 +3,6 @@ using UnityEngine;
 
 /// <summary>A clip: length is frames / fps (1 s by default).</summary>
 public class tk2dSpriteAnimationClip {
-	public string name;
 	public int frameCount = 1;
 	public float fps = 1f;
 	public bool loop;
@@ -24,8 +23,6 @@ public class tk2dAnimatedSprite : tk2dSprite {
 	bool _playing;
 	float _clipTime;
 
-	public bool Playing { get { return _playing; } }
-
 	tk2dSpriteAnimationClip CurrentClip {
 		get { return anim != null && clipId >= 0 && clipId < anim.clips.Length ? anim.clips[clipId] : null; }
 	}
@@ -34,10 +31,6 @@ public class tk2dAnimatedSprite : tk2dSprite {
 	public void Play() {
 		_playing = true;
 		_clipTime = 0f;
-	}
-
-	public void Stop() {
-		_playing = false;
 	}
 
 	void Update() {
