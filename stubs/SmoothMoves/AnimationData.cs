@@ -1,4 +1,4 @@
-// Stand-in for SmoothMoves' animation data (clips with length, loop and user triggers; bone names): plain C#, filled by the host.
+// Stand-in for SmoothMoves' animation data (clips with length, loop, layer, user triggers and the bone colliders they key on; bone names): plain C#, filled by the host.
 using System.Collections.Generic;
 
 namespace SmoothMoves {
@@ -15,14 +15,23 @@ namespace SmoothMoves {
 		public string name;
 		public float length = 1f;
 		public bool loop;
-		// The clip's animation layer: playing a clip stops only the clips of its own layer.
+		// The clip's animation layer: playing a clip stops only the clips of its own layer, and a
+		// queued clip waits only for them.
 		public int layer;
 		public List<UserTrigger> triggers = new List<UserTrigger>();
+		// Bones whose colliders this clip keys on: a bone any clip keys has its collider live only
+		// while one of those clips plays.
+		public List<string> colliderBones = new List<string>();
 
 		public AnimationClipSM AddTrigger(float time, string tag, string boneName = null) {
 			int i = 0;
 			while (i < triggers.Count && triggers[i].time <= time) i++;
 			triggers.Insert(i, new UserTrigger { time = time, tag = tag, boneName = boneName });
+			return this;
+		}
+
+		public AnimationClipSM AddCollider(string boneName) {
+			colliderBones.Add(boneName);
 			return this;
 		}
 	}

@@ -166,7 +166,7 @@ namespace SmoothMoves {
 		public void Play(int clipIndex) {
 			AnimationStateSM s = State(clipIndex);
 			if (s == null) return;
-			_rt.queue.Clear();
+			_rt.queue.RemoveAll(q => _rt.states[q.index].clip.layer == s.clip.layer);
 			foreach (AnimationStateSM o in _rt.states) if (o != s && o.enabled && o.clip.layer == s.clip.layer) StopState(o);
 			if (!s.enabled) StartState(s);
 			FadeTo(s, 1f, 0f, false);
@@ -198,8 +198,9 @@ namespace SmoothMoves {
 		}
 
 		public void CrossFadeQueued(int clipIndex, float fadeLength) {
-			if (State(clipIndex) == null) return;
-			if (!isPlaying && _rt.queue.Count == 0) { CrossFade(clipIndex, fadeLength); return; }
+			AnimationStateSM s = State(clipIndex);
+			if (s == null) return;
+			if (!_rt.states.Exists(o => o.enabled && o.clip.layer == s.clip.layer) && _rt.queue.Count == 0) { CrossFade(clipIndex, fadeLength); return; }
 			_rt.queue.Add(new Queued { index = clipIndex, fade = fadeLength });
 		}
 
@@ -260,21 +261,30 @@ namespace SmoothMoves {
 				AnimationStateSM s = rt.states[q.index];
 				if (q.fade > 0f) CrossFadeIn(s, q.fade, true);
 				else {
-					foreach (AnimationStateSM o in rt.states) if (o.enabled) StopState(o);
+					foreach (AnimationStateSM o in rt.states) if (o.enabled && o.clip.layer == s.clip.layer) StopState(o);
 					StartState(s);
 					FadeTo(s, 1f, 0f, false);
 				}
 			}
+			SampleColliders();
+		}
+
+		// Bone colliders keyed by clips are sampled with the pose: live while a clip keying them plays.
+		void SampleColliders() {
+			foreach (AnimationClipSM c in _rt.data.clips)
+				foreach (string bone in c.colliderBones)
+					GetBoneTransform(bone).GetComponent<Collider>().enabled = _rt.states.Exists(s => s.enabled && s.clip.colliderBones.Contains(bone));
 		}
 
 		bool Alive() {
 			return this != null && gameObject.activeInHierarchy;
 		}
 
-		// A queued clip starts once every playing clip has ended (or is within its fade of the end).
+		// A queued clip starts once every playing clip of its layer has ended (or is within its fade
+		// of the end).
 		bool QueueReady(Queued q) {
 			foreach (AnimationStateSM s in _rt.states) {
-				if (!s.enabled) continue;
+				if (!s.enabled || s.clip.layer != _rt.states[q.index].clip.layer) continue;
 				if (s.loop || q.fade <= 0f || s.speed <= 0f) return false;
 				if ((s.length - s.time) / s.speed > q.fade) return false;
 			}
