@@ -128,14 +128,17 @@ namespace GameHost {
 		}
 
 		/// The body: clips in ArTypes...Wreckursion.Body order (both deaths raise "DeathTag"), the
-		/// delivery anchors its death particles follow, hit boxes on its guns and mortars.
+		/// pilot's out and in clips on a layer of their own (the mech's Idle that ends a summon slam
+		/// leaves them playing), the delivery anchors its death particles follow, a hit box on its
+		/// `Body` bone that only the pilot's clips out of the mech key on (out, flashing, and the
+		/// last stage's rage, which holds until the body dies).
 		public static GameObject BossBody() {
 			GameObject go = BossPart("Wreckursion Body", 2000f);
 			BoneAnimation rig = go.GetComponent<BoneAnimation>();
 			rig.AddClip("Idle", 1f, true);
-			rig.AddClip("VulnerableOut", 0.5f, false);
-			rig.AddClip("Vulnerable", 0.5f, true);
-			rig.AddClip("VulnerableIn", 0.5f, false);
+			rig.AddClip("VulnerableOut", 0.5f, false).AddCollider("Body").layer = 1;
+			rig.AddClip("Vulnerable", 0.5f, true).AddCollider("Body").layer = 1;
+			rig.AddClip("VulnerableIn", 0.5f, false).layer = 1;
 			rig.AddClip("OpenMortar", 0.5f, false);
 			rig.AddClip("MortarOpenIdle", 1f, true);
 			rig.AddClip("CloseMortar", 0.5f, false);
@@ -144,7 +147,7 @@ namespace GameHost {
 			rig.AddClip("CloseGun", 0.5f, false);
 			rig.AddClip("RageMode", 1f, false);
 			rig.AddClip("Death", 3f, false, (3f, ArTypes.SmoothMoves.TriggerTags.Wreckursion.Body.DEATH_TAG));
-			rig.AddClip("VulnerableRage", 1f, false);
+			rig.AddClip("VulnerableRage", 1f, true).AddCollider("Body").layer = 1;
 			rig.AddClip("Arrival", 4f, false);
 			rig.AddClip("TrueDeath", 3f, false, (3f, ArTypes.SmoothMoves.TriggerTags.Wreckursion.Body.DEATH_TAG));
 			rig.AddBone(ArTypes.SmoothMoves.Bones.Wreckursion.Body.BULLET_DELIVERY_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
