@@ -7,8 +7,9 @@ using Xunit;
 public class BossTests : GameTest {
 	static ArCharacter Player { get { return GameObject.FindWithTag("Player").GetComponent<ArCharacter>(); } }
 
-	void StartRun(int depth, int seed) {
+	void StartRun(int depth, int seed, params ArModule.Type[] loadout) {
 		NewSession(depth);
+		if (loadout.Length > 0) Scenes.Loadout(loadout);
 		runner = Runner.Start("GameplayScene", seed);
 		// the one-time popups (low health, overheat) pause the game: seen on an earlier run
 		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = true;
@@ -73,6 +74,15 @@ public class BossTests : GameTest {
 		runner.Run(3.5f);	// the starter blaster's cooldown
 	}
 
+	/// Taps at a part of the boss every 0.1 s until done (the four blasters fire 12 shots, then
+	/// cool down for 3 s).
+	void ShootUntil(GameObject part, System.Func<bool> done, int taps) {
+		for (int i = 0; i < taps && !done(); i++) {
+			Tap(part.GetComponentsInChildren<Collider>().Single());
+			runner.Run(0.1f);
+		}
+	}
+
 	void RunUntil(System.Func<bool> done, float seconds) {
 		for (float t = 0f; t < seconds && !done(); t += 0.1f) runner.Run(0.1f);
 	}
@@ -85,8 +95,8 @@ public class BossTests : GameTest {
 
 	// J22
 	[Fact]
-	public void TheBossIsAnnouncedHitDownAndDropsItsModuleAndTheRoomClears() {
-		StartRun(5, 1);
+	public void TheBossGoesThroughItsStagesThenDropsItsModuleAndTheTeleporterLights() {
+		StartRun(5, 1, ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET);
 		WalkToTheLastRoom();
 		Assert.True(Floor.currRoom.boss);
 		Assert.NotNull(GameObject.Find("HUD/Alerts/Alert"));
@@ -97,26 +107,38 @@ public class BossTests : GameTest {
 		RunUntil(() => GameObject.Find(Bar).transform.localPosition.y == 260f, 8f);
 		Assert.Equal(260f, GameObject.Find(Bar).transform.localPosition.y, 1);
 
+		// Inside the mech the body takes no hit.
 		WalkTo(new Vector3(12f, 0f, 8f));
 		ArWreckursionBody body = Body.GetComponent<ArWreckursionBody>();
-		// The first hit only brings the body to its stage floor (a fist may take a shot instead).
-		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
-		float before = Body.health;
-		for (int shots = 0; shots < 5 && Body.health == before; shots++) Shoot(Body.gameObject);
-		Assert.True(Body.health < before);
-		Assert.Equal(Body.health / Body.maxHealth, GameObject.Find(Bar + "/Boss HP Bar").GetComponent<UISlider>().sliderValue, 3);
+		ShootUntil(body.gameObject, () => false, 3);
+		Assert.Equal(2000f, Body.health);
 
-		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
-		RunUntil(() => !Floor.currRoom.gameRoom.combat.enemies.Exists(e => e.GetComponent<ArBossFist>() != null), 10f);
-		Assert.DoesNotContain(Floor.currRoom.gameRoom.combat.enemies, e => e.GetComponent<ArBossFist>() != null);	// the last stage
-		Assert.Contains(Body.gameObject, Floor.currRoom.gameRoom.combat.enemies);
-		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
+		// A destroyed fist brings the body out: it is hit down to its next floor, then withdraws.
+		Boss.leftFist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
+		RunUntil(() => body.isOut, 10f);
+		ShootUntil(body.gameObject, () => body.temporarilyDisabled, 40);
+		Assert.Equal(1000f, Body.health);
+		RunUntil(() => !body.isOut, 10f);
+		runner.Run(3f);	// the bar slides down
+		Assert.Equal(0.5f, GameObject.Find(Bar + "/Boss HP Bar").GetComponent<UISlider>().sliderValue, 3);
+
+		// One fist flies on.
+		Assert.True(Boss.rightFist.GetComponent<ArBossFist>().alive);
+		Assert.False(Boss.leftFist.GetComponent<ArBossFist>().alive);
+
+		// The last fist down: the body comes out in a rage, and waves of enemies come.
+		Boss.rightFist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
+		RunUntil(() => body.isOut, 10f);
+		List<GameObject> enemies = Floor.currRoom.gameRoom.combat.enemies;
+		int before = enemies.Count;
+		RunUntil(() => enemies.Count > before, 10f);
+		Assert.True(enemies.Count > before);
 		ArDroppedEquipment[] drops = Object.FindObjectsOfType<ArDroppedEquipment>();
-		Body.Damage(5000f, Color.white);
+		ShootUntil(body.gameObject, () => Body.health <= 0f, 40);
 		runner.Run(1f);
 		ArDroppedEquipment drop = Object.FindObjectsOfType<ArDroppedEquipment>().Except(drops).Single();
-		Assert.NotNull(drop.equipment);
-		runner.Run(7f);
+		Assert.True(drop.equipment.rarity >= ArEquipment.Rarity.LEGENDARY);
+		RunUntil(() => Object.FindObjectOfType<ArEndOfTierTeleporter>().activated, 10f);
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.True(Floor.currRoom.complete);
@@ -160,7 +182,6 @@ public class BossTests : GameTest {
 		runner.Run(8f);
 		WalkTo(new Vector3(12f, 0f, 8f));
 		ArWreckursionBody body = Body.GetComponent<ArWreckursionBody>();
-		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
 		foreach (GameObject fist in new[] { Boss.leftFist, Boss.rightFist }) fist.GetComponent<ArCharacter>().Damage(5000f, Color.white);
 		RunUntil(() => !Floor.currRoom.gameRoom.combat.enemies.Exists(e => e.GetComponent<ArBossFist>() != null), 10f);
 		for (int shots = 0; shots < 5 && !body.temporarilyDisabled; shots++) Shoot(Body.gameObject);
