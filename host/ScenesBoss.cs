@@ -72,9 +72,10 @@ namespace GameHost {
 			if (drops.moduleDrop == null) drops.moduleDrop = DroppedEquipmentPrefab("Module Drop", ArEquipment.EquipmentType.MODULE);
 		}
 
-		/// A teleporter: an interactible pad with its on/off sprites and the two particle objects
-		/// lit when it activates; under a room it stands in the far right quarter.
-		public static T Teleporter<T>(string name, GameObject room) where T : ArTeleporter {
+		/// A teleporter (ArTeleporter or the tutorial's ArTutorialTeleporter): an interactible pad
+		/// with its on/off sprites and the two particle objects lit when it activates; under a room
+		/// it stands in the far right quarter.
+		public static T Teleporter<T>(string name, GameObject room) where T : ArInteractible {
 			GameObject go = new GameObject(name);
 			go.layer = ArTypes.Layers.INTERACTIBLE;
 			if (room != null) {
@@ -92,9 +93,10 @@ namespace GameHost {
 			dust.SetActive(false);
 			ring.SetActive(false);
 			T t = go.AddComponent<T>();
-			t.teleporterSprite = sprite;
-			t.teleporterDustParticles = dust;
-			t.teleporterRingParticles = ring;
+			dynamic pad = t;	// the two classes hold the same three fields, with no common base
+			pad.teleporterSprite = sprite;
+			pad.teleporterDustParticles = dust;
+			pad.teleporterRingParticles = ring;
 			return t;
 		}
 

@@ -49,7 +49,7 @@ namespace GameHost {
 				r.bladeEnemyPrefab = EnemyPrefab<ArBladeBody, ArScuttleLegs>("Scuttle Blade", ArModule.Type.SLASH);
 				r.ambushEnemies = new[] { turret };
 			});
-			gen.teleporterRoomPrefab = TutorialRoom<ArTutorialTeleporterRoom>("Tutorial Teleporter Room", "map_exit", r => TutorialTeleporter(r.gameObject));
+			gen.teleporterRoomPrefab = TutorialRoom<ArTutorialTeleporterRoom>("Tutorial Teleporter Room", "map_exit", r => Teleporter<ArTutorialTeleporter>("Tutorial Teleporter", r.gameObject));
 			return gen;
 		}
 
@@ -59,32 +59,6 @@ namespace GameHost {
 			if (setup != null) setup(t);
 			Engine.MakePrefab(room.gameObject);
 			return room;
-		}
-
-		/// The teleporter standing in the last room: an interactible with its sprite and particles.
-		static ArTutorialTeleporter TutorialTeleporter(GameObject room) {
-			GameObject go = new GameObject("Tutorial Teleporter");
-			go.transform.parent = room.transform;
-			go.layer = ArTypes.Layers.INTERACTIBLE;
-			go.AddComponent<ArPosition>();
-			go.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 6f);
-			GameObject sprite = new GameObject("Teleporter Sprite");
-			sprite.transform.parent = go.transform;
-			tk2dSprite s = sprite.AddComponent<tk2dSprite>();
-			s.collection = new tk2dSpriteCollectionData("TeleporterOff", "TeleporterOn", "RedTeleporterOff", "RedTeleporterOn");
-			GameObject dust = new GameObject("Dust Particles");
-			dust.transform.parent = go.transform;
-			dust.AddComponent<ParticleSystem>();
-			dust.SetActive(false);
-			GameObject ring = new GameObject("Ring Particles");
-			ring.transform.parent = go.transform;
-			ring.AddComponent<ParticleSystem>();
-			ring.SetActive(false);
-			ArTutorialTeleporter t = go.AddComponent<ArTutorialTeleporter>();
-			t.teleporterSprite = s;
-			t.teleporterDustParticles = dust;
-			t.teleporterRingParticles = ring;
-			return t;
 		}
 	}
 }
