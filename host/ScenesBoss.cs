@@ -72,9 +72,10 @@ namespace GameHost {
 			if (drops.moduleDrop == null) drops.moduleDrop = DroppedEquipmentPrefab("Module Drop", ArEquipment.EquipmentType.MODULE);
 		}
 
-		/// A teleporter: an interactible pad with its on/off sprites and the two particle objects
-		/// lit when it activates; under a room it stands in the far right quarter.
-		public static T Teleporter<T>(string name, GameObject room) where T : ArTeleporter {
+		/// A teleporter (ArTeleporter or the tutorial's ArTutorialTeleporter): an interactible pad
+		/// with its on/off sprites and the two particle objects lit when it activates; under a room
+		/// it stands in the far right quarter.
+		public static T Teleporter<T>(string name, GameObject room) where T : ArInteractible {
 			GameObject go = new GameObject(name);
 			go.layer = ArTypes.Layers.INTERACTIBLE;
 			if (room != null) {
@@ -92,9 +93,10 @@ namespace GameHost {
 			dust.SetActive(false);
 			ring.SetActive(false);
 			T t = go.AddComponent<T>();
-			t.teleporterSprite = sprite;
-			t.teleporterDustParticles = dust;
-			t.teleporterRingParticles = ring;
+			dynamic pad = t;	// the two classes hold the same three fields, with no common base
+			pad.teleporterSprite = sprite;
+			pad.teleporterDustParticles = dust;
+			pad.teleporterRingParticles = ring;
 			return t;
 		}
 
@@ -128,14 +130,17 @@ namespace GameHost {
 		}
 
 		/// The body: clips in ArTypes...Wreckursion.Body order (both deaths raise "DeathTag"), the
-		/// delivery anchors its death particles follow, hit boxes on its guns and mortars.
+		/// pilot's out and in clips on a layer of their own (the mech's Idle that ends a summon slam
+		/// leaves them playing), the delivery anchors its death particles follow, a hit box on its
+		/// `Body` bone that only the pilot's clips out of the mech key on (out, flashing, and the
+		/// last stage's rage, which holds until the body dies).
 		public static GameObject BossBody() {
 			GameObject go = BossPart("Wreckursion Body", 2000f);
 			BoneAnimation rig = go.GetComponent<BoneAnimation>();
 			rig.AddClip("Idle", 1f, true);
-			rig.AddClip("VulnerableOut", 0.5f, false);
-			rig.AddClip("Vulnerable", 0.5f, true);
-			rig.AddClip("VulnerableIn", 0.5f, false);
+			rig.AddClip("VulnerableOut", 0.5f, false).AddCollider("Body").layer = 1;
+			rig.AddClip("Vulnerable", 0.5f, true).AddCollider("Body").layer = 1;
+			rig.AddClip("VulnerableIn", 0.5f, false).layer = 1;
 			rig.AddClip("OpenMortar", 0.5f, false);
 			rig.AddClip("MortarOpenIdle", 1f, true);
 			rig.AddClip("CloseMortar", 0.5f, false);
@@ -144,7 +149,7 @@ namespace GameHost {
 			rig.AddClip("CloseGun", 0.5f, false);
 			rig.AddClip("RageMode", 1f, false);
 			rig.AddClip("Death", 3f, false, (3f, ArTypes.SmoothMoves.TriggerTags.Wreckursion.Body.DEATH_TAG));
-			rig.AddClip("VulnerableRage", 1f, false);
+			rig.AddClip("VulnerableRage", 1f, true).AddCollider("Body").layer = 1;
 			rig.AddClip("Arrival", 4f, false);
 			rig.AddClip("TrueDeath", 3f, false, (3f, ArTypes.SmoothMoves.TriggerTags.Wreckursion.Body.DEATH_TAG));
 			rig.AddBone(ArTypes.SmoothMoves.Bones.Wreckursion.Body.BULLET_DELIVERY_ANCHOR).localPosition = new Vector3(0f, 4f, 0f);
