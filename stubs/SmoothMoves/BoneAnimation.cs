@@ -15,7 +15,6 @@ namespace SmoothMoves {
 		public float time;
 		public float weight;
 		public bool enabled;
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 
 		internal AnimationClipSM clip;
 		internal float targetWeight = 1f, fadeRate;
@@ -127,10 +126,6 @@ namespace SmoothMoves {
 			if (index >= 0 && index < rt.states.Count) return rt.states[index];
 			if (rt.warned.Add(index)) Debug.LogWarning("BoneAnimation " + name + ": no clip with index " + index);
 			return null;
-		}
-
-		public AnimationStateSM this[string clipName] {
-			get { foreach (AnimationStateSM s in Rt().states) if (s.name == clipName) return s; return null; }
 		}
 
 		public IEnumerator GetEnumerator() {
@@ -361,11 +356,6 @@ namespace SmoothMoves {
 				otherCollider = other, otherColliderClosestPointToBone = closest });
 		}
 
-		internal void BoneCollision(Transform bone, Collision c, TriggerType type) {
-			CollisionDelegate d = Rt().collision;
-			if (d != null) d(new CollisionEvent { collisionType = type, boneAnimation = this, boneName = bone.name, boneTransform = bone, collision = c });
-		}
-
 		#endregion
 
 		#region Bones: visibility, colours, textures (values kept, nothing drawn)
@@ -386,8 +376,6 @@ namespace SmoothMoves {
 		public void SetMeshColor(Color color) {
 			Rt().meshColor = color;
 		}
-
-		public Color meshColor { get { return Rt().meshColor; } }
 
 		public Color GetBoneColor(string boneName) {
 			Color c;

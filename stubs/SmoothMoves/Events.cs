@@ -28,13 +28,7 @@ namespace SmoothMoves {
 		public Vector3 otherColliderClosestPointToBone;
 	}
 
-	public class CollisionEvent {
-		public TriggerType collisionType;
-		public BoneAnimation boneAnimation;
-		public string boneName;
-		public Transform boneTransform;
-		public Collision collision;
-	}
+	public class CollisionEvent { }
 
 	/// <summary>Sits on bone objects; hands the physics messages on to the owning BoneAnimation.</summary>
 	public class BoneColliderForwarder : MonoBehaviour {
@@ -51,16 +45,8 @@ namespace SmoothMoves {
 			if (b != null) b.BoneTrigger(transform, other, type);
 		}
 
-		void Collide(Collision c, TriggerType type) {
-			BoneAnimation b = Owner();
-			if (b != null) b.BoneCollision(transform, c, type);
-		}
-
 		void OnTriggerEnter(Collider other) { Trigger(other, TriggerType.Enter); }
 		void OnTriggerStay(Collider other) { Trigger(other, TriggerType.Stay); }
 		void OnTriggerExit(Collider other) { Trigger(other, TriggerType.Exit); }
-		void OnCollisionEnter(Collision c) { Collide(c, TriggerType.Enter); }
-		void OnCollisionStay(Collision c) { Collide(c, TriggerType.Stay); }
-		void OnCollisionExit(Collision c) { Collide(c, TriggerType.Exit); }
 	}
 }

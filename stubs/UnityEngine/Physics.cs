@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics (Collider, Box/Sphere/CapsuleCollider, Rigidbody, Physics, RaycastHit, Collision, ForceMode, LayerMask): world shapes, ray casts, sweeps and trigger messages; no collision response.
+// Stand-in for UnityEngine's physics (Collider, Box/Sphere/CapsuleCollider, Rigidbody, Physics, RaycastHit, ForceMode, LayerMask): world shapes, ray casts, sweeps and trigger messages; no collision response.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -20,9 +20,6 @@ public struct RaycastHit {
 	internal Collider m_Collider;
 	public Vector3 point { get { return m_Point; } set { m_Point = value; } }
 	public Collider collider { get { return m_Collider; } }
-}
-
-public class Collision {
 }
 
 // A collider's shape in world space: a solid box (centre + three orthogonal half-axes) or a
