@@ -409,7 +409,8 @@ namespace GameHost {
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			body.useGravity = false;
-			go.AddComponent<ArCharacter>().health = 100f;
+			// the tutorial rooms heal a player below 500 and a pickup heals 350: a full bar holds more
+			go.AddComponent<ArCharacter>().health = 1000f;
 			go.AddComponent<ArAttacker>();
 			BoneAnimation rig = PlayerRig(go);
 			rig.playAutomatically = false;
@@ -613,7 +614,7 @@ namespace GameHost {
 			enemy.bodyPrefab = body;
 			enemy.legsPrefab = legs;
 			enemy.coolDown = 3f;
-			enemy.damage = 10f;
+			enemy.damage = 100f;	// ten hits empty the player's bar, as the boss's slams (300) empty it in four
 			return Engine.MakePrefab(go);
 		}
 

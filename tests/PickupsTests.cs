@@ -189,7 +189,7 @@ public class PickupsTests : GameTest {
 		runner.Run(2f);
 
 		Assert.Empty(Engine.Exceptions);
-		Assert.Equal(Player.maxHealth, Player.health);
+		Assert.Equal(40f + 350f, Player.health);
 		Assert.False(health.gameObject.activeInHierarchy);
 	}
 
