@@ -1,41 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
-using GameHost;
 using UnityEngine;
 using Xunit;
 
-public class BossTests : GameTest {
-	static ArCharacter Player { get { return GameObject.FindWithTag("Player").GetComponent<ArCharacter>(); } }
-
-	void StartRun(int depth, int seed, params ArModule.Type[] loadout) {
-		NewSession(depth);
-		if (loadout.Length > 0) Scenes.Loadout(loadout);
-		runner = Runner.Start("GameplayScene", seed);
-		// the one-time popups (low health, overheat) pause the game: seen on an earlier run
-		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = true;
-		runner.Run(1f);
+public class BossTests : PopupsSeenTest {
+	/// Walks room by room to the floor's last room (boss or exit), shooting each room clear.
+	void WalkToTheLastRoom() {
 		// The walk to the last room is not what these tests are about: the hero does not fall on it.
 		Player.isInvincible = true;
 		OneEnemyKind("Gun Turret");	// rooms and the boss's ambushes the same run to run
-	}
-
-	/// The loadout and the one-time popup flags are static: the next test starts without them.
-	public override void Dispose() {
-		base.Dispose();
-		ArWhiteBoard.loadout = new ArModule[4];
-		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = false;
-	}
-
-	/// Walks room by room to the floor's last room (boss or exit), shooting each room clear.
-	void WalkToTheLastRoom() {
-		List<ArRoomData> rooms = new List<ArRoomData>();
-		Floor.floor.ApplyToRooms(rooms.Add);
-		ArRoomData last = rooms.Single(r => r.teleporter);
+		ArRoomData last = AllRooms().Single(r => r.teleporter);
 		for (int steps = 0; steps < 20 && Floor.currRoom != last; steps++) {
 			ShootTheEnemiesDown();
-			ArDirection dir = StepToward(Floor.currRoom, last);
-			Tap(Floor.doors[(int)dir].GetComponent<Collider>());
-			runner.Run(3f);
+			WalkThrough(StepToward(Floor.currRoom, last));
 		}
 		Assert.Same(last, Floor.currRoom);
 	}
@@ -59,13 +36,10 @@ public class BossTests : GameTest {
 		return ArDirection.NONE;
 	}
 
-	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
-
 	void ShootTheEnemiesDown() { ShootEnemiesUntil(() => Floor.currRoom.complete); }
 
 	static ArWreckursionAI Boss { get { return Object.FindObjectOfType<ArWreckursionAI>(); } }
 	static ArCharacter Body { get { return Object.FindObjectOfType<ArWreckursionBody>().GetComponent<ArCharacter>(); } }
-	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 	const string Bar = "HUD/Gameplay HUD/Boss HP Indicator/BOSS HPBAR";
 
 	/// A player bullet at a part of the boss (the first tap walks the hero clear of the fists).
@@ -96,7 +70,7 @@ public class BossTests : GameTest {
 	// J22
 	[Fact]
 	public void TheBossGoesThroughItsStagesThenDropsItsModuleAndTheTeleporterLights() {
-		StartRun(5, 1, ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET);
+		StartRun(5, 1, new[] { ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET });
 		WalkToTheLastRoom();
 		Assert.True(Floor.currRoom.boss);
 		Assert.NotNull(GameObject.Find("HUD/Alerts/Alert"));
@@ -149,7 +123,7 @@ public class BossTests : GameTest {
 	const string Teleporter = "HUD/Popups/Teleporter Pieces/Teleporter Button Grid";
 
 	void DoubleTap(Component target) {
-		Vector3 at = Camera.main.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center);
+		Vector2 at = ScreenOf(target);
 		runner.Tap(at.x, at.y);
 		runner.Tap(at.x, at.y);
 		runner.Run(0.5f);
@@ -212,7 +186,7 @@ public class BossTests : GameTest {
 		int left = 0, right = 0;
 		for (int frame = 0; frame < 30 * 120 && (left < 5 || right < 5); frame++) {
 			runner.Step();
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			ClosePopup();
 			foreach (ArAttackDelivery d in Object.FindObjectsOfType<ArAttackDelivery>()) {
 				if (d.attacker != guns || d.module.moduleType != ArModule.Type.SHOTGUN || !seen.Add(d)) continue;
 				if (d.transform.position.x < 0f) left++; else right++;

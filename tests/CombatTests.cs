@@ -1,34 +1,14 @@
 using System.Linq;
-using GameHost;
 using UnityEngine;
 using Xunit;
 
-public class CombatTests : GameTest {
-	/// A run as the menu starts it, with the given loadout (none: a blaster and a slasher).
-	void StartRun(int seed, params ArModule.Type[] loadout) {
-		NewSession(1);
-		if (loadout.Length > 0) Scenes.Loadout(loadout);
-		runner = Runner.Start("GameplayScene", seed);
-		// the one-time popups (low health, overheat) pause the game: seen on an earlier run
-		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = true;
-		runner.Run(1f);
-	}
-
-	/// The loadout and the one-time popup flags are static: the next test starts without them.
-	public override void Dispose() {
-		base.Dispose();
-		ArWhiteBoard.loadout = new ArModule[4];
-		ArProgress.seenHealthPopup = ArProgress.seenCooldownPopup = false;
-	}
-
-	static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
+public class CombatTests : PopupsSeenTest {
 	static ArEnemyController[] Enemies { get { return Object.FindObjectsOfType<ArEnemyController>(); } }
 
 	/// An enemy on the ground and on screen, to aim a gesture at: the nearest, so that no other
 	/// enemy stands in the line of fire.
 	ArEnemyController Target() {
-		return Enemies.OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
-			&& new Rect(40f, 40f, 880f, 560f).Contains(ScreenOf(e)));
+		return Enemies.OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First(OnScreen);
 	}
 
 	void EnterCombatRoom() {
@@ -36,28 +16,7 @@ public class CombatTests : GameTest {
 		runner.Run(3f);
 	}
 
-	Vector2 Screen(Vector3 world) {
-		Vector3 at = Camera.main.WorldToScreenPoint(world);
-		return new Vector2(at.x, at.y);
-	}
-
-	Vector2 ScreenOf(Component c) { return Screen(c.GetComponent<Collider>().bounds.center); }
-
 	void Tap(Vector2 at) { runner.Tap(at.x, at.y); }
-
-	/// A finger held still for secs, or moved from a to b in secs (a flick when short).
-	void Drag(Vector2 a, Vector2 b, float secs) {
-		HostInput.Down(0, a.x, a.y);
-		runner.Step();
-		for (float t = Engine.FrameStep; t < secs; t += Engine.FrameStep) {
-			Vector2 p = Vector2.Lerp(a, b, t / secs);
-			HostInput.Move(0, p.x, p.y);
-			runner.Step();
-		}
-		HostInput.Move(0, b.x, b.y);
-		HostInput.Up(0);
-		runner.Step();
-	}
 
 	static bool Active(string deliveryPrefab) {
 		return Object.FindObjectsOfType<ArAttackDelivery>().Any(d => d.name == deliveryPrefab + "(Clone)" && d.gameObject.activeInHierarchy);
@@ -66,15 +25,15 @@ public class CombatTests : GameTest {
 	// J15
 	[Fact]
 	public void GesturesMoveAndFireTheModulesOfTheirKind() {
-		StartRun(1, ArModule.Type.CLOSEBURST, ArModule.Type.BOOMERANG, ArModule.Type.METEOR);
+		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST, ArModule.Type.BOOMERANG, ArModule.Type.METEOR });
 		Vector3 start = Player.transform.position;
 
-		Tap(ScreenOf(Player.GetComponent<ArPlayerController>()));
+		Tap(ScreenOf(Player));
 		runner.Run(0.1f);
 		Assert.True(Active("closeBurstDeliveryPrefab"));
 		runner.Run(1f);
 
-		Vector2 self = ScreenOf(Player.GetComponent<ArPlayerController>());
+		Vector2 self = ScreenOf(Player);
 		Drag(self, self + new Vector2(200f, 0f), 0.2f);
 		runner.Run(0.1f);
 		Assert.True(Active("boomerangDeliveryPrefab"));
@@ -93,16 +52,17 @@ public class CombatTests : GameTest {
 
 	[Fact]
 	public void InACombatRoomATapDashesAndATapOnAnEnemyShootsIt() {
-		StartRun(1);
+		StartRun(1, 1);
 		EnterCombatRoom();
 		ArPlayerController player = Player.GetComponent<ArPlayerController>();
 		ArModule blaster = ArWhiteBoard.loadout[0];
 
 		Vector3 clear = new[] { new Vector3(8f, 0f, -6f), new Vector3(-8f, 0f, -6f), new Vector3(8f, 0f, 6f), new Vector3(-8f, 0f, 6f) }
 			.Select(o => Player.transform.position + o).OrderBy(p => -Enemies.Min(e => (e.transform.position - p).magnitude)).First();
-		Tap(Screen(clear));
+		Vector3 at = Camera.main.WorldToScreenPoint(clear);
+		runner.Tap(at.x, at.y);
 		Assert.Equal("DASH", typeof(ArPlayerController).GetField("moveState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(player).ToString());
-		Assert.True(Player.GetComponent<ArCharacter>().isDodging);
+		Assert.True(Player.isDodging);
 		runner.Run(1f);
 
 		Tap(ScreenOf(Target()));
@@ -117,7 +77,7 @@ public class CombatTests : GameTest {
 	[InlineData(0f, -1f, "downSmashDeliveryPrefab")]
 	[InlineData(1f, 0f, "slashDeliveryPrefab")]
 	public void AFlickAcrossAnEnemyStrikesWithTheModuleOfItsDirection(float dx, float dy, string delivery) {
-		StartRun(1, ArModule.Type.UPPERCUT, ArModule.Type.DOWNSLAM, ArModule.Type.SLASH);
+		StartRun(1, 1, new[] { ArModule.Type.UPPERCUT, ArModule.Type.DOWNSLAM, ArModule.Type.SLASH });
 		EnterCombatRoom();
 
 		Vector2 at = ScreenOf(Target()), dir = new Vector2(dx, dy) * 60f;
@@ -130,13 +90,13 @@ public class CombatTests : GameTest {
 
 	[Fact]
 	public void AFlickOverNoEnemyShowsTheCrossAndAModuleOutOfUsesTheClock() {
-		StartRun(1, ArModule.Type.CLOSEBURST, ArModule.Type.UPPERCUT);
+		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST, ArModule.Type.UPPERCUT });
 		Drag(new Vector2(300f, 150f), new Vector2(300f, 400f), 0.2f);
 		Assert.NotNull(GameObject.Find("ErrorCross(Clone)"));
 
 		for (int i = 0; i < 4; i++) {
 			runner.Run(1f);
-			Tap(ScreenOf(Player.GetComponent<ArPlayerController>()));
+			Tap(ScreenOf(Player));
 		}
 		Assert.NotNull(GameObject.Find("ErrorClock(Clone)"));
 		Assert.True(ArWhiteBoard.loadout[0].currCooldown > 0f);
@@ -148,8 +108,7 @@ public class CombatTests : GameTest {
 		UILabel combo = GameObject.Find("HUD/Gameplay HUD/Combo Indicator").GetComponent<UILabel>();
 		int best = 0;
 		for (int i = 0; i < shots && Enemies.Length > 0; i++) {
-			ArEnemyController target = Enemies.FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
-				&& new Rect(40f, 40f, 880f, 560f).Contains(ScreenOf(e)));
+			ArEnemyController target = Enemies.FirstOrDefault(OnScreen);
 			if (target != null) Tap(ScreenOf(target));
 			for (int f = 0; f < 15; f++) { runner.Step(); best = Mathf.Max(best, combo.text == "" ? 0 : int.Parse(combo.text)); }
 		}
@@ -158,7 +117,7 @@ public class CombatTests : GameTest {
 
 	[Fact]
 	public void ADoubleTapUsesTheInteractibleThatASingleTapOnlyWalksTo() {
-		StartRun(1);
+		StartRun(1, 1);
 		GameObject terminal = new GameObject("Terminal");
 		terminal.layer = BelviVex.ArTypes.Layers.INTERACTIBLE;
 		terminal.AddComponent<ArPosition>();
@@ -183,7 +142,7 @@ public class CombatTests : GameTest {
 	// J16
 	[Fact]
 	public void ShotsKillTheEnemiesRaiseTheComboAndTheClearedRoomDropsScrapAndOpensItsDoors() {
-		StartRun(1);
+		StartRun(1, 1);
 		EnterCombatRoom();
 		ArGameDoor[] doors = Floor.doors.Where(d => d.gameObject.activeSelf).ToArray();
 		Assert.All(doors, d => Assert.False(d.open));
@@ -202,7 +161,7 @@ public class CombatTests : GameTest {
 
 	[Fact]
 	public void AStunningShotTakesItsDamageOffTheEnemyAndStunsIt() {
-		StartRun(1);
+		StartRun(1, 1);
 		OneEnemyKind("Gun Turret");
 		ArWhiteBoard.loadout[0] = new ArModule(ArModule.Type.BULLET, 1, 30f, 3f, 6, "Stunner", new[] { new ArModifier(ArModifier.Type.STUN), null, null, null });
 		ArWhiteBoard.loadout[0].ResetUsesAndCooldown();
@@ -220,10 +179,10 @@ public class CombatTests : GameTest {
 
 	[Fact]
 	public void AModuleOutOfUsesCoolsDownAndThenGetsItsUsesBack() {
-		StartRun(1, ArModule.Type.CLOSEBURST);
+		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST });
 		ArModule burst = ArWhiteBoard.loadout[0];
 		for (int i = 0; i < 3; i++) {
-			Tap(ScreenOf(Player.GetComponent<ArPlayerController>()));
+			Tap(ScreenOf(Player));
 			runner.Run(0.8f);
 		}
 		Assert.Equal(0f, burst.usesRemaining);
@@ -237,10 +196,10 @@ public class CombatTests : GameTest {
 	// J17
 	[Fact]
 	public void TheEnemiesHurtThePlayerOnTheHPBarUntilItDiesAndTheRunEndsInTheResults() {
-		StartRun(1, ArModule.Type.CLOSEBURST);
+		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST });
 		EnterCombatRoom();
 		Transform mask = GameObject.Find("HUD/Gameplay HUD/HP Bar/mask").transform;
-		ArCharacter player = Player.GetComponent<ArCharacter>();
+		ArCharacter player = Player;
 		Assert.Equal(0f, mask.localScale.x);
 
 		for (int i = 0; i < 60 && player.health == player.maxHealth; i++) runner.Run(0.5f);
@@ -257,9 +216,9 @@ public class CombatTests : GameTest {
 
 	[Fact]
 	public void EveryLegKindMovesAndEveryBodyKindStrikesOnItsAttackTag() {
-		StartRun(1, ArModule.Type.CLOSEBURST);
+		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST });
 		EnterCombatRoom();
-		Player.GetComponent<ArCharacter>().isInvincible = true;
+		Player.isInvincible = true;
 		GameObject[] kinds = ArManagerReferences.combatPrefabs.allEnemies.ToArray();
 		ArEnemyController[] spawned = new ArEnemyController[kinds.Length];
 		Vector3[] from = new Vector3[kinds.Length];

@@ -22,8 +22,7 @@ public class DataTests : GameTest, IDisposable {
 		ArWhiteBoard.visitedGame = ArWhiteBoard.visitedMenu = false;
 		ArWhiteBoard.currentLuck = 0f;
 		ArWhiteBoard.session = new Session();
-		FieldInfo options = typeof(ArOptions).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
-		options.SetValue(null, Activator.CreateInstance(options.FieldType));
+		FreshOptions();
 		ArOptions.Load();
 		ArProgress.Load();
 		Start(scene);
@@ -39,8 +38,6 @@ public class DataTests : GameTest, IDisposable {
 	static string[] Names(System.Collections.Generic.IEnumerable<ArEquipment> items) {
 		return items.Select(e => e == null ? "-" : e.name + "/" + e.rank).ToArray();
 	}
-
-	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 
 	static string[] Prices() { return Enumerable.Range(1, 4).Select(i => Label("STORE/ITEMS/Price Grid/Price " + i)).ToArray(); }
 
@@ -201,7 +198,7 @@ public class DataTests : GameTest, IDisposable {
 		runner.Click("DEBUG/Damage Value");
 		HostInput.Type("2x");
 		runner.Step();
-		Assert.Equal("250", GameObject.Find("DEBUG/Damage Value").GetComponent<UILabel>().text);
+		Assert.Equal("250", Label("DEBUG/Damage Value"));
 		runner.Click("DEBUG/Slot 2");
 		ArModule built = ArWhiteBoard.loadout[1];
 		Assert.Equal(ArModule.Type.BULLET, built.moduleType);

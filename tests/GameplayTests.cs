@@ -4,16 +4,6 @@ using UnityEngine;
 using Xunit;
 
 public class GameplayTests : GameTest {
-	/// A run as the menu starts it: a fresh session at depth, a blaster and a slasher.
-	void StartRun(int depth, int seed) {
-		NewSession(depth);
-		runner = Runner.Start("GameplayScene", seed);
-		runner.Run(1f);
-	}
-
-
-	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
-
 	// J13
 	[Theory]
 	[InlineData(1, "Sunset Falls, Floor 1")]
@@ -75,12 +65,6 @@ public class GameplayTests : GameTest {
 		Assert.Contains("\\\"totalRooms\\\":4", requests);
 	}
 
-	static ArRoomData[] AllRooms() {
-		System.Collections.Generic.List<ArRoomData> rooms = new System.Collections.Generic.List<ArRoomData>();
-		Floor.floor.ApplyToRooms(rooms.Add);
-		return rooms.ToArray();
-	}
-
 	// J14
 	[Fact]
 	public void TappingAnOpenDoorWalksThroughToTheNextRoom() {
@@ -124,11 +108,6 @@ public class GameplayTests : GameTest {
 
 	void ShootTheEnemiesDown() { ShootEnemiesUntil(() => Object.FindObjectsOfType<ArEnemyController>().Length == 0); }
 
-	void WalkThrough(ArDirection dir) {
-		Tap(Floor.doors[(int)dir].GetComponent<Collider>());
-		runner.Run(3f);
-	}
-
 	[Fact]
 	public void AClearedRoomKeepsItsDoodadsAndGetsNoNewOnes() {
 		StartRun(1, 8);	// one door, north
@@ -169,8 +148,6 @@ public class GameplayTests : GameTest {
 	}
 
 	// J24
-	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
-
 	[Fact]
 	public void ReturnToShipAsksAndThenLoadsTheMainMenuThroughTheLoadingScene() {
 		StartRun(1, 1);
@@ -198,8 +175,7 @@ public class GameplayTests : GameTest {
 		runner.Click("HUD/Map HUD/Return To Ship Button");
 		Transform no = GameObject.Find(Buttons).transform.GetChild(1);
 		Assert.Equal("No", no.Find("Label").GetComponent<UILabel>().text);
-		Vector3 at = Dump.CameraFor(no.gameObject).WorldToScreenPoint(no.GetComponent<Collider>().bounds.center);
-		runner.Tap(at.x, at.y);
+		Tap(no.GetComponent<Collider>());
 		runner.Run(0.2f);
 
 		Assert.Null(GameObject.Find("HUD/Popups/Generic Pieces"));

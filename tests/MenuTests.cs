@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -26,8 +25,7 @@ public class MenuTests : GameTest, IDisposable {
 		ArWhiteBoard.moduleStash.Clear();
 		ArWhiteBoard.pluginStash.Clear();
 		ArProgress.Load();
-		FieldInfo options = typeof(ArOptions).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
-		options.SetValue(null, Activator.CreateInstance(options.FieldType));
+		FreshOptions();
 	}
 
 	/// Ends the scene as Unity would (OnDisable unhooks the static events) before the engine resets.
@@ -58,27 +56,12 @@ public class MenuTests : GameTest, IDisposable {
 	void ClickPopup(string label) {
 		GameObject button = UnityEngine.Object.FindObjectsOfType<ArPopupButtons>()
 			.Select(b => b.gameObject).First(b => b.transform.Find("Label").GetComponent<UILabel>().text == label);
-		Tap(button);
-	}
-
-	/// A finger on the object's collider.
-	void Tap(GameObject go) {
-		Vector3 p = Dump.CameraFor(go).WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
-		runner.Tap(p.x, p.y);
-	}
-
-	static Vector2 ScreenOf(GameObject go) {
-		Vector3 p = Dump.CameraFor(go).WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
-		return new Vector2(p.x, p.y);
+		Tap(button.GetComponent<Collider>());
 	}
 
 	/// Press and hold on from (so the drag starts where the finger is), move to to, let go.
 	void Drag(GameObject from, GameObject to) {
-		Vector2 a = ScreenOf(from), b = ScreenOf(to);
-		HostInput.Down(0, a.x, a.y);
-		for (int i = 0; i < 20; i++) runner.Step();
-		for (int i = 1; i <= 15; i++) { Vector2 p = Vector2.Lerp(a, b, i / 15f); HostInput.Move(0, p.x, p.y); runner.Step(); }
-		HostInput.Up(0);
+		Drag(ScreenOf(from.transform), ScreenOf(to.transform), 0.5f, 20);
 		runner.Run(0.5f);
 	}
 
@@ -106,9 +89,7 @@ public class MenuTests : GameTest, IDisposable {
 		return new ArModule(type, 1, 50f, 2f, 3, name, null, 0, rarity);
 	}
 
-	static string PopupText() { return GameObject.Find(Cam + "Popup Manager/Generic Pieces/Popup Text").GetComponent<UILabel>().text; }
-
-	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+	static string PopupText() { return Label(Cam + "Popup Manager/Generic Pieces/Popup Text"); }
 
 	void NoExceptions() { Assert.Empty(Engine.Exceptions); }
 
@@ -117,14 +98,14 @@ public class MenuTests : GameTest, IDisposable {
 	[Fact]
 	public void CampaignTierOneLoadsGameplayAtDepthOneAndALockedTierRefuses() {
 		ToMainMenu();
-		Assert.Equal("PLAY", Text(Grid + "Button 1/SCREEN/Label"));
+		Assert.Equal("PLAY", Label(Grid + "Button 1/SCREEN/Label"));
 
 		Choose(1);
-		Assert.Equal("SUNSET FALLS", Text(Grid + "Button 1/SCREEN/Label"));
-		Assert.Equal("LOCKED", Text(Grid + "Button 2/SCREEN/Label"));
+		Assert.Equal("SUNSET FALLS", Label(Grid + "Button 1/SCREEN/Label"));
+		Assert.Equal("LOCKED", Label(Grid + "Button 2/SCREEN/Label"));
 
 		Choose(2);
-		Assert.Equal("SUNSET FALLS", Text(Grid + "Button 1/SCREEN/Label"));
+		Assert.Equal("SUNSET FALLS", Label(Grid + "Button 1/SCREEN/Label"));
 		Assert.DoesNotContain(log, l => l.Contains("couldn't be loaded"));
 
 		Choose(1);
@@ -139,7 +120,7 @@ public class MenuTests : GameTest, IDisposable {
 		ArProgress.farthestTeir = 3;
 		ToMainMenu();
 		Choose(1);
-		Assert.Equal("C.P.U.", Text(Grid + "Button 3/SCREEN/Label"));
+		Assert.Equal("C.P.U.", Label(Grid + "Button 3/SCREEN/Label"));
 		Choose(3);
 		Assert.True(AskedFor("CpuLoadingScene"));
 		Assert.Equal(11, ArWhiteBoard.session.depth);
@@ -176,19 +157,18 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(0.25f, ArOptions.soundVolume, 2);
 		Assert.True(GameObject.Find("Menu/Menu Music").GetComponent<AudioSource>().mute);
 		Assert.False(ArOptions.highQuality);
-		Assert.Equal("ERROR FEEDBACK: OFF", Text(Options + "Error Feedback/Label"));
+		Assert.Equal("ERROR FEEDBACK: OFF", Label(Options + "Error Feedback/Label"));
 		NoExceptions();
 
 		// the next run reads them back from the saved data
 		EndScene();
-		FieldInfo options = typeof(ArOptions).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
-		options.SetValue(null, Activator.CreateInstance(options.FieldType));
+		FreshOptions();
 		ArOptions.Load();
 		ToMainMenu();
 		Choose(3);
 		Assert.Equal(0.25f, GameObject.Find(Options + "Sound Slider").GetComponent<UISlider>().sliderValue, 2);
 		Assert.True(GameObject.Find(Options + "Quality/Tier 1").GetComponent<UICheckbox>().isChecked);
-		Assert.Equal("ERROR FEEDBACK: OFF", Text(Options + "Error Feedback/Label"));
+		Assert.Equal("ERROR FEEDBACK: OFF", Label(Options + "Error Feedback/Label"));
 	}
 
 	[Fact]
@@ -292,7 +272,7 @@ public class MenuTests : GameTest, IDisposable {
 	public void TheTypeFilterShowsOnlyThatType() {
 		FirstBootThenMenu();
 		runner.Click(Inventory + "Type Options");
-		Assert.Equal("Slash", Text(Inventory + "Type Options/Label"));
+		Assert.Equal("Slash", Label(Inventory + "Type Options/Label"));
 		Assert.Single(Holders());
 		Assert.Equal(ArWhiteBoard.moduleStash.IndexOf(ArWhiteBoard.moduleStash.First(m => m.moduleType == ArModule.Type.SLASH)), Holders()[0].GetComponent<ArEquipmentHolder>().slotId);
 	}
@@ -305,10 +285,10 @@ public class MenuTests : GameTest, IDisposable {
 		ToMainMenu();
 		runner.Click(Inventory + "Inventory Tab");
 		runner.Run(0.5f);
-		Assert.Equal(pages, Text(Inventory + "Page (Label)"));
+		Assert.Equal(pages, Label(Inventory + "Page (Label)"));
 		runner.Click(Inventory + "Next");
 		runner.Run(0.5f);
-		Assert.Equal(pages == "1/1" ? "1/1" : "2/2", Text(Inventory + "Page (Label)"));
+		Assert.Equal(pages == "1/1" ? "1/1" : "2/2", Label(Inventory + "Page (Label)"));
 	}
 
 	// ---- J10 store
@@ -342,8 +322,8 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(item, ArWhiteBoard.loadout[2]);
 		Assert.Contains(item, ArWhiteBoard.moduleStash.Cast<ArEquipment>());
 		Assert.Equal(100000 - price, ArProgress.globalScrap);
-		Assert.Equal(string.Format("{0:#,###0}", 100000 - price), Text(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
-		Assert.Equal("XXXXXX", Text(Store + "ITEMS/Price Grid/Price 1"));
+		Assert.Equal(string.Format("{0:#,###0}", 100000 - price), Label(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
+		Assert.Equal("XXXXXX", Label(Store + "ITEMS/Price Grid/Price 1"));
 		NoExceptions();
 
 		// the day's stock is saved without the bought item
@@ -358,7 +338,7 @@ public class MenuTests : GameTest, IDisposable {
 		ToStore();
 		int spent = 0;
 		foreach (int cost in new[] { 100, 200, 300, 500, 800 }) {
-			Assert.Equal(string.Format("{0:#,###0}", cost), Text(Store + "RE-SPIN/reSpin_price"));
+			Assert.Equal(string.Format("{0:#,###0}", cost), Label(Store + "RE-SPIN/reSpin_price"));
 			Respin();
 			spent += cost;
 			Assert.Equal(10000 - spent, ArProgress.globalScrap);
@@ -375,7 +355,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(item, StoreItem(2).equipment);
 		Respin();
 		Assert.Equal(9900, ArProgress.globalScrap);
-		Assert.Equal("200", Text(Store + "RE-SPIN/reSpin_price"));
+		Assert.Equal("200", Label(Store + "RE-SPIN/reSpin_price"));
 	}
 
 	[Fact]
@@ -400,7 +380,7 @@ public class MenuTests : GameTest, IDisposable {
 		ToStore();
 		Respin();
 		Assert.Equal(0, ArProgress.globalScrap);
-		Assert.Equal("0", Text(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
+		Assert.Equal("0", Label(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
 	}
 
 	// ---- J9 tooltips
@@ -412,10 +392,10 @@ public class MenuTests : GameTest, IDisposable {
 		FirstBootThenMenu(false);
 		runner.Click(Slots + "Module Slot 1");
 		runner.Run(0.5f);
-		Assert.Equal("EZ KILL BLASTER", Text(DropDown + "Module Pieces/Module/Module Name (Label)"));
-		Assert.Equal("70", Text(DropDown + "Module Pieces/Points/Stats Grid/Stat 1/Damage Value (Label)"));
-		Assert.Equal("6", Text(DropDown + "Module Pieces/Points/Stats Grid/Stat 2/Charges Value (Label)"));
-		Assert.Equal("3", Text(DropDown + "Module Pieces/Points/Stats Grid/Stat 3/Cooldown Value (Label)"));
+		Assert.Equal("EZ KILL BLASTER", Label(DropDown + "Module Pieces/Module/Module Name (Label)"));
+		Assert.Equal("70", Label(DropDown + "Module Pieces/Points/Stats Grid/Stat 1/Damage Value (Label)"));
+		Assert.Equal("6", Label(DropDown + "Module Pieces/Points/Stats Grid/Stat 2/Charges Value (Label)"));
+		Assert.Equal("3", Label(DropDown + "Module Pieces/Points/Stats Grid/Stat 3/Cooldown Value (Label)"));
 
 		runner.Click(DropDown.TrimEnd('/'));
 		runner.Run(0.5f);
@@ -430,10 +410,10 @@ public class MenuTests : GameTest, IDisposable {
 		const string Pieces = "HUD/Tooltip Manager/Drop Down Anchor/Tooltip(Clone)/Module Pieces";
 		runner.Click("HUD/Gameplay HUD/Loadout/Weapon Button 0");
 		runner.Run(0.5f);
-		Assert.Equal("EZ KILL BLASTER", Text(Pieces + "/Module/Module Name (Label)"));
-		Assert.Equal("70", Text(Pieces + "/Points/Stats Grid/Stat 1/Damage Value (Label)"));
+		Assert.Equal("EZ KILL BLASTER", Label(Pieces + "/Module/Module Name (Label)"));
+		Assert.Equal("70", Label(Pieces + "/Points/Stats Grid/Stat 1/Damage Value (Label)"));
 		Assert.Equal(0f, Time.timeScale);
-		Transform hero = GameObject.FindGameObjectWithTag("Player").transform;
+		Transform hero = Player.transform;
 		Vector3 at = hero.position;
 		runner.Tap(850, 300);
 		runner.Run(0.5f);
@@ -454,9 +434,9 @@ public class MenuTests : GameTest, IDisposable {
 	[Fact]
 	public void WithTheInventoryOpenTheTooltipCoversTheGrid() {
 		FirstBootThenMenu();
-		Tap(Holders()[1]);
+		Tap(Holders()[1].GetComponent<Collider>());
 		string tooltip = Inventory + "Tooltip Anchor (Inventory)/Tooltip(Clone)/";
-		Assert.Equal("MY FIRST SLASHER", Text(tooltip + "Module Pieces/Module/Module Name (Label)"));
+		Assert.Equal("MY FIRST SLASHER", Label(tooltip + "Module Pieces/Module/Module Name (Label)"));
 		Assert.Null(GameObject.Find(Inventory + "Scroll Panel"));
 
 		runner.Click(tooltip.TrimEnd('/'));
@@ -471,13 +451,13 @@ public class MenuTests : GameTest, IDisposable {
 		ToMainMenu();
 		runner.Click(Slots + "Plugin Slot 1");
 		runner.Run(0.5f);
-		Assert.Equal("DRONE", Text(DropDown + "Module Pieces/Type/Type Type (Label)"));
+		Assert.Equal("DRONE", Label(DropDown + "Module Pieces/Type/Type Type (Label)"));
 		runner.Click(DropDown.TrimEnd('/'));
 		runner.Run(0.5f);
 
 		runner.Click(Slots + "Module Slot 1");
 		runner.Run(0.5f);
-		Assert.Equal("BULLET", Text(DropDown + "Module Pieces/Type/Type Type (Label)"));
+		Assert.Equal("BULLET", Label(DropDown + "Module Pieces/Type/Type Type (Label)"));
 		Assert.NotNull(GameObject.Find(DropDown + "Module Pieces/Gesture Sprite (Animated)"));
 	}
 
@@ -512,11 +492,11 @@ public class MenuTests : GameTest, IDisposable {
 	public void TheRoundSliderSetsTheRaidRounds() {
 		ToRaid();
 		Assert.Equal(1, ArWhiteBoard.raidRounds);
-		Assert.Equal("1", Text(Raid + "Raid Options/Round Number (Raid)"));
+		Assert.Equal("1", Label(Raid + "Raid Options/Round Number (Raid)"));
 		// the right end of the slider (300 wide, centred at x 630)
 		runner.Tap(779, 220);
 		Assert.Equal(10, ArWhiteBoard.raidRounds);
-		Assert.Equal("10", Text(Raid + "Raid Options/Round Number (Raid)"));
+		Assert.Equal("10", Label(Raid + "Raid Options/Round Number (Raid)"));
 		runner.Click(Raid + "Raid Engage (Button)");
 		runner.Run(0.5f);
 		Assert.Equal("RaidScene", ArWhiteBoard.levelToLoad);
@@ -529,7 +509,7 @@ public class MenuTests : GameTest, IDisposable {
 		ArProgress.farthestTeir = 2;
 		ToRaid();
 		string tiers = Raid + "Raid Options/Tier Radio Buttons (Raid)/";
-		Assert.Equal("LOCKED", Text(tiers + "Tier 3/Label"));
+		Assert.Equal("LOCKED", Label(tiers + "Tier 3/Label"));
 		runner.Click(tiers + "Tier 3");
 		Assert.Equal(1, ArWhiteBoard.session.depth);
 		runner.Click(tiers + "Tier 2");
@@ -564,7 +544,7 @@ public class MenuTests : GameTest, IDisposable {
 		ClickPopup("OK");
 		Assert.Equal(ArHelpButton.HelpType.TUTORIAL, help.GetComponent<ArHelpButton>().helpType);
 
-		Tap(help);
+		Tap(help.GetComponent<Collider>());
 		Assert.Equal(text, PopupText());
 		NoExceptions();
 	}
@@ -589,7 +569,7 @@ public class MenuTests : GameTest, IDisposable {
 		string post = Assert.Single(Posts());
 		Assert.StartsWith("facebook-1\tfacebook\tsocial-post-1.png", post);
 		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Engine.DataFolder, "social-post-1.png")));
-		Assert.Equal("FACEBOOK LOGOUT", Text(Options + "Facebook (Login)/Label"));
+		Assert.Equal("FACEBOOK LOGOUT", Label(Options + "Facebook (Login)/Label"));
 		ClickPopup("OK");
 		Assert.Null(GameObject.Find(Cam + "Popup Manager/Generic Pieces"));
 		NoExceptions();
@@ -599,13 +579,13 @@ public class MenuTests : GameTest, IDisposable {
 	public void TheLoginButtonLogsInAndOutAndSwitchesItsLabel() {
 		ToMainMenu();
 		Choose(3);
-		Assert.Equal("TWITTER CONNECT", Text(Options + "Twitter (Login)/Label"));
+		Assert.Equal("TWITTER CONNECT", Label(Options + "Twitter (Login)/Label"));
 		runner.Click(Options + "Twitter (Login)");
 		Assert.True(Prime31.TwitterAndroid.isLoggedIn());
-		Assert.Equal("TWITTER LOGOUT", Text(Options + "Twitter (Login)/Label"));
+		Assert.Equal("TWITTER LOGOUT", Label(Options + "Twitter (Login)/Label"));
 		runner.Click(Options + "Twitter (Login)");
 		Assert.False(Prime31.TwitterAndroid.isLoggedIn());
-		Assert.Equal("TWITTER CONNECT", Text(Options + "Twitter (Login)/Label"));
+		Assert.Equal("TWITTER CONNECT", Label(Options + "Twitter (Login)/Label"));
 	}
 
 	[Fact]

@@ -1,35 +1,13 @@
 using System.Linq;
-using GameHost;
 using UnityEngine;
 using Xunit;
 
 public class PickupsTests : GameTest {
 
-	/// A run as the menu starts it: a fresh session at depth, a blaster and a slasher.
-	void StartRun(int depth, int seed, int playerHealth = int.MaxValue, ArPlugin plugin = null) {
-		NewSession(depth);
-		ArWhiteBoard.session.playerHealth = playerHealth;
-		ArWhiteBoard.plugins[0] = plugin;
-		runner = Runner.Start("GameplayScene", seed);
-		runner.Run(1f);
-	}
-
-	void Tap(Collider target) {
-		Vector3 at = Camera.main.WorldToScreenPoint(target.bounds.center);
-		runner.Tap(at.x, at.y);
-	}
-
-	void WalkThrough(ArDirection dir) {
-		Tap(Floor.doors[(int)dir].GetComponent<Collider>());
-		runner.Run(3f);
-	}
-
-	static ArCharacter Player { get { return GameObject.FindGameObjectWithTag("Player").GetComponent<ArCharacter>(); } }
-
 	// J18
 	[Fact]
 	public void TheNurseHealsAHurtPlayerAndLeaves() {
-		StartRun(1, 20, 40);	// the special room lies south
+		StartRun(1, 20, playerHealth: 40);	// the special room lies south
 		Assert.Equal(40f, Player.health);
 		WalkThrough(ArDirection.SOUTH);
 		ArNurse nurse = Object.FindObjectOfType<ArNurse>();
@@ -42,27 +20,6 @@ public class PickupsTests : GameTest {
 		Assert.Null(Object.FindObjectOfType<ArNurse>());
 	}
 
-	/// A finger put down at from, moved to to over the given seconds, and lifted.
-	void Drag(Vector2 from, Vector2 to, float seconds) {
-		HostInput.Down(0, from.x, from.y);
-		runner.Step();
-		int steps = (int)(seconds / Engine.FrameStep);
-		for (int i = 1; i <= steps; i++) {
-			Vector2 p = Vector2.Lerp(from, to, (float)i / steps);
-			HostInput.Move(0, p.x, p.y);
-			runner.Step();
-		}
-		HostInput.Up(0);
-		runner.Run(0.5f);
-	}
-
-	static Vector2 ScreenOf(GameObject go, Camera cam) {
-		Vector3 p = cam.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
-		return new Vector2(p.x, p.y);
-	}
-
-	static Camera HudCamera { get { return GameObject.FindGameObjectWithTag("HudCamera").GetComponent<Camera>(); } }
-
 	[Fact]
 	public void TheBonusChestGivesAModuleThatIsDraggedIntoTheLoadout() {
 		StartRun(1, 12);	// the special room lies south
@@ -74,7 +31,8 @@ public class PickupsTests : GameTest {
 		ArDroppedEquipment drop = Object.FindObjectOfType<ArDroppedEquipment>();
 		Assert.NotNull(drop);
 		ArModule module = (ArModule)drop.equipment;
-		Drag(ScreenOf(drop.gameObject, Camera.main), ScreenOf(GameObject.Find("HUD/Gameplay HUD/Loadout/Weapon Button 2"), HudCamera), 1f);
+		Drag(ScreenOf(drop, Camera.main), ScreenOf(GameObject.Find("HUD/Gameplay HUD/Loadout/Weapon Button 2").transform), 1f);
+		runner.Run(0.5f);
 
 		runner.Click("HUD/Popups/Progression Pieces/Progression Button");	// the new module type's popup
 		Assert.Empty(Engine.Exceptions);
@@ -87,7 +45,7 @@ public class PickupsTests : GameTest {
 		StartRun(1, 13);	// the special room lies west
 		WalkThrough(ArDirection.WEST);
 		Assert.Contains(AllRooms(), r => !r.discovered);
-		Vector2 at = ScreenOf(Object.FindObjectOfType<ArTerminal>().gameObject, Camera.main);
+		Vector2 at = ScreenOf(Object.FindObjectOfType<ArTerminal>());
 
 		runner.Tap(at.x, at.y);
 		runner.Run(0.1f);
@@ -99,21 +57,12 @@ public class PickupsTests : GameTest {
 		Assert.Null(Object.FindObjectOfType<ArTerminal>());
 	}
 
-	static ArRoomData[] AllRooms() {
-		System.Collections.Generic.List<ArRoomData> rooms = new System.Collections.Generic.List<ArRoomData>();
-		Floor.floor.ApplyToRooms(rooms.Add);
-		return rooms.ToArray();
-	}
-
-	const string Buttons = "HUD/Popups/Generic Pieces/Anchor (Buttons)";
-
 	/// A tap on an enemy shoots it (one on the ground and on screen: leapers and hoppers are
 	/// waited for); popups (low health, overheat) are closed.
 	void ShootTheEnemiesDown() {
 		for (int shots = 0; shots < 160 && Object.FindObjectsOfType<ArEnemyController>().Length > 0; shots++) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
-			ArEnemyController target = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(e => e.GetComponent<Collider>().enabled && e.character.position.position.y < 0.5f
-				&& new Rect(40f, 40f, 880f, 560f).Contains((Vector2)Camera.main.WorldToScreenPoint(e.GetComponent<Collider>().bounds.center)));
+			ClosePopup();
+			ArEnemyController target = Object.FindObjectsOfType<ArEnemyController>().FirstOrDefault(OnScreen);
 			if (target != null) Tap(target.GetComponent<Collider>());
 			runner.Run(0.5f);
 		}
@@ -143,7 +92,7 @@ public class PickupsTests : GameTest {
 		ArPunchingBag bag = Object.FindObjectOfType<ArPunchingBag>();
 		ArDestructible cage = bag.GetComponent<ArDestructible>();
 		for (int shots = 0; shots < 60 && cage.health >= bag.healthTiers[0]; shots++) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			ClosePopup();
 			Tap(bag.GetComponent<Collider>());
 			runner.Run(0.5f);
 		}
@@ -177,7 +126,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ScrapFliesToThePlayerAndHealthIsPickedUpByWalkingOverIt() {
-		StartRun(6, 372, 40);	// the terminal room, with a scrap pile and health spawner, lies north
+		StartRun(6, 372, playerHealth: 40);	// the terminal room, with a scrap pile and health spawner, lies north
 		WalkThrough(ArDirection.NORTH);
 		runner.Run(3f);
 		Assert.Equal(10, ArWhiteBoard.session.currentScrap);
@@ -221,7 +170,7 @@ public class PickupsTests : GameTest {
 	/// Runs the given seconds, closing the low-health popup whenever it shows.
 	void RunClosingPopups(float seconds) {
 		for (float t = 0f; t < seconds - 1e-4f; t += 0.1f) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			ClosePopup();
 			runner.Run(0.1f);
 		}
 	}
@@ -265,7 +214,7 @@ public class PickupsTests : GameTest {
 	/// fighting; a room cleared first is left for the next unvisited one (the meter keeps).
 	void FillTheHyperMeter() {
 		for (int shots = 0; shots < 200; shots++) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			ClosePopup();
 			ArEnemyController[] enemies = Object.FindObjectsOfType<ArEnemyController>();
 			if (enemies.Length == 0) {
 				runner.Run(1f);
@@ -278,10 +227,8 @@ public class PickupsTests : GameTest {
 			Tap(enemies.OrderByDescending(e => e.character.health).First().GetComponent<Collider>());
 			runner.Run(0.5f);
 		}
-		if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");	// "fills the Hyper bar"
+		ClosePopup();	// "fills the Hyper bar"
 	}
-
-	static ArPlayerController PlayerController { get { return GameObject.FindGameObjectWithTag("Player").GetComponent<ArPlayerController>(); } }
 
 	[Fact]
 	public void ComboFillsTheHyperMeterAndAClickStartsSlowMotionUntilItsTimeRunsOut() {
@@ -294,14 +241,14 @@ public class PickupsTests : GameTest {
 
 		runner.Click(HyperMeter);
 		runner.Run(1f);
-		Assert.True(PlayerController.hyperActive);
+		Assert.True(Player.GetComponent<ArPlayerController>().hyperActive);
 		Assert.Equal(0.25f, Time.timeScale);
 		Assert.True(Object.FindObjectOfType<ArHyperMeter>().hyperFillSprite.fillAmount < 1f, "the meter drains");
 		Assert.Null(GameObject.Find(HyperMeter + "/Press Text"));
 		RunClosingPopups(6f);
 
 		Assert.Empty(Engine.Exceptions);
-		Assert.False(PlayerController.hyperActive);
+		Assert.False(Player.GetComponent<ArPlayerController>().hyperActive);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0f, Object.FindObjectOfType<ArComboTracker>().meter);
 	}
@@ -309,7 +256,7 @@ public class PickupsTests : GameTest {
 	// J21
 	[Fact]
 	public void ADronePluginBringsADroneThatFollowsThePlayerAndShootsEnemies() {
-		StartRun(1, 1, int.MaxValue, ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE));
+		StartRun(1, 1, plugin: ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE));
 		Assert.NotNull(Object.FindObjectOfType<ArDroneController>());
 		EnterThrough(ArDirection.EAST);
 		runner.Run(1f);
@@ -326,12 +273,12 @@ public class PickupsTests : GameTest {
 	/// Out of uses, the drone flies back to the player until its weapon has cooled down.
 	[Fact]
 	public void ADroneCoolingDownStaysWithThePlayer() {
-		StartRun(1, 1, int.MaxValue, ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE));
+		StartRun(1, 1, plugin: ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE));
 		EnterThrough(ArDirection.EAST);
 		ArDroneController drone = Object.FindObjectOfType<ArDroneController>();
 		int coolingFrames = 0, awayFrames = 0;
 		for (int i = 0; i < 300; i++) {
-			if (GameObject.Find(Buttons) != null) runner.Click(Buttons + "/Popup Button(Clone)");
+			ClosePopup();
 			runner.Step();
 			ArModule weapon = drone.droneBody.weapon;
 			if (weapon.usesRemaining > 0 || weapon.currCooldown <= 0f || drone.target == null) continue;

@@ -14,7 +14,7 @@ public class RaidTests : GameTest {
 	}
 
 
-	string RoundLabel() { return GameObject.Find("HUD/Raid UI/Rounds MinMax").GetComponent<UILabel>().text; }
+	string RoundLabel() { return Label("HUD/Raid UI/Rounds MinMax"); }
 
 	/// The live enemies of the arena, each killed through ArCharacter.Damage; then the frames
 	/// their deaths take.

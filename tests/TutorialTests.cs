@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 public class TutorialTests : GameTest {
-	const string OK = "HUD/Popups/Generic Pieces/Anchor (Buttons)/Popup Button(Clone)";
+	const string OK = Buttons + "/Popup Button(Clone)";
 
 	public TutorialTests() {
 		ArProgress.Load();
