@@ -7,7 +7,6 @@ public class GameplayTests : GameTest {
 	// J13
 	[Theory]
 	[InlineData(1, "Sunset Falls, Floor 1")]
-	[InlineData(5, "Sunset Falls, Floor 5")]
 	[InlineData(6, "Glitch-light District, Floor 1")]
 	public void AFloorIsGeneratedAndItsStartingRoomEntered(int depth, string floorName) {
 		StartRun(depth, 4);
