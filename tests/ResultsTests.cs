@@ -7,9 +7,9 @@ using Xunit;
 public class ResultsTests : GameTest {
 	const string Root = "Results/";
 
-	/// What a run leaves behind: the session, the loadout carried, the checkpoint and the scrap
-	/// banked before.
-	static Session FinishedRun(bool victory, bool raid, int scrap, int globalScrap) {
+	/// What a run leaves behind: the session (ended at depth), the loadout carried, the checkpoint
+	/// and the scrap banked before.
+	static Session FinishedRun(bool victory, bool raid, int scrap, int globalScrap, int depth = 1) {
 		ArProgress.Load();
 		ArProgress.globalScrap = globalScrap;
 		ArWhiteBoard.loadout = new ArModule[4];
@@ -19,12 +19,11 @@ public class ResultsTests : GameTest {
 		session.victory = victory;
 		session.raidMode = raid;
 		session.currentScrap = scrap;
+		session.depth = depth;
 		ArWhiteBoard.session = session;
 		ArCheckpoint.Save();
 		return session;
 	}
-
-	string Text(string path) { return GameObject.Find(Root + path).GetComponent<UILabel>().text; }
 
 	void TapThrough(int taps) {
 		for (int i = 0; i < taps; i++) runner.Tap(100, 600);
@@ -32,8 +31,7 @@ public class ResultsTests : GameTest {
 
 	[Fact]
 	public void WonCampaignRunRevealsItselfBanksTheBonusesAndReturnsToTheShip() {
-		Session session = FinishedRun(true, false, 100, 1000);
-		session.depth = 3;
+		Session session = FinishedRun(true, false, 100, 1000, 3);
 		session.bestCombo = 12;
 		session.timePlayed = 3725f;
 		session.enemiesBeaten = 42;
@@ -49,19 +47,19 @@ public class ResultsTests : GameTest {
 		Start("ResultsScene");
 		runner.Run(20f);
 
-		Assert.Equal("01:02:05", Text("GENERAL OBJECTS/TIME (Right Anchor)/Time Value (Label)"));
-		Assert.Equal("x12", Text("GENERAL OBJECTS/COMBO (Right Anchor)/Combo Value (Label)"));
-		Assert.Equal("42", Text("GENERAL OBJECTS/HEADER (Right Anchor)/Enemies Killed Value (Label)"));
-		Assert.Equal("Sunset Falls, Floor 3", Text("GENERAL OBJECTS/HEADER (Right Anchor)/Floor Finish (Label)"));
-		Assert.Equal(found.name.ToUpper(), Text("CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP MODULE (WIN)/Top Weapon Name"));
-		Assert.Equal("LOOT FOUND", Text("CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Label"));
+		Assert.Equal("01:02:05", Label(Root + "GENERAL OBJECTS/TIME (Right Anchor)/Time Value (Label)"));
+		Assert.Equal("x12", Label(Root + "GENERAL OBJECTS/COMBO (Right Anchor)/Combo Value (Label)"));
+		Assert.Equal("42", Label(Root + "GENERAL OBJECTS/HEADER (Right Anchor)/Enemies Killed Value (Label)"));
+		Assert.Equal("Sunset Falls, Floor 3", Label(Root + "GENERAL OBJECTS/HEADER (Right Anchor)/Floor Finish (Label)"));
+		Assert.Equal(found.name.ToUpper(), Label(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP MODULE (WIN)/Top Weapon Name"));
+		Assert.Equal("LOOT FOUND", Label(Root + "CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Label"));
 		// the loot found is shown, what was brought from the stash is not
 		GameObject loot = GameObject.Find(Root + "CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Grid/Loot 1");
 		Assert.Same(found, loot.GetComponent<ArEquipmentHolder>().equipment);
 		Assert.Null(GameObject.Find(Root + "CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Grid/Loot 2"));
 		// (100 found + 12 x 10 combo bonus) x floor 3, on top of the 1000 banked
-		Assert.Equal("120", Text("CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/1 Combo Bonus/Bonus Value 1"));
-		Assert.Equal("1660", Text("CAMPAIGN OBJECTS/SCRAP (Left Anchor)/TOTAL/Scrap Total Value"));
+		Assert.Equal("120", Label(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/1 Combo Bonus/Bonus Value 1"));
+		Assert.Equal("1660", Label(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/TOTAL/Scrap Total Value"));
 		Assert.Equal(1660, ArProgress.globalScrap);
 		Assert.Null(ArData.Load<Session>(ArCheckpoint.CHECKPOINT_KEY));
 		Assert.True(GameObject.Find("Results Music/VictorySong").GetComponent<AudioSource>().isPlaying);
@@ -103,19 +101,9 @@ public class ResultsTests : GameTest {
 	/// An enemy prefab as the gameplay scene holds one: controller, gun body and hover legs with
 	/// their bones, clips and the legs' thruster particles.
 	static ArEnemyController EnemyPrefab(string resultsName) {
-		GameObject body = new GameObject(resultsName + " Body");
-		body.AddComponent<CapsuleCollider>();
-		SmoothMoves.BoneAnimation bodyBones = body.AddComponent<SmoothMoves.BoneAnimation>();
-		bodyBones.AddClip("Idle", 1f, true);
-		bodyBones.AddBone("DeliveryAnchor");
-		body.AddComponent<ArBoneAnimation>();
+		GameObject body = Part(resultsName + " Body", "DeliveryAnchor");
 		body.AddComponent<ArGunBody>();
-		GameObject legs = new GameObject(resultsName + " Legs");
-		legs.AddComponent<CapsuleCollider>();
-		SmoothMoves.BoneAnimation legBones = legs.AddComponent<SmoothMoves.BoneAnimation>();
-		legBones.AddClip("Idle", 1f, true);
-		legBones.AddBone("BodyAnchor");
-		legs.AddComponent<ArBoneAnimation>();
+		GameObject legs = Part(resultsName + " Legs", "BodyAnchor");
 		new GameObject("Thruster").AddComponent<ParticleSystem>().transform.parent = legs.transform;
 		legs.AddComponent<ArHoverLegs>();
 		GameObject enemy = new GameObject(resultsName);
@@ -126,6 +114,17 @@ public class ResultsTests : GameTest {
 		controller.legsPrefab = Engine.MakePrefab(legs).GetComponent<ArEnemyLegs>();
 		Engine.MakePrefab(enemy);
 		return controller;
+	}
+
+	/// A part of an enemy: its collider, and bones with an idle clip and the anchor bone.
+	static GameObject Part(string name, string anchor) {
+		GameObject part = new GameObject(name);
+		part.AddComponent<CapsuleCollider>();
+		SmoothMoves.BoneAnimation bones = part.AddComponent<SmoothMoves.BoneAnimation>();
+		bones.AddClip("Idle", 1f, true);
+		bones.AddBone(anchor);
+		part.AddComponent<ArBoneAnimation>();
+		return part;
 	}
 
 	[Fact]
@@ -139,14 +138,14 @@ public class ResultsTests : GameTest {
 		});
 		TapThrough(12);
 
-		Assert.Equal("LOOT LOST", Text("CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Label"));
+		Assert.Equal("LOOT LOST", Label(Root + "CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Label"));
 		// the enemy that dealt the most damage, shown in the holder
-		Assert.Equal("GUNNER", Text("CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Name"));
+		Assert.Equal("GUNNER", Label(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Name"));
 		Assert.NotNull(GameObject.Find(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Holder/Gunner(Clone)"));
 		Assert.Null(GameObject.Find(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/1 Combo Bonus"));
 		// a quarter of the 250 found, truncated, is lost: 1000 + 250 - 62
-		Assert.Equal("62", Text("CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/3 Death Penalty/Bonus Value 3"));
-		Assert.Equal("1188", Text("CAMPAIGN OBJECTS/SCRAP (Left Anchor)/TOTAL/Scrap Total Value"));
+		Assert.Equal("62", Label(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/3 Death Penalty/Bonus Value 3"));
+		Assert.Equal("1188", Label(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/TOTAL/Scrap Total Value"));
 		Assert.Equal(1188, ArProgress.globalScrap);
 		Assert.False(GameObject.Find(Root + "global_collider").GetComponent<Collider>().enabled);
 		Assert.Empty(Engine.Exceptions);
@@ -154,8 +153,7 @@ public class ResultsTests : GameTest {
 
 	[Fact]
 	public void WonRaidBanksItsScrapAndShowsTheTreasure() {
-		Session session = FinishedRun(true, true, 300, 1000);
-		session.depth = 4;
+		Session session = FinishedRun(true, true, 300, 1000, 4);
 		ArModule treasure = ArModuleGen.GenerateModule(4, ArEquipment.Rarity.RARE);
 		treasure.stashed = true;
 		ArWhiteBoard.raidReward = treasure;
@@ -163,10 +161,10 @@ public class ResultsTests : GameTest {
 		Start("ResultsScene");
 		runner.Run(20f);
 
-		Assert.Equal("Combat VR-Room", Text("GENERAL OBJECTS/HEADER (Right Anchor)/Floor Finish (Label)"));
-		Assert.Equal("300", Text("RAID OBJECTS/MINISCRAP (Bottom Anchor)/miniScrap_win"));
+		Assert.Equal("Combat VR-Room", Label(Root + "GENERAL OBJECTS/HEADER (Right Anchor)/Floor Finish (Label)"));
+		Assert.Equal("300", Label(Root + "RAID OBJECTS/MINISCRAP (Bottom Anchor)/miniScrap_win"));
 		Assert.Equal(1300, ArProgress.globalScrap);
-		Assert.Equal(treasure.name.ToUpper(), Text("RAID OBJECTS/TREASURE (Left Anchor)/SUCCESS/treasure_name"));
+		Assert.Equal(treasure.name.ToUpper(), Label(Root + "RAID OBJECTS/TREASURE (Left Anchor)/SUCCESS/treasure_name"));
 		Assert.Same(treasure, GameObject.Find(Root + "RAID OBJECTS/TREASURE (Left Anchor)/SUCCESS/Treasure").GetComponent<ArEquipmentHolder>().equipment);
 		Assert.Empty(Engine.Exceptions);
 		Assert.False(GameObject.Find(Root + "global_collider").GetComponent<Collider>().enabled);
