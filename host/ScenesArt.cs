@@ -92,7 +92,10 @@ namespace GameHost {
 		static ArDoodadSpawner PropSpawner() {
 			GameObject go = new GameObject("Prop Spawner");
 			ArDoodadSpawner s = go.AddComponent<ArDoodadSpawner>();
-			s.objs = new[] { Prop<ArBobMotion>("Floating Rock"), Prop<ArRotateMotion>("Fan") };
+			s.objs = new[] {
+				Prop<ArBobMotion>("Floating Rock", b => { b.bobHeight = 0.5f; b.bobTime = 2f; }),
+				Prop<ArRotateMotion>("Fan", r => { r.speed = 6f; r.axis = Vector3.forward; })
+			};
 			s.count = 3;
 			s.varianceX = s.varianceZ = 4f;
 			Engine.MakePrefab(go);
@@ -101,17 +104,14 @@ namespace GameHost {
 
 		/// A doodad with its art above it, moved by T: bobbing half a unit every 2 s, or turning
 		/// 6 degrees a frame about the view axis.
-		static ArPosition Prop<T>(string name) where T : Component {
+		static ArPosition Prop<T>(string name, Action<T> motionValues) where T : Component {
 			GameObject go = new GameObject(name);
 			ArPosition position = go.AddComponent<ArPosition>();
 			go.AddComponent<ArDoodadComponent>();
 			T motion = Child<T>(go, name + " Art");
 			motion.transform.localPosition = new Vector3(0f, 2f, 0f);
 			motion.gameObject.AddComponent<tk2dSprite>();
-			ArBobMotion bob = motion as ArBobMotion;
-			if (bob != null) { bob.bobHeight = 0.5f; bob.bobTime = 2f; }
-			ArRotateMotion rotate = motion as ArRotateMotion;
-			if (rotate != null) { rotate.speed = 6f; rotate.axis = Vector3.forward; }
+			motionValues(motion);
 			Engine.MakePrefab(go);
 			return position;
 		}
@@ -131,11 +131,7 @@ namespace GameHost {
 			GameObject screen = Obj("Computer Screen", background, new Vector3(250f, 150f, -0.5f));
 			screen.transform.localScale = new Vector3(200f, 120f, 1f);
 			screen.AddComponent<UISprite>().spriteName = "screenCenter_1";
-			TweenScale squash = screen.AddComponent<TweenScale>();
-			squash.from = screen.transform.localScale;
-			squash.to = new Vector3(200f, 0f, 1f);
-			squash.duration = 0.2f;
-			squash.enabled = false;
+			Tween<TweenScale>(screen, screen.transform.localScale, new Vector3(200f, 0f, 1f), 0.2f);
 			screen.AddComponent<ArComputerScreen>();
 			menu.AddComponent<ArExit>();
 		}

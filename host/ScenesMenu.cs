@@ -565,6 +565,8 @@ namespace GameHost {
 			T tween = go.AddComponent<T>();
 			TweenPosition position = tween as TweenPosition;
 			if (position != null) { position.from = from; position.to = to; }
+			TweenScale scale = tween as TweenScale;
+			if (scale != null) { scale.from = from; scale.to = to; }
 			tween.duration = duration;
 			tween.enabled = false;
 			return tween;

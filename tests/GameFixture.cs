@@ -36,8 +36,7 @@ public abstract class GameTest : IDisposable {
 		ArWhiteBoard.session = new Session();
 		ArWhiteBoard.session.depth = depth;
 		ArWhiteBoard.loadout = new ArModule[4];
-		Scenes.Loadout(ArModule.Type.BULLET, ArModule.Type.SLASH);
-		if (loadout != null) Scenes.Loadout(loadout);
+		Scenes.Loadout(loadout ?? new[] { ArModule.Type.BULLET, ArModule.Type.SLASH });
 		ArWhiteBoard.plugins = new ArPlugin[2];
 		ArWhiteBoard.session.playerHealth = playerHealth;
 		ArWhiteBoard.plugins[0] = plugin;
