@@ -1,7 +1,7 @@
 // The scenes' art components, with blank placeholder art: the room backgrounds (remade with the
-// rooms in GameplayScene and RaidScene, one fixed quad on the loading screens), the gameplay sky,
-// the pool warmer and the starting room's props, the HUD foreground (built with the HUD), and the
-// menu's computer screen and exit.
+// rooms in GameplayScene, TutorialScene and RaidScene, one fixed quad on the loading screens), the
+// gameplay sky, the pool warmer and the starting room's props, the HUD foreground (built with the
+// HUD), and the menu's computer screen and exit.
 using System;
 using UnityEngine;
 

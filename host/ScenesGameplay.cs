@@ -96,8 +96,8 @@ namespace GameHost {
 
 		public static ArMiscPrefabs MiscPrefabs(GameObject holder) {
 			ArMiscPrefabs p = holder.AddComponent<ArMiscPrefabs>();
-			p.errorCrossPrefab = Pooled(Sprite("ErrorCross"));
-			p.errorClockPrefab = Pooled(Sprite("ErrorClock"));
+			p.errorCrossPrefab = Pooled(HudSprite("ErrorCross"));	// placed through the HUD camera
+			p.errorClockPrefab = Pooled(HudSprite("ErrorClock"));
 			p.shadowPrefab = Pooled(Sprite("Shadow"));
 			p.deathParticlePrefab = Particles("DeathParticles");
 			p.deathstructibleParticlePrefab = Particles("DeathstructibleParticles");
@@ -184,7 +184,7 @@ namespace GameHost {
 			mapHud.SetActive(false);
 			maximapPieces.SetActive(false);
 
-			Ui("Ring Health Panel", root).tag = "RingHealthPanel";
+			new GameObject("Ring Health Panel").tag = "RingHealthPanel";	// the rings stand in the world, at their characters' feet
 
 			GameObject raidUi = Ui("Raid UI", root);
 			Ui("Rounds MinMax", raidUi).AddComponent<UILabel>();
@@ -250,12 +250,13 @@ namespace GameHost {
 		public static ArCursorManager CursorManager(GameObject hudRoot) {
 			ArCursorManager c = hudRoot.AddComponent<ArCursorManager>();
 			c.uiCamera = GameObject.FindGameObjectWithTag("HudCamera").GetComponent<UICamera>();
-			c.tapCursorPrefab = Pooled(Sprite("TapCursor"));
+			// the tap cursor and the trail are placed through the HUD camera, the move cursor on the floor
+			c.tapCursorPrefab = Pooled(HudSprite("TapCursor"));
 			GameObject move = new GameObject("MoveCursor");
 			tk2dAnimatedSprite anim = move.AddComponent<tk2dAnimatedSprite>();
 			c.movementCursorPrefab = anim;
 			Engine.MakePrefab(move);
-			GameObject trail = new GameObject("TouchMoveCursor");
+			GameObject trail = Ui("TouchMoveCursor", null);
 			c.touchMoveCursorPrefab = trail.AddComponent<TrailRenderer>();
 			Pooled(trail);
 			return c;
@@ -619,7 +620,7 @@ namespace GameHost {
 		}
 
 		public static ArHealthRing HealthRingPrefab() {
-			GameObject go = Ui("Health Ring", null);
+			GameObject go = new GameObject("Health Ring");
 			go.AddComponent<UIFilledSprite>();
 			ArHealthRing ring = go.AddComponent<ArHealthRing>();
 			ring.colors = new[] { Color.red, Color.yellow, Color.green };
@@ -652,6 +653,7 @@ namespace GameHost {
 		static T Child<T>(GameObject parent, string name) where T : Component {
 			GameObject go = new GameObject(name);
 			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
 			go.layer = parent.layer;
 			return go.AddComponent<T>();
 		}
@@ -682,6 +684,13 @@ namespace GameHost {
 		public static GameObject Sprite(string name) {
 			GameObject go = new GameObject(name);
 			go.AddComponent<tk2dSprite>();
+			return go;
+		}
+
+		/// A sprite on the HUD layer, drawn by the HUD camera.
+		public static GameObject HudSprite(string name) {
+			GameObject go = Sprite(name);
+			go.layer = ArTypes.Layers.HUD;
 			return go;
 		}
 

@@ -12,6 +12,7 @@ namespace GameHost {
 		public static void TutorialScene() {
 			Managers();
 			Cameras();
+			RoomBackground(Camera.main);
 			GameObject hudRoot = Hud();
 			Popups(hudRoot);
 			DragDrop(hudRoot);

@@ -1,4 +1,5 @@
 using System.Linq;
+using GameHost;
 using UnityEngine;
 using Xunit;
 
@@ -28,12 +29,15 @@ public class CombatTests : PopupsSeenTest {
 		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST, ArModule.Type.BOOMERANG, ArModule.Type.METEOR });
 		Vector3 start = Player.transform.position;
 
-		Tap(ScreenOf(Player));
+		Vector2 self = ScreenOf(Player);
+		Tap(self);
 		runner.Run(0.1f);
 		Assert.True(Active("closeBurstDeliveryPrefab"));
+		// the tap cursor shows where the finger was
+		Assert.True((Dump.ScreenPointOf("TapCursor(Clone)") - self).magnitude < 2f);
 		runner.Run(1f);
 
-		Vector2 self = ScreenOf(Player);
+		self = ScreenOf(Player);
 		Drag(self, self + new Vector2(200f, 0f), 0.2f);
 		runner.Run(0.1f);
 		Assert.True(Active("boomerangDeliveryPrefab"));
@@ -198,6 +202,11 @@ public class CombatTests : PopupsSeenTest {
 	public void TheEnemiesHurtThePlayerOnTheHPBarUntilItDiesAndTheRunEndsInTheResults() {
 		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST });
 		EnterCombatRoom();
+		// an enemy's health ring stands at its feet on the screen
+		ArCharacter enemy = Target().character;
+		Vector3 feet = enemy.position.position;
+		feet.y = 0f;
+		Assert.True((Dump.CameraFor(enemy.healthRing.gameObject).WorldToScreenPoint(enemy.healthRing.transform.position) - Camera.main.WorldToScreenPoint(feet)).magnitude < 10f);
 		Transform mask = GameObject.Find("HUD/Gameplay HUD/HP Bar/mask").transform;
 		ArCharacter player = Player;
 		Assert.Equal(0f, mask.localScale.x);
