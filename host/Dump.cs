@@ -1,6 +1,6 @@
 // The renderer stand-in, as text: the loaded scene, the active hierarchy with screen positions,
 // each visible UILabel's, GUIText's and text mesh's text, each slider's fill, how each object is
-// drawn where that is not the default (Drawn), and what OnGUI drew.
+// drawn or heard where that is not the default (Drawn), and what OnGUI drew.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,24 +39,30 @@ namespace GameHost {
 			for (int i = 0; i < t.childCount; i++) Write(t.GetChild(i), depth + 1, lines);
 		}
 
-		/// How it is drawn, where that is not the default: scale and turn, sprite name, texture
-		/// queue and tint, bone tint, a quad's texture window, particles.
+		/// How it is drawn, where that is not the default: scale and turn, sprite name, a filled
+		/// sprite's fill and colour, texture queue and tint, bone and mesh tint, a quad's texture
+		/// window, particles, what it plays.
 		static string Drawn(Transform t) {
 			string s = "";
 			if (t.localScale != Vector3.one) s += " x" + V(t.localScale);
 			if (t.localEulerAngles != Vector3.zero) s += " rot" + V(t.localEulerAngles);
 			UISprite sprite = t.GetComponent<UISprite>();
 			if (sprite != null && sprite.spriteName != "") s += " <" + sprite.spriteName + ">";
+			UIFilledSprite filled = sprite as UIFilledSprite;
+			if (filled != null) s += " fill " + filled.fillAmount.ToString("0.###") + " colour" + V((Vector4)filled.color);
 			UITexture texture = t.GetComponent<UITexture>();
 			if (texture != null) s += " queue " + texture.material.renderQueue + " tint" + V(texture.material.GetVector("_TintColor"));
 			SmoothMoves.BoneAnimation rig = t.GetComponent<SmoothMoves.BoneAnimation>();
 			Transform tinted = rig == null ? null : t.Cast<Transform>().FirstOrDefault(b => rig.GetBoneColor(b.name) != Color.white);
 			if (tinted != null) s += " tint" + V((Vector4)rig.GetBoneColor(tinted.name));
+			if (rig != null && rig.meshColor != Color.white) s += " mesh" + V((Vector4)rig.meshColor);
 			MeshFilter mesh = t.GetComponent<MeshFilter>();
 			Vector2[] uv = mesh != null && mesh.sharedMesh != null ? mesh.sharedMesh.uv : new Vector2[0];
 			if (uv.Length == 4) s += " quad" + V(mesh.sharedMesh.bounds.size) + " uv" + V(uv[0]) + "-" + V(uv[2]);
 			ParticleSystem particles = t.GetComponent<ParticleSystem>();
 			if (particles != null && particles.particleCount > 0) s += " " + particles.particleCount + " particles" + V((Vector4)particles.startColor) + " size " + particles.startSize + " speed " + particles.startSpeed;
+			foreach (AudioSource source in t.GetComponentsInChildren<AudioSource>().Where(a => a.transform == t))
+				if (source.isPlaying) s += " plays " + (source.clip != null ? source.clip.name : "a one-shot") + " at " + source.volume.ToString("0.##") + (source.mute ? " muted" : "");
 			return s;
 		}
 

@@ -377,6 +377,8 @@ namespace SmoothMoves {
 			Rt().meshColor = color;
 		}
 
+		public Color meshColor { get { return Rt().meshColor; } }
+
 		public Color GetBoneColor(string boneName) {
 			Color c;
 			return Rt().boneColors.TryGetValue(boneName, out c) ? c : Color.white;
