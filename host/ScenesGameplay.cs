@@ -96,8 +96,8 @@ namespace GameHost {
 
 		public static ArMiscPrefabs MiscPrefabs(GameObject holder) {
 			ArMiscPrefabs p = holder.AddComponent<ArMiscPrefabs>();
-			p.errorCrossPrefab = Pooled(HudSprite("ErrorCross"));	// placed through the HUD camera
-			p.errorClockPrefab = Pooled(HudSprite("ErrorClock"));
+			p.errorCrossPrefab = Pooled(Ui("ErrorCross", null), typeof(tk2dSprite));	// placed through the HUD camera
+			p.errorClockPrefab = Pooled(Ui("ErrorClock", null), typeof(tk2dSprite));
 			p.shadowPrefab = Pooled(Sprite("Shadow"));
 			p.deathParticlePrefab = Particles("DeathParticles");
 			p.deathstructibleParticlePrefab = Particles("DeathstructibleParticles");
@@ -251,7 +251,7 @@ namespace GameHost {
 			ArCursorManager c = hudRoot.AddComponent<ArCursorManager>();
 			c.uiCamera = GameObject.FindGameObjectWithTag("HudCamera").GetComponent<UICamera>();
 			// the tap cursor and the trail are placed through the HUD camera, the move cursor on the floor
-			c.tapCursorPrefab = Pooled(HudSprite("TapCursor"));
+			c.tapCursorPrefab = Pooled(Ui("TapCursor", null), typeof(tk2dSprite));
 			GameObject move = new GameObject("MoveCursor");
 			tk2dAnimatedSprite anim = move.AddComponent<tk2dAnimatedSprite>();
 			c.movementCursorPrefab = anim;
@@ -684,13 +684,6 @@ namespace GameHost {
 		public static GameObject Sprite(string name) {
 			GameObject go = new GameObject(name);
 			go.AddComponent<tk2dSprite>();
-			return go;
-		}
-
-		/// A sprite on the HUD layer, drawn by the HUD camera.
-		public static GameObject HudSprite(string name) {
-			GameObject go = Sprite(name);
-			go.layer = ArTypes.Layers.HUD;
 			return go;
 		}
 
