@@ -61,7 +61,7 @@ namespace GameHost {
 			if (uv.Length == 4) s += " quad" + V(mesh.sharedMesh.bounds.size) + " uv" + V(uv[0]) + "-" + V(uv[2]);
 			ParticleSystem particles = t.GetComponent<ParticleSystem>();
 			if (particles != null && particles.particleCount > 0) s += " " + particles.particleCount + " particles" + V((Vector4)particles.startColor) + " size " + particles.startSize + " speed " + particles.startSpeed;
-			foreach (AudioSource source in t.GetComponentsInChildren<AudioSource>().Where(a => a.transform == t))
+			foreach (AudioSource source in t.GetComponents<AudioSource>())
 				if (source.isPlaying) s += " plays " + (source.clip != null ? source.clip.name : "a one-shot") + " at " + source.volume.ToString("0.##") + (source.mute ? " muted" : "");
 			return s;
 		}

@@ -15,6 +15,7 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 

@@ -65,6 +65,11 @@ namespace UnityEngine {
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public T[] GetComponents<T>() {
+			List<Component> res = new List<Component>();
+			foreach (Component c in components) if (!c.destroyed && c is T) res.Add(c);
+			return Cast<T>(res.ToArray());
+		}
 		internal static T[] Cast<T>(Component[] list) {
 			T[] res = new T[list.Length];
 			for (int i = 0; i < list.Length; i++) res[i] = (T)(object)list[i];
