@@ -147,6 +147,7 @@ public class CombatTests : PopupsSeenTest {
 	[Fact]
 	public void ShotsKillTheEnemiesRaiseTheComboAndTheClearedRoomDropsScrapAndOpensItsDoors() {
 		StartRun(1, 1);
+		OneEnemyKind("Blade Scuttler");	// three of them, the same run to run
 		EnterCombatRoom();
 		ArGameDoor[] doors = Floor.doors.Where(d => d.gameObject.activeSelf).ToArray();
 		Assert.All(doors, d => Assert.False(d.open));

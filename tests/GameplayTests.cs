@@ -90,6 +90,7 @@ public class GameplayTests : GameTest {
 	[Fact]
 	public void DoorsStayClosedWhileEnemiesLiveAndOpenWhenTheRoomIsCleared() {
 		StartRun(1, 1);
+		OneEnemyKind("Blade Scuttler");	// a room the hero clears, the same run to run
 		runner.Click("Door(Clone)");
 		runner.Run(3f);
 		ArGameDoor[] doors = Floor.doors.Where(d => d.gameObject.activeSelf).ToArray();
