@@ -11,7 +11,7 @@ namespace GameHost {
 		[Scene]
 		public static void ResultsScene() {
 			int ui = ArTypes.Layers.HUD;
-			Camera cam = MakeCamera("UI Camera", true, true, 1 << ui);
+			Camera cam = MakeCamera("UI Camera", true, true, 1 << ui | 1 << ArTypes.Layers.ENEMY);	// and the worst enemy's parts
 			cam.orthographicSize = Settings.ScreenHeight / 2f;
 			cam.gameObject.AddComponent<UICamera>().eventReceiverMask = 1 << ui;
 
@@ -115,10 +115,12 @@ namespace GameHost {
 				Fade(Label("Top Weapon Name", topWin, new Vector3(0f, -100f, 0f), ui, "")),
 			};
 			topModule.objects = new[] { topWeapon };
-			GameObject topLose = UI("TOP ENEMY (LOSE)", top, Vector3.zero, ui);
+			// high enough that ArResultsStateManager's OFFSET_POST_SHOW_ENEMY move keeps the enemy on
+			// the screen, its name under its feet
+			GameObject topLose = UI("TOP ENEMY (LOSE)", top, new Vector3(0f, 140f, 0f), ui);
 			ArResultsObject topEnemy = topLose.AddComponent<ArResultsObject>();
 			GameObject enemyHolder = UI("Top Enemy Holder", topLose, new Vector3(0f, -50f, 0f), ui);
-			UILabel enemyName = Label("Top Enemy Name", topLose, new Vector3(0f, -100f, 0f), ui, "");
+			UILabel enemyName = Label("Top Enemy Name", topLose, new Vector3(-165f, -250f, 0f), ui, "");
 			enemyName.gameObject.SetActive(false);
 			topEnemy.tweenALPHA = new[] { Fade(Label("Top Enemy (Label)", topLose, Vector3.zero, ui, "WORST ENEMY")), Fade(enemyName) };
 			topEnemy.objects = new[] { enemyHolder, enemyName.gameObject };

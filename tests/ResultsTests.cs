@@ -98,33 +98,9 @@ public class ResultsTests : GameTest {
 		Assert.Equal(2.5, (double)body["weaponFavor"][favourite.id.ToString()]);
 	}
 
-	/// An enemy prefab as the gameplay scene holds one: controller, gun body and hover legs with
-	/// their bones, clips and the legs' thruster particles.
+	/// An enemy prefab as the gameplay scene holds one: a gun body on hover legs.
 	static ArEnemyController EnemyPrefab(string resultsName) {
-		GameObject body = Part(resultsName + " Body", "DeliveryAnchor");
-		body.AddComponent<ArGunBody>();
-		GameObject legs = Part(resultsName + " Legs", "BodyAnchor");
-		new GameObject("Thruster").AddComponent<ParticleSystem>().transform.parent = legs.transform;
-		legs.AddComponent<ArHoverLegs>();
-		GameObject enemy = new GameObject(resultsName);
-		enemy.AddComponent<CapsuleCollider>();
-		ArEnemyController controller = enemy.AddComponent<ArEnemyController>();
-		controller.resultsName = resultsName;
-		controller.bodyPrefab = Engine.MakePrefab(body).GetComponent<ArEnemyBody>();
-		controller.legsPrefab = Engine.MakePrefab(legs).GetComponent<ArEnemyLegs>();
-		Engine.MakePrefab(enemy);
-		return controller;
-	}
-
-	/// A part of an enemy: its collider, and bones with an idle clip and the anchor bone.
-	static GameObject Part(string name, string anchor) {
-		GameObject part = new GameObject(name);
-		part.AddComponent<CapsuleCollider>();
-		SmoothMoves.BoneAnimation bones = part.AddComponent<SmoothMoves.BoneAnimation>();
-		bones.AddClip("Idle", 1f, true);
-		bones.AddBone(anchor);
-		part.AddComponent<ArBoneAnimation>();
-		return part;
+		return GameHost.Scenes.CombatEnemy(resultsName, GameHost.Scenes.CombatPart<ArGunBody>(resultsName + " Body", true), GameHost.Scenes.CombatPart<ArHoverLegs>(resultsName + " Legs", false), 40f).GetComponent<ArEnemyController>();
 	}
 
 	[Fact]
@@ -141,7 +117,8 @@ public class ResultsTests : GameTest {
 		Assert.Equal("LOOT LOST", Label(Root + "CAMPAIGN OBJECTS/LOOT (BotLeft Anchor)/Loot Label"));
 		// the enemy that dealt the most damage, shown in the holder
 		Assert.Equal("GUNNER", Label(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Name"));
-		Assert.NotNull(GameObject.Find(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Holder/Gunner(Clone)"));
+		// and on the screen, which draws it
+		Assert.True(new Rect(0f, 0f, Screen.width, Screen.height).Contains(GameHost.Dump.ScreenPointOf(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Holder/Gunner(Clone)")));
 		Assert.Null(GameObject.Find(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/1 Combo Bonus"));
 		// a quarter of the 250 found, truncated, is lost: 1000 + 250 - 62
 		Assert.Equal("62", Label(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/3 Death Penalty/Bonus Value 3"));
