@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using GameHost;
 using UnityEngine;
 using Xunit;
 
@@ -100,7 +101,7 @@ public class ResultsTests : GameTest {
 
 	/// An enemy prefab as the gameplay scene holds one: a gun body on hover legs.
 	static ArEnemyController EnemyPrefab(string resultsName) {
-		return GameHost.Scenes.CombatEnemy(resultsName, GameHost.Scenes.CombatPart<ArGunBody>(resultsName + " Body", true), GameHost.Scenes.CombatPart<ArHoverLegs>(resultsName + " Legs", false), 40f).GetComponent<ArEnemyController>();
+		return Scenes.CombatEnemy(resultsName, Scenes.CombatPart<ArGunBody>(resultsName + " Body", true), Scenes.CombatPart<ArHoverLegs>(resultsName + " Legs", false), 40f).GetComponent<ArEnemyController>();
 	}
 
 	[Fact]
@@ -118,7 +119,7 @@ public class ResultsTests : GameTest {
 		// the enemy that dealt the most damage, shown in the holder
 		Assert.Equal("GUNNER", Label(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Name"));
 		// and on the screen, which draws it
-		Assert.True(new Rect(0f, 0f, Screen.width, Screen.height).Contains(GameHost.Dump.ScreenPointOf(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Holder/Gunner(Clone)")));
+		Assert.True(new Rect(0f, 0f, Screen.width, Screen.height).Contains(Dump.ScreenPointOf(Root + "CAMPAIGN OBJECTS/TOP THING (Right Anchor)/TOP ENEMY (LOSE)/Top Enemy Holder/Gunner(Clone)")));
 		Assert.Null(GameObject.Find(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/1 Combo Bonus"));
 		// a quarter of the 250 found, truncated, is lost: 1000 + 250 - 62
 		Assert.Equal("62", Label(Root + "CAMPAIGN OBJECTS/SCRAP (Left Anchor)/BONUSES/3 Death Penalty/Bonus Value 3"));
