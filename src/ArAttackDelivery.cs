@@ -339,7 +339,10 @@ public class ArAttackDelivery : MonoBehaviour
                 newSparkHitParticle.particleSystem.Play();
             }
             else
+            {
+                StartCoroutine(DamageListTimer(_damageRepeatTime, colChar));
                 return;
+            }
         }
 
         // An unsuccessful hit has already returned, so only successful hits, or any touch when
