@@ -244,6 +244,7 @@ public class ArAttacker : MonoBehaviour {
                     _attackDelivery = setDeliveryValues(originPos, shotgunAnchor, attackModule, collisionLayer, _attackDelivery, deliveryDamage, hyperMode);
                     _attackDelivery.onHitSound = ArManagerReferences.soundManager.attackClips.bullet;
 
+                    _attackDelivery.attackDamage -= _attackDelivery.attackDamage * DRAIN_DAMAGE_REDUCTION * owner.drainRanks;
                     shotgunAnchor = ArMath.OffsetByAngle(originPos, shotgunAnchor, tempSpread, distance);
 
 					_attackDelivery.comboGroup = cb;
@@ -290,6 +291,7 @@ public class ArAttacker : MonoBehaviour {
                     _attackDelivery = setDeliveryValues(originPos, anchor, attackModule, collisionLayer, _attackDelivery, deliveryDamage, hyperMode);
                     _attackDelivery.onHitSound = ArManagerReferences.soundManager.attackClips.bullet;
 					
+                    _attackDelivery.attackDamage -= _attackDelivery.attackDamage * DRAIN_DAMAGE_REDUCTION * owner.drainRanks;
                     anchor = ArMath.OffsetByAngle(originPos, anchor, spread, distance);
 					
 					_attackDelivery.comboGroup = comboGroup;
@@ -366,7 +368,7 @@ public class ArAttacker : MonoBehaviour {
                 float offsetX = RANDOM_MORTAR_OFFSET_RANGE * ArMath.NormalDistribution();
                 float offsetZ = RANDOM_MORTAR_OFFSET_RANGE * ArMath.NormalDistribution();
 
-                targetPos += new Vector3(offsetX, offsetZ, offsetZ);
+                targetPos += new Vector3(offsetX, 0, offsetZ);
             }
 
             // offset the BOSS's shock wave
@@ -382,7 +384,7 @@ public class ArAttacker : MonoBehaviour {
         }
 
         // each drain stack reduces the attack's damage by a percentage
-		if( owner.drainRanks > 0 )
+		if( owner.drainRanks > 0 && attackModule.moduleType != ArModule.Type.SHOTGUN )
 		{
 			// Example: 3 drain ranks cut 3 * 5% = 15%, so 40 damage becomes 34. owner is read
 			// without a check here, so Start must have found an owner.
