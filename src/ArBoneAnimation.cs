@@ -63,7 +63,21 @@ public class ArBoneAnimation : MonoBehaviour {
     }
 
     protected virtual void OnEnable() {
-        // Only the flag is reset; the rotation of the bone transform is left as it was.
+        // A right-facing object is turned back to the left, bone and listed children with it,
+        // so the flag and the transforms agree.
+        if (_facingRight) {
+            facingRight = false;
+            foreach (Transform child in childTransforms){
+                child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y, child.localPosition.z * -1);
+                Vector3 childAngles = child.localEulerAngles;
+                if (childAngles.y < 1f) {
+                    childAngles.y = 180f;
+                } else {
+                    childAngles.y = 0f;
+                }
+                child.localEulerAngles = childAngles;
+            }
+        }
         _facingRight = false;
     }
 
