@@ -389,6 +389,8 @@ public class ArBossFist : MonoBehaviour
             direction.y = 0.0f;
             direction = direction.normalized;
             _transform.position = Vector3.Lerp(_transform.position, withdrawLoc, Time.deltaTime * speed);
+            if (Vector3.Distance(withdrawLoc, _transform.position) <= RETREAT_THRESHOLD_RADIUS)
+                _withdrawn = true;
             yield return null;
         }
 
@@ -553,9 +555,12 @@ public class ArBossFist : MonoBehaviour
             if (dummyHealth <= 0.0f)
             {
                 other.attackDamage = _character.health - 1;
-                _fistDeathTint.SetMeshColor(new Color(0.5f, 0.5f, 0.5f, 1.0f));
-                _alive = false;
-                StartCoroutine(DieAnimation());
+                if (_alive)
+                {
+                    _fistDeathTint.SetMeshColor(new Color(0.5f, 0.5f, 0.5f, 1.0f));
+                    _alive = false;
+                    StartCoroutine(DieAnimation());
+                }
             }
 
 
