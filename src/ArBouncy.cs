@@ -200,7 +200,7 @@ public class ArBouncy : MonoBehaviour
 		{			
 			Vector3 direction = Vector3.Normalize(targetPosition.position - bouncePosition.position);
 			
-			if (Time.deltaTime != 0)
+			if (Time.deltaTime != 0 && _magnetVelocity < MAGNET_MAX_SPEED)
 				_magnetVelocity += MAGNET_ACCELERATION;
 			if (_magnetVelocity < MAGNET_MAX_SPEED)
 				_magnetVelocity += MAGNET_ACCELERATION;

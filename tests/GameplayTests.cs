@@ -117,6 +117,7 @@ public class GameplayTests : GameTest {
 		ArDoodadComponent crate = Object.FindObjectOfType<ArDoodadComponent>();
 		Assert.NotNull(crate);
 		ShootTheEnemiesDown();
+		ArDoodadComponent[] doodads = Object.FindObjectsOfType<ArDoodadComponent>();	// the crate, and any health pack an enemy dropped
 
 		WalkThrough(ArDirection.SOUTH);
 		Assert.Same(Floor.floor.startingRoom, Floor.currRoom);
@@ -125,7 +126,7 @@ public class GameplayTests : GameTest {
 		WalkThrough(ArDirection.NORTH);
 		Assert.Same(room, Floor.currRoom);
 		Assert.True(crate.gameObject.activeSelf);
-		Assert.Single(Object.FindObjectsOfType<ArDoodadComponent>());
+		Assert.Equal(doodads, Object.FindObjectsOfType<ArDoodadComponent>());
 		Assert.Contains(crate.GetComponent<ArPosition>(), room.gameRoom.contents);
 		Assert.Empty(Object.FindObjectsOfType<ArEnemyController>());
 		Assert.All(Floor.doors.Where(d => d.gameObject.activeSelf), d => Assert.True(d.open));

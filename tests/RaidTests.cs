@@ -48,7 +48,7 @@ public class RaidTests : GameTest {
 		ArRaidChest chest = Object.FindObjectOfType<ArRaidChest>();
 		Assert.NotNull(chest);
 		Assert.Null(ArWhiteBoard.raidReward);
-		runner.Run(1f);
+		runner.Run(3f);	// the last wave's scrap flies in
 		runner.Click(chest.name);
 		runner.Run(4f);
 
