@@ -417,7 +417,7 @@ public class ArCombatRoom : MonoBehaviour
 			weapon = ArModuleGen.GenerateModule(ArWhiteBoard.session.depth, true, ArEquipment.Rarity.COMMON, moduleType);
 			
 			// weapon
-			miniBossControl.enemyBody.weapon = weapon;
+			miniBossControl.enemyBody.weapon = new ArModule( weapon.ToConfig() );
 			miniBossControl.enemyBody.weapon.cooldown *= 0.4f;
 			
 			// stats

@@ -73,6 +73,8 @@ public class PickupsTests : GameTest {
 		StartRun(6, 1);	// the miniboss room lies east
 		OneEnemyKind("Blade Scuttler");
 		WalkThrough(ArDirection.EAST);
+		ArModule fought = Object.FindObjectsOfType<ArEnemyController>().Single(e => e.isMiniBoss).enemyBody.weapon;
+		float fightCooldown = fought.cooldown;
 		ShootTheEnemiesDown();
 		runner.Run(1f);
 
@@ -82,6 +84,7 @@ public class PickupsTests : GameTest {
 		Assert.NotNull(drop);
 		Assert.Equal(Vector3.one, drop.transform.localScale);
 		Assert.True(drop.GetComponent<ArDragSource>().canSpawnDraggables);
+		Assert.Equal(fightCooldown / 0.4f, ((ArModule)drop.equipment).cooldown, 3);	// the module as generated, not as the miniboss fought with it
 	}
 
 	/// Beaten below its first tier, the time whale pays a scrap puff and calls an ambush.
