@@ -26,6 +26,7 @@ public class ArComboIndicator : MonoBehaviour {
 	private Vector3					_lightScale;
 	
 	private int						_currentComboTier		= 0;
+	private int						_lastComboLevel			= 0;
 	
 	
 	
@@ -100,7 +101,7 @@ public class ArComboIndicator : MonoBehaviour {
 		} else {
 			// A decrement updates the text and color only. It plays no burst and does not restore
 			// alpha.
-			if (!combo.decrementCombo) {
+			if (!combo.decrementCombo && ArComboTracker.comboLevel != _lastComboLevel) {
 				valueAlphaTween.Reset();
 				xAlphaTween.Reset();
 				lightAlphaTween.Reset();
@@ -110,6 +111,7 @@ public class ArComboIndicator : MonoBehaviour {
 				ComboBurstEffect();
 			}
 		}
+		_lastComboLevel												= ArComboTracker.comboLevel;
 	}
 	#endregion EVENT HANDLERS
 	
