@@ -142,8 +142,8 @@ public class ArFloorGenerator : MonoBehaviour
 
         roomOffset += (depth / FLOORS_PER_TIER) * ROOMS_PER_TIER;
         roomOffset += (int)(depth * VARIABLE_ROOMS_PER_DEPTH_MOD * ArMath.NormalDistribution());
-        // The size depends on depth alone, e.g. depth 4 gives 3 + 4 = 7 rooms.
-        _totalRooms = BASE_ROOM_NUM + depth;
+        // The size is the base count plus the offset computed above.
+        _totalRooms = BASE_ROOM_NUM + roomOffset;
         // There is always at least one special room, however few rooms the floor has. The rest are
         // combat rooms.
         _specialRooms = Mathf.Max((int)(_totalRooms * (SPECIAL_RATIO + SPECIAL_DEVIATION * (0.5f + ArMath.Deviation(0.5f)))), 1);

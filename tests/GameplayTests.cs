@@ -28,6 +28,7 @@ public class GameplayTests : GameTest {
 		ArRoomData last = rooms.Single(r => r.teleporter);
 		Assert.Equal(boss, last.boss);
 		Assert.Equal(!boss, last.superMiniboss);
+		Assert.Equal(boss, rooms.Length > ArFloorGenerator.BASE_ROOM_NUM + depth + 2);	// the boss floor's bonus rooms
 		Assert.Equal(rooms.Where(r => r.getNumConnections() == 1 && r != Floor.floor.startingRoom).Max(r => r.weight), last.weight);
 		Assert.Contains(rooms, r => r.special);
 		Assert.All(rooms, r => Assert.True(r.floorX >= 0 && r.floorX < 10 && r.floorY >= 0 && r.floorY < 8));
@@ -35,7 +36,7 @@ public class GameplayTests : GameTest {
 
 	[Fact]
 	public void ASquareFloorWiderThanTheMinimapShrinksIt() {
-		StartRun(5, 21);	// a 5 by 5 floor
+		StartRun(5, 7);	// a 5 by 5 floor
 
 		Assert.Equal(5, Floor.floor.width);
 		Assert.Equal(5, Floor.floor.height);

@@ -70,7 +70,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void KillingTheMinibossDropsItsModuleReadyToDrag() {
-		StartRun(6, 1);	// the miniboss room lies east
+		StartRun(6, 78);	// the miniboss room lies east
 		OneEnemyKind("Blade Scuttler");
 		WalkThrough(ArDirection.EAST);
 		ArModule fought = Object.FindObjectsOfType<ArEnemyController>().Single(e => e.isMiniBoss).enemyBody.weapon;
@@ -129,8 +129,8 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ScrapFliesToThePlayerAndHealthIsPickedUpByWalkingOverIt() {
-		StartRun(6, 372, playerHealth: 40);	// the terminal room, with a scrap pile and health spawner, lies north
-		WalkThrough(ArDirection.NORTH);
+		StartRun(6, 360, playerHealth: 40);	// the terminal room, with a scrap pile and health spawner, lies south
+		WalkThrough(ArDirection.SOUTH);
 		runner.Run(3f);
 		Assert.Equal(10, ArWhiteBoard.session.currentScrap);
 		Assert.Equal(10, Player.transform.Cast<Transform>().Count(t => t.name == "Pickup Particles(Clone)"));
@@ -180,7 +180,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void HazardsDamageWhatTheyHitOnTheirSchedules() {
-		StartRun(6, 7);	// the hazard room lies south
+		StartRun(6, 6);	// the hazard room lies south
 		EnterThrough(ArDirection.SOUTH);
 		ArDestructible crate = Object.FindObjectsOfType<ArDestructible>().Single(d => !(d is ArExplodingBarrel));
 		ArExplodingBarrel barrel = Object.FindObjectOfType<ArExplodingBarrel>();
@@ -198,7 +198,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ABlownUpBarrelPaysItsScrap() {
-		StartRun(6, 7);
+		StartRun(6, 6);
 		EnterThrough(ArDirection.SOUTH);
 		ArExplodingBarrel barrel = Object.FindObjectOfType<ArExplodingBarrel>();
 		runner.Run(0.1f);
@@ -235,7 +235,7 @@ public class PickupsTests : GameTest {
 
 	[Fact]
 	public void ComboFillsTheHyperMeterAndAClickStartsSlowMotionUntilItsTimeRunsOut() {
-		StartRun(6, 1);	// a miniboss room lies east
+		StartRun(6, 78);	// a miniboss room lies east
 		OneEnemyKind("Blade Scuttler");
 		EnterThrough(ArDirection.EAST);
 		FillTheHyperMeter();
