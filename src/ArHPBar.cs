@@ -75,6 +75,9 @@ public class ArHPBar : MonoBehaviour {
 		// Stopping coroutines also ends any blink. CheckWarningBlink below starts it again while
 		// health is still low.
 		StopAllCoroutines();
+		Color tint = _blinkMaterial.GetVector(TINT_VECTOR);
+		tint.a = 0f;
+		_blinkMaterial.SetVector(TINT_VECTOR, tint);
 		StartCoroutine(LerpHealthBar(_prevHealth, _playerRef.health, timeToLerp));
 				
 		// Set to the target right away, so the next hit lerps from the new value rather than the
