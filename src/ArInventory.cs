@@ -71,6 +71,8 @@ public class ArInventory : MonoBehaviour {
     // This avoids adding the same saved entries twice on later menu visits.
     if (ArWhiteBoard.moduleStash.Count == 0) {
       Load(ArWhiteBoard.moduleStash);
+    }
+    if (ArWhiteBoard.pluginStash.Count == 0) {
       LoadPlugins(ArWhiteBoard.pluginStash);
     }
 
