@@ -87,7 +87,7 @@ public class ArLearnBulletRoom : ArTutorialRoom
     {
         // Dashes past five are ignored. _bulletEnemyController is set only once SpawnBulletEnemy
         // has run.
-        if (!_room.data.visited && _validDashes < 5)
+        if (!_room.data.visited && _validDashes < 5 && _bulletEnemyController != null)
         {
             _validDashes++;
             // Each dash takes about a fifth of the enemy's health.
