@@ -115,11 +115,11 @@ public class ArModule : ArEquipment
 	#region Getters/Setters
 	
 	/// <summary>
-	/// Looks only at indices below modCount and returns the first match.
+	/// Looks at every slot, empty ones included, and returns the first match.
 	/// </summary>
 	public ArModifier HasModofType(ArModifier.Type typeCheck) {
 		if(_modifiers != null) {
-			for(int i = 0; i < this.modCount; i++) {
+			for(int i = 0; i < this._modifiers.Length; i++) {
 				if(this._modifiers[i] != null && this._modifiers[i].type == typeCheck)
 					return this._modifiers[i];
 			}
@@ -367,7 +367,7 @@ public class ArModule : ArEquipment
 	public ArModifier GetTopModifier(bool visual = false, bool icon = false, ArModifier.Type ignoreType = ArModifier.Type.NONE) {
 		ArModifier topMod = null;
 
-		for(int i = 0; i < this.modCount; i++)
+		for(int i = 0; i < this._modifiers.Length; i++)
 		{
 			if (this._modifiers[i] != null && (topMod == null || topMod.rank < this._modifiers[i].rank)){
 				ArModifier mod = this._modifiers[i];
@@ -455,7 +455,7 @@ public class ArModule : ArEquipment
 	public bool RemoveModofType(ArModifier.Type typeCheck)
 	{
 		if(this._modifiers != null) {
-			for(int i = 0; i < this.modCount; i++) {
+			for(int i = 0; i < this._modifiers.Length; i++) {
 				if(this._modifiers[i] != null && this._modifiers[i].type == typeCheck)
 				{
 					this._modifiers[i] = null;
