@@ -204,7 +204,7 @@ public class ArMusicManager : MonoBehaviour
 
         // Samples the position inside the measure each frame and exits when it drops, which marks
         // the wrap into a new measure.
-        while(curValue <= nextValue)
+        while(curValue <= nextValue && _source.isPlaying)
         {
             curValue = nextValue;
             nextValue = _source.time % playlistInfo[nextSong].measureLength;
@@ -265,6 +265,10 @@ public class ArMusicManager : MonoBehaviour
 
                 _source.Play();
 
+                StartCoroutine(FadeIn(0));
+            }
+            else if(!_inCombat)
+            {
                 StartCoroutine(FadeIn(0));
             }
         }

@@ -78,6 +78,8 @@ public class BossTests : PopupsSeenTest {
 		RunUntil(() => GameObject.Find("HUD/Alerts/Boss Name") != null, 8f);
 		Assert.Equal("WRECKURSION", Label("HUD/Alerts/Boss Name"));
 		Assert.Equal("MANIACAL ROBOTIC GENERAL", Label("HUD/Alerts/Boss Subtitle"));
+		AudioSource music = Object.FindObjectOfType<ArMusicManager>().GetComponent<AudioSource>();
+		Assert.True(music.isPlaying && music.clip.name == "Song7", "the boss track plays");
 		RunUntil(() => GameObject.Find(Bar).transform.localPosition.y == 260f, 8f);
 		Assert.Equal(260f, GameObject.Find(Bar).transform.localPosition.y, 1);
 
