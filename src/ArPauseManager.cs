@@ -44,6 +44,7 @@ public class ArPauseManager : UnityEngine.MonoBehaviour {
     }
 
     public void Unpause(PauseSource source, bool forceUnpauseAll = false) {
+        bool wasPaused = paused;
         if(forceUnpauseAll == false) {
             _pauseMask &= ~source;
         }
@@ -54,7 +55,7 @@ public class ArPauseManager : UnityEngine.MonoBehaviour {
 
         // Runs whenever the mask ends up empty, including when it was already empty.
         if(_pauseMask == PauseSource.NONE) {
-            UnityEngine.Time.timeScale = _gameTimeScale;
+            if(wasPaused) UnityEngine.Time.timeScale = _gameTimeScale;
             UnityEngine.AudioListener.pause = false;
             if(ArEventManager.Game.OnGameUnpaused != null) ArEventManager.Game.OnGameUnpaused();
         }
