@@ -37,6 +37,7 @@ public class ArPopulatable : MonoBehaviour, IComparable<ArPopulatable>
     public int CompareTo(ArPopulatable other)
     {
         if (other == null) return 1;
+        if (ReferenceEquals(other, this)) return 0;
         return ((UnityEngine.Random.value * (((int)rarity) + ((int)other.rarity))) > ((int)rarity)) ? 1 : -1;
     }
 }
