@@ -73,12 +73,11 @@ public class ArRocketLegs : ArEnemyLegs {
         yield return new WaitForSeconds(time);
         // If a charge is still running when the wait ends, no new charge starts.
         if (!_startedMoving) {
-            _startedMoving = true;
-
             if (controller.target != null) {
+                _startedMoving = true;
                 target = controller.targetPosition - controller.character.position.position;
                 // The offset is scaled 100 times. For example, (2,0,1) becomes (200,0,100).
-                target *= ROCKET_EXTRAPOLATION;
+                target = controller.character.position.position + target * ROCKET_EXTRAPOLATION;
                 _storedMass = controller.character.mass;
                 controller.character.mass = Mathf.Infinity;
                 controller.character.OnHitEdge += StopMove;
@@ -90,6 +89,9 @@ public class ArRocketLegs : ArEnemyLegs {
                 else {
                     boneAnimation.PlayAnimation(MOVE_REGULAR, false);
                 }
+            }
+            else {
+                StartCoroutine(SetTargetPosition());
             }
         }
     }
