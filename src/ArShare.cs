@@ -52,6 +52,7 @@ public class ArShare : UnityEngine.MonoBehaviour {
         gameObject.SetActive(false);
     }
     private void OnEnable() {
+        ArEventManager.Social.Share -= OnShare;
         ArEventManager.Social.Share += OnShare;
     }
     #endregion UNITY_CALLBACKS
