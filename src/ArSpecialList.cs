@@ -54,7 +54,7 @@ public class ArSpecialList : MonoBehaviour
         for (int i = 0; i < list.Count; i++)
         {
             // Each position swaps with a random index anywhere in the list.
-            int index = (int)(list.Count * UnityEngine.Random.value);
+            int index = UnityEngine.Random.Range(0, list.Count);
             temp = list[i];
             list[i] = list[index];
             list[index] = temp;
