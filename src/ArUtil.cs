@@ -29,6 +29,9 @@ public static class ArUtil {
 		// Compares squared distances, which keeps the same order as real distances; on a tie the
 		// earlier enemy stays.
 		for (int i = 0; i < ArManagerReferences.floorManager.currRoom.gameRoom.combat.enemies.Count; i++) {
+			if (ArManagerReferences.floorManager.currRoom.gameRoom.combat.enemies[i] == null) {
+				continue;
+			}
 			ArPosition testEnemyPos = ArManagerReferences.floorManager.currRoom.gameRoom.combat.enemies[i].GetComponent<ArPosition>();
 
 			Vector3 v = (nearestEnemyPos.position - originPos);
