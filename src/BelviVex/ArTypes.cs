@@ -601,6 +601,7 @@ namespace BelviVex {
 				"Tap\n(Enemy)", // shotgun
 				"Tap\n(Player)",//closeburst
 				"Downwards Flick\n(Enemy)",//hammer
+				"Tap\n(Enemy)",//drone
 				"Horizontal Flick\n(Player)",//boomerang
 				"Tap and Hold\n(Space)",//mortar
 				"Tap and Hold\n(Space)",//shockwave
