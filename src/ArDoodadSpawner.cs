@@ -14,7 +14,7 @@ public class ArDoodadSpawner : MonoBehaviour {
 		Transform trans = transform;
 		for(int i = 0; i < count; i++) {
 			// objs must be non-empty. Each iteration picks independently, so repeats are possible.
-			ArPosition o = objs[(int)(objs.Length * Random.value)];
+			ArPosition o = objs[Mathf.Min((int)(objs.Length * Random.value), objs.Length - 1)];
 			// Spread is normally distributed around the spawner on x and z only.
 			Vector3 spawnPos = trans.position + new Vector3(varianceX * ArMath.NormalDistribution(), 0, varianceZ * ArMath.NormalDistribution());
 			FacingDirection spawn = spawnDirection;

@@ -303,7 +303,7 @@ public class ArFloorGenerator : MonoBehaviour
 
         // This is reached when no room allows diff. It picks uniformly from the whole tier,
         // ignoring difficulty.
-        return rooms[(int)(UnityEngine.Random.value * rooms.Length)];
+        return rooms[Mathf.Min((int)(UnityEngine.Random.value * rooms.Length), rooms.Length - 1)];
     }
 
     public void MarkCombats()

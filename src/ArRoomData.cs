@@ -147,7 +147,7 @@ public class ArRoomData : System.IComparable<ArRoomData>
         List<ArDirection> directions = GetOpenDirections(grid);
         // This needs at least one open direction; with none, the list is empty and indexing it
         // fails.
-        int index = (int)(directions.Count * Random.value);
+        int index = Mathf.Min((int)(directions.Count * Random.value), directions.Count - 1);
         ArDirection directionToCreate = directions[index];
 
         ArDoorData door = new ArDoorData();
@@ -360,7 +360,7 @@ public class ArRoomData : System.IComparable<ArRoomData>
         List<ArDirection> directions = GetOpenDirections(grid);
 
         // connect first incoming room to open door
-        ArDirection connectingDirection = directions[(int)(Random.value * directions.Count)];
+        ArDirection connectingDirection = directions[Mathf.Min((int)(Random.value * directions.Count), directions.Count - 1)];
 
         // Each side gets its own new door object. The connected room's cell and position are
         // overwritten with the chosen neighbour cell.
