@@ -37,7 +37,7 @@ namespace GameHost {
 			return cam;
 		}
 
-		/// J1 boot: the download screen and the expansion-file check.
+		/// The boot: the download screen and the expansion-file check.
 		[Scene]
 		public static void ResumeChecker() {
 			MakeCamera("Main Camera", true);

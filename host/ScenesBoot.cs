@@ -1,15 +1,15 @@
-// The loading screens (J2) and the cutscenes (J3), built from the game's own components with blank
+// The loading screens and the cutscenes, built from the game's own components with blank
 // placeholder art: only the objects, inspector values and clips their code looks up.
 using SmoothMoves;
 using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		/// J2: the plain loading screen (resume, cutscene ends, results, menu): loads on its own.
+		/// The plain loading screen (resume, cutscene ends, results, menu): loads on its own.
 		[Scene]
 		public static void LoadingScene() { LoadingScreen(false); }
 
-		/// J2: the tier loading screens: the bar fades when loaded and a tap goes on.
+		/// The tier loading screens: the bar fades when loaded and a tap goes on.
 		[Scene]
 		public static void SunsetLoadingScene() { LoadingScreen(true); }
 
@@ -19,11 +19,11 @@ namespace GameHost {
 		[Scene]
 		public static void CpuLoadingScene() { LoadingScreen(true); }
 
-		/// J3: the intro, then the tutorial.
+		/// The intro, then the tutorial.
 		[Scene]
 		public static void IntroCutscene() { Cutscene("TutorialScene", 3); }
 
-		/// J3: the ending, then the results.
+		/// The ending, then the results.
 		[Scene]
 		public static void EndingCutscene() { Cutscene("ResultsScene", 2); }
 

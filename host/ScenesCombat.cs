@@ -1,4 +1,4 @@
-// Combat pieces of GameplayScene (J15-J17): loadouts with every gesture's module type, the moving
+// Combat pieces of GameplayScene: loadouts with every gesture's module type, the moving
 // deliveries (boomerang, shockwave), and the enemy pool: each body kind on a leg kind, with the
 // clips and "AttackTag" triggers their code plays.
 using System;

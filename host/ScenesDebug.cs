@@ -124,7 +124,7 @@ namespace GameHost {
 			keepers.AddComponent<ArUniqueDropTable>();
 		}
 
-		/// J32: the debug panel over the loadout, the generator screens (keys), a movable object
+		/// The debug panel over the loadout, the generator screens (keys), a movable object
 		/// (ArDebugMove), a door (OpenDoor, key B) and ArDebug.
 		[Scene]
 		public static void DebugScene() {
@@ -156,7 +156,7 @@ namespace GameHost {
 			new GameObject("ArDebug").AddComponent<ArDebug>();
 		}
 
-		/// J30: the keepers, the store (slots 0-2 modules, 3 a plugin, its respin button), the
+		/// The keepers, the store (slots 0-2 modules, 3 a plugin, its respin button), the
 		/// error-feedback option box, the menu's first-visit mark, and the debug panel to make gear
 		/// to save.
 		[Scene]
@@ -207,7 +207,7 @@ namespace GameHost {
 			return r;
 		}
 
-		/// J33: the demo and test components, each on a plain object of its own.
+		/// The demo and test components, each on a plain object of its own.
 		[Scene]
 		public static void DemoScene() {
 			MakeCamera("Main Camera", true, false);

@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		/// J13, J14, J24, J25: a floor at ArWhiteBoard.session.depth.
+		/// A floor at ArWhiteBoard.session.depth.
 		[Scene]
 		public static void GameplayScene() {
 			Managers().AddComponent<ArCheckpoint>();

@@ -1,4 +1,4 @@
-// GameplayScene's pickups, interactibles, hazards, hyper mode and drones (J18-J21): the dropped
+// GameplayScene's pickups, interactibles, hazards, hyper mode and drones: the dropped
 // equipment prefabs and the loadout slots they are dragged into, the special rooms (nurse, bonus
 // chest, terminal, time whale), hazard rooms, the hyper meter with the camera effects, and the
 // drone prefab. Pickups(hudRoot) adds them to the scene GameplayScene builds.
@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		/// J18-J21: called by GameplayScene after the floor generator is built.
+		/// Called by GameplayScene after the floor generator is built.
 		public static void Pickups(GameObject hudRoot) {
 			GameObject managers = GameObject.Find("Managers");
 			ArItemDropPrefabs drops = managers.GetComponent<ArItemDropPrefabs>();
@@ -297,7 +297,7 @@ namespace GameHost {
 			return Engine.MakePrefab(go);
 		}
 	
-		// ---------------------------------------------------------------- hazards (J19)
+		// ---------------------------------------------------------------- hazards
 
 		/// A combat room of the deeper tiers whose doodads are hazards: a sweeping laser, a
 		/// lightning panel, an exploding barrel, a crate standing on the panel and the danger-room
@@ -417,7 +417,7 @@ namespace GameHost {
 			return Engine.MakePrefab(go);
 		}
 	
-		// ---------------------------------------------------------------- hyper mode (J20)
+		// ---------------------------------------------------------------- hyper mode
 
 		/// The hyper meter under the HP bar: its fill sprite, the HYPER and PRESS texts, the
 		/// pulse tweens, and a collider so a click on it starts hyper mode.
@@ -461,7 +461,7 @@ namespace GameHost {
 			return effects;
 		}
 	
-		// ---------------------------------------------------------------- drones (J21)
+		// ---------------------------------------------------------------- drones
 
 		/// The ally drone a DRONE plugin brings (ArAttackPrefabs.droneAllyPrefab): controller,
 		/// character and shadow on the drone layer, with its body (clips Idle, Attack raising

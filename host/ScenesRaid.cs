@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		/// J27: the raid arena, loaded from the menu's raid setup.
+		/// The raid arena, loaded from the menu's raid setup.
 		[Scene]
 		public static void RaidScene() {
 			Managers();

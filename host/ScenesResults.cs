@@ -1,4 +1,4 @@
-// The results screen (J28, J29): the paths ArResultsScreen and ArResultsStateManager look up, the
+// The results screen: the paths ArResultsScreen and ArResultsStateManager look up, the
 // tweens, labels and objects their ArResultsObject arrays hold, the music and the metrics poster,
 // with blank placeholder art.
 using UnityEngine;

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace GameHost {
 	public static partial class Scenes {
-		/// J26: the tutorial floor, entered from the intro cutscene.
+		/// The tutorial floor, entered from the intro cutscene.
 		[Scene]
 		public static void TutorialScene() {
 			Managers();

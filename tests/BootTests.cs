@@ -22,7 +22,6 @@ public class BootTests : GameTest {
 		Assert.Contains(GUI.DrawnThisFrame, d => d.Contains("Start Download"));
 	}
 
-	// J1
 	[Fact]
 	public void FirstRunSavesTheStarterModulesAndPlaysTheIntro() {
 		Start("ResumeChecker");
@@ -62,7 +61,7 @@ public class BootTests : GameTest {
 		Assert.False(AskedFor("GameplayScene"));
 	}
 
-	// J2: the bar follows the load; once it has faded a tap activates the level
+	// The bar follows the load; once it has faded a tap activates the level
 	[Fact]
 	public void TierLoadingScreenFillsTheBarAndATapActivatesTheLevel() {
 		Start("EndingCutscene");
@@ -108,7 +107,7 @@ public class BootTests : GameTest {
 		Assert.Equal("IntroCutscene", Application.loadedLevelName);
 	}
 
-	// J3: each scene ends on its trigger, the transition changes scene, then the loading screen; the
+	// Each scene ends on its trigger, the transition changes scene, then the loading screen; the
 	// music plays at the options' volume
 	[Fact]
 	public void IntroPlaysItsScenesThenLoadsTheTutorial() {

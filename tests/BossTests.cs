@@ -67,7 +67,6 @@ public class BossTests : PopupsSeenTest {
 		runner.Run(1.5f);
 	}
 
-	// J22
 	[Fact]
 	public void TheBossGoesThroughItsStagesThenDropsItsModuleAndTheTeleporterLights() {
 		StartRun(5, 1, new[] { ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET, ArModule.Type.BULLET });
@@ -121,7 +120,6 @@ public class BossTests : PopupsSeenTest {
 		Assert.True(Object.FindObjectOfType<ArEndOfTierTeleporter>().activated);
 	}
 
-	// J23
 	const string Teleporter = "HUD/Popups/Teleporter Pieces/Teleporter Button Grid";
 
 	void DoubleTap(Component target) {

@@ -23,7 +23,6 @@ public class CombatTests : PopupsSeenTest {
 		return Object.FindObjectsOfType<ArAttackDelivery>().Any(d => d.name == deliveryPrefab + "(Clone)" && d.gameObject.activeInHierarchy);
 	}
 
-	// J15
 	[Fact]
 	public void GesturesMoveAndFireTheModulesOfTheirKind() {
 		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST, ArModule.Type.BOOMERANG, ArModule.Type.METEOR });
@@ -143,7 +142,6 @@ public class CombatTests : PopupsSeenTest {
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	// J16
 	[Fact]
 	public void ShotsKillTheEnemiesRaiseTheComboAndTheClearedRoomDropsScrapAndOpensItsDoors() {
 		StartRun(1, 1);
@@ -198,7 +196,6 @@ public class CombatTests : PopupsSeenTest {
 		Assert.Equal(3f, burst.usesRemaining);
 	}
 
-	// J17
 	[Fact]
 	public void TheEnemiesHurtThePlayerOnTheHPBarUntilItDiesAndTheRunEndsInTheResults() {
 		StartRun(1, 1, new[] { ArModule.Type.CLOSEBURST });

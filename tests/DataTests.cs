@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// J30-J33: saves, equipment generation, the debug tools and the demo components.
+/// Saves, equipment generation, the debug tools and the demo components.
 public class DataTests : GameTest, IDisposable {
 	/// A restart of the host: the game quits (its objects go, unhooking their events), the engine
 	/// forgets its prefs, and the game's static state is what a new process starts with (the
@@ -41,7 +41,6 @@ public class DataTests : GameTest, IDisposable {
 
 	static string[] Prices() { return Enumerable.Range(1, 4).Select(i => Label("STORE/ITEMS/Price Grid/Price " + i)).ToArray(); }
 
-	// J30
 	[Fact]
 	public void GearOptionsProgressStoreAndStashSurviveARestart() {
 		Restart("SaveScene");
@@ -112,7 +111,6 @@ public class DataTests : GameTest, IDisposable {
 		Assert.DoesNotContain(next.name, uniques);
 	}
 
-	// J31
 	[Fact]
 	public void GeneratedEquipmentKeepsTheRulesOfItsTierRankRarityAndLuck() {
 		Restart("DebugScene");
@@ -176,7 +174,6 @@ public class DataTests : GameTest, IDisposable {
 		}
 	}
 
-	// J32
 	[Fact]
 	public void TheDebugPanelEditsSavesStashesGeneratesAndStartsATier() {
 		Restart("DebugScene");
@@ -254,7 +251,6 @@ public class DataTests : GameTest, IDisposable {
 		ArDebug.Unwatch(ArWhiteBoard.session, "bestCombo");
 	}
 
-	// J33
 	static T On<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
 
 	[Fact]

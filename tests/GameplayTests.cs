@@ -4,7 +4,6 @@ using UnityEngine;
 using Xunit;
 
 public class GameplayTests : GameTest {
-	// J13
 	[Theory]
 	[InlineData(1, "Sunset Falls, Floor 1")]
 	[InlineData(6, "Glitch-light District, Floor 1")]
@@ -65,7 +64,6 @@ public class GameplayTests : GameTest {
 		Assert.Contains("\\\"totalRooms\\\":4", requests);
 	}
 
-	// J14
 	[Fact]
 	public void TappingAnOpenDoorWalksThroughToTheNextRoom() {
 		StartRun(1, 1);
@@ -149,7 +147,6 @@ public class GameplayTests : GameTest {
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	// J24
 	[Fact]
 	public void ReturnToShipAsksAndThenLoadsTheMainMenuThroughTheLoadingScene() {
 		StartRun(1, 1);
@@ -187,7 +184,6 @@ public class GameplayTests : GameTest {
 		Assert.Equal("GameplayScene", Application.loadedLevelName);
 	}
 
-	// J25
 	[Fact]
 	public void PausingTheAppSavesTheRunAndTheNextBootResumesIt() {
 		ArProgress.playedTutorial = true;

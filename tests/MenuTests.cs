@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using BelviVex;
 
-/// The main menu (MainMenuScene): jobs J4-J12.
+/// The main menu (MainMenuScene).
 public class MenuTests : GameTest, IDisposable {
 	const string Cam = "Menu/Menu Camera/";
 	const string Grid = Cam + "Main Panel/Anchor (Left)/Button Grid/";
@@ -74,7 +74,7 @@ public class MenuTests : GameTest, IDisposable {
 		return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).gameObject).Where(g => g.activeSelf).ToArray();
 	}
 
-	/// A first boot (J1) saves the two starter modules, equipped in slots 1 and 2; then the menu.
+	/// A first boot saves the two starter modules, equipped in slots 1 and 2; then the menu.
 	void FirstBootThenMenu(bool openInventory = true) {
 		Start("ResumeChecker");
 		runner.Run(0.5f);
@@ -93,7 +93,7 @@ public class MenuTests : GameTest, IDisposable {
 
 	void NoExceptions() { Assert.Empty(Engine.Exceptions); }
 
-	// ---- J4 menu state machine
+	// ---- menu state machine
 
 	[Fact]
 	public void CampaignTierOneLoadsGameplayAtDepthOneAndALockedTierRefuses() {
@@ -142,7 +142,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal("IntroCutscene", ArWhiteBoard.levelToLoad);
 	}
 
-	// ---- J5 options
+	// ---- options
 
 	[Fact]
 	public void OptionsAreSavedAndShownOnTheNextRun() {
@@ -183,7 +183,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Null(GameObject.Find(Cam + "Popup Manager/CREDITS"));
 	}
 
-	// ---- J6 purge
+	// ---- purge
 
 	[Fact]
 	public void PurgeAsksAndYesWipesTheSavesButKeepsTheDeviceId() {
@@ -214,7 +214,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(string.Empty, ArWhiteBoard.levelToLoad);
 	}
 
-	// ---- J8 inventory
+	// ---- inventory
 
 	[Fact]
 	public void DraggingOffTheLoadoutUnequipsAndOntoASlotEquipsAndBothAreSaved() {
@@ -291,7 +291,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(pages == "1/1" ? "1/1" : "2/2", Label(Inventory + "Page (Label)"));
 	}
 
-	// ---- J10 store
+	// ---- store
 
 	const string Store = Cam + "Background Panel/STORE ROOM/Store/";
 
@@ -383,7 +383,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal("0", Label(Cam + "Overhead Panel/OVERHEAD TWEEN/Scrap (Label)"));
 	}
 
-	// ---- J9 tooltips
+	// ---- tooltips
 
 	const string DropDown = Cam + "Drop Down Panel/Tooltip Anchor (Drop Down)/Tooltip(Clone)/";
 
@@ -478,7 +478,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.Equal(ArTypes.Colors.TRANSPARENT, overlay.color);
 	}
 
-	// ---- J11 raid setup
+	// ---- raid setup
 
 	const string Raid = Cam + "Raid Panel/RAID/";
 
@@ -517,7 +517,7 @@ public class MenuTests : GameTest, IDisposable {
 		Assert.False(GameObject.Find(tiers + "Tier 1").GetComponent<UICheckbox>().isChecked);
 	}
 
-	// ---- J7 help buttons
+	// ---- help buttons
 
 	[Fact]
 	public void AHelpButtonShowsItsTextInAPopup() {
@@ -549,7 +549,7 @@ public class MenuTests : GameTest, IDisposable {
 		NoExceptions();
 	}
 
-	// ---- J12 sharing
+	// ---- sharing
 
 	static string[] Posts() {
 		string log = System.IO.Path.Combine(Engine.DataFolder, "social-posts.log");

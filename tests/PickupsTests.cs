@@ -4,7 +4,6 @@ using Xunit;
 
 public class PickupsTests : GameTest {
 
-	// J18
 	[Fact]
 	public void TheNurseHealsAHurtPlayerAndLeaves() {
 		StartRun(1, 20, playerHealth: 40);	// the special room lies south
@@ -162,7 +161,6 @@ public class PickupsTests : GameTest {
 		Assert.All(Floor.doors.Where(d => d.gameObject.activeSelf), d => Assert.False(d.open));
 	}
 
-	// J19
 	/// Taps the door and runs until the next room is entered.
 	void EnterThrough(ArDirection dir) {
 		ArRoomData from = Floor.currRoom;
@@ -210,7 +208,6 @@ public class PickupsTests : GameTest {
 		Assert.Equal(0, barrel.scrapDeathPool + barrel.scrapOnHitPool);
 	}
 
-	// J20
 	const string HyperMeter = "HUD/Gameplay HUD/Hyper Meter";
 
 	/// Shoots the sturdiest enemy until the hyper meter asks to be pressed, in a room still
@@ -256,7 +253,6 @@ public class PickupsTests : GameTest {
 		Assert.Equal(0f, Object.FindObjectOfType<ArComboTracker>().meter);
 	}
 
-	// J21
 	[Fact]
 	public void ADronePluginBringsADroneThatFollowsThePlayerAndShootsEnemies() {
 		StartRun(1, 1, plugin: ArPluginGen.GeneratePlugin(1, true, ArPlugin.Type.DRONE));

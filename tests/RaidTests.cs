@@ -25,7 +25,6 @@ public class RaidTests : GameTest {
 		return wave;
 	}
 
-	// J27
 	[Fact]
 	public void RoundsOfWavesThenTheChestRewardThenResults() {
 		ArWhiteBoard.raidRounds = 3;

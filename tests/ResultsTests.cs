@@ -4,7 +4,7 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-/// The results screen (J28) and the metrics post (J29), on the session a finished run leaves.
+/// The results screen and the metrics post, on the session a finished run leaves.
 public class ResultsTests : GameTest {
 	const string Root = "Results/";
 

@@ -24,7 +24,7 @@ public class TutorialTests : GameTest {
 		return text == null ? null : text.GetComponent<UILabel>().text;
 	}
 
-	// J26: the host's input script for the tutorial (tests/Inputs/tutorial-j26.txt), played as
+	// The host's input script for the tutorial (tests/Inputs/tutorial.txt), played as
 	// `--scene TutorialScene --seed 7` plays it, through the results back to the ship.
 	[Fact]
 	public void FourRoomsWithTheirPopupsThenResultsWithTheLoadoutGivenBack() {
@@ -37,7 +37,7 @@ public class TutorialTests : GameTest {
 		ArModule[] loadoutAtResults = null;
 
 		Start("TutorialScene");
-		InputScript script = InputScript.Load(Path.Combine(Here(), "Inputs", "tutorial-j26.txt"));
+		InputScript script = InputScript.Load(Path.Combine(Here(), "Inputs", "tutorial.txt"));
 		while (runner.Time < script.EndTime + 1f) {
 			script.Feed(runner);
 			runner.Step();
