@@ -67,18 +67,8 @@ public class ArBoneAnimation : MonoBehaviour {
         // so the flag and the transforms agree.
         if (_facingRight) {
             facingRight = false;
-            foreach (Transform child in childTransforms){
-                child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y, child.localPosition.z * -1);
-                Vector3 childAngles = child.localEulerAngles;
-                if (childAngles.y < 1f) {
-                    childAngles.y = 180f;
-                } else {
-                    childAngles.y = 0f;
-                }
-                child.localEulerAngles = childAngles;
-            }
+            MirrorChildren();
         }
-        _facingRight = false;
     }
 
     protected virtual void Update() {
@@ -103,18 +93,22 @@ public class ArBoneAnimation : MonoBehaviour {
         bool dirFacingRight = (direction.x > 0);
         if (facingRight != dirFacingRight) {
             facingRight = dirFacingRight;
-            // Only transforms listed in childTransforms are mirrored: z is negated to swap their
-            // depth side, and the y rotation toggles, with any angle of 1 or more going to 0.
-            foreach (Transform child in childTransforms){
-                child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y,	child.localPosition.z * -1);
-                Vector3 childAngles = child.localEulerAngles;
-                if (childAngles.y < 1f) {
-                    childAngles.y = 180f;
-                } else {
-                    childAngles.y = 0f;
-                }
-                child.localEulerAngles = childAngles;
+            MirrorChildren();
+        }
+    }
+
+    private void MirrorChildren() {
+        // Only transforms listed in childTransforms are mirrored: z is negated to swap their
+        // depth side, and the y rotation toggles, with any angle of 1 or more going to 0.
+        foreach (Transform child in childTransforms){
+            child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y,	child.localPosition.z * -1);
+            Vector3 childAngles = child.localEulerAngles;
+            if (childAngles.y < 1f) {
+                childAngles.y = 180f;
+            } else {
+                childAngles.y = 0f;
             }
+            child.localEulerAngles = childAngles;
         }
     }
 

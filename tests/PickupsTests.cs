@@ -72,8 +72,7 @@ public class PickupsTests : GameTest {
 		StartRun(6, 78);	// the miniboss room lies east
 		OneEnemyKind("Blade Scuttler");
 		WalkThrough(ArDirection.EAST);
-		ArModule fought = Object.FindObjectsOfType<ArEnemyController>().Single(e => e.isMiniBoss).enemyBody.weapon;
-		float fightCooldown = fought.cooldown;
+		float fightCooldown = Object.FindObjectsOfType<ArEnemyController>().Single(e => e.isMiniBoss).enemyBody.weapon.cooldown;
 		ShootTheEnemiesDown();
 		runner.Run(1f);
 
