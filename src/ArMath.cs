@@ -208,10 +208,10 @@ public static class ArMath
         float tUnit = 1f / lengthSegs;
         int i = 0;
 		
-        // xi is the outer loop here, so index i = xi*(lengthSegs+1)+yi; the array length must
-        // equal the mesh's vertex count.
-        for (int xi = 0; xi <= widthSegs; xi++) {
-            for (int yi = 0; yi <= lengthSegs; yi++) {
+        // Row by row like MakeMesh's vertices, so index i = yi*(widthSegs+1)+xi; the array length
+        // must equal the mesh's vertex count.
+        for (int yi = 0; yi <= lengthSegs; yi++) {
+            for (int xi = 0; xi <= widthSegs; xi++) {
                 switch (rotation) {
                     default:
 				    case 0: uvs[i] = new Vector2(xi * sUnit, yi * tUnit); break;

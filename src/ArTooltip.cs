@@ -436,7 +436,10 @@ public class ArTooltip : MonoBehaviour
     _pluginTypeTypeLabel.text = plugin.pluginType.ToString();
     _pluginFlavorQuote.text = "'And so it goes...'";
     _pluginFlavorAuthor.text = "-Billy Pilgrim";
-    _pluginSprite.SetIcon(plugin);
+    if (_pluginSprite != null)
+    {
+      _pluginSprite.SetIcon(plugin);
+    }
 
     // Setup the passives.
     for (int i = 0; i < _passiveNames.Length; i++)

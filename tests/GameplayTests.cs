@@ -55,6 +55,14 @@ public class GameplayTests : GameTest {
 	}
 
 	[Fact]
+	public void TheRoomsFloorTextureIsLaidRowByRowLikeItsVertices() {
+		StartRun(1, 1);
+		Mesh made = ArMath.MakeMesh(Vector3.zero, Vector3.right, Vector3.forward, Vector3.one, 15, 15, Floor.currRoom.rotate);
+
+		Assert.Equal(made.uv, Floor.roomMesh.GetComponent<MeshFilter>().sharedMesh.uv);
+	}
+
+	[Fact]
 	public void EnteringTheFloorPostsItsRoomCountsToTheMetricsServer() {
 		StartRun(1, 1);
 		runner.Run(0.5f);
